@@ -1,0 +1,15 @@
+namespace DataAcces.DAO.Utils
+{
+     public enum CardinalPoints
+     {
+        N,
+        E,
+        W,
+        S,
+        NE,
+        NW,
+        SE,
+        SW,
+        Empty
+     }
+}

@@ -1,0 +1,11 @@
+namespace DataAcces.Entidades.Auxiliares.ENum
+{
+
+    public enum ELinhaAtivacao
+    {
+        stInativa,
+        stAtivando,
+        stAtivada
+    }
+
+}

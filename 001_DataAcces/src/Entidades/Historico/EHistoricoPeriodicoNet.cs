@@ -1,0 +1,10 @@
+namespace DataAcces.Entidades.Historico
+{
+    public enum EHistoricoPeriodicoNet
+    {
+        HistoricoNet,
+        PeriodicoNet,
+        PeriodicoSemHistoricoNet
+    }
+
+}

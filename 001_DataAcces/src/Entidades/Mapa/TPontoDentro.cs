@@ -1,0 +1,8 @@
+namespace DataAcces.Entidades.Mapa
+{
+    public struct TPontoDentro
+    {
+        public bool PontoControle;
+        public bool Entidade;
+    };
+}

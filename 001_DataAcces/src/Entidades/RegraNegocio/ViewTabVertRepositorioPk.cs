@@ -1,0 +1,7 @@
+namespace DataAcces.Entidades.RegraNegocio
+{
+    public class ViewTabVertRepositorioPk
+    {
+        public long CODIGO { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DataAcces.Interface
+{
+    public interface IEntidade
+    {
+        int Codigo { get; set; }
+    }
+}

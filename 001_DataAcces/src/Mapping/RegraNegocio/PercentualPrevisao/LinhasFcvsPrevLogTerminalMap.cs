@@ -1,0 +1,24 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Data.Entity.ModelConfiguration;
+using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
+
+namespace DataAcces.Mapping.RegraNegocio.PercentualPrevisao
+{
+    public class LinhasFcvsPrevLogTerminalMap : EntityTypeConfiguration<LinhasFcvsPrevLogTerminal>
+    {
+        public LinhasFcvsPrevLogTerminalMap()
+        {
+            // Primary Key
+            this.HasKey(t => t.Codigo);
+
+            this.Property(t => t.Codigo).HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+
+            // Table & Column Mappings
+            this.ToTable_FB_PG("LINHAS_FCVS_PREV_LOG_TERM");
+            this.Property(t => t.Codigo).HasColumnName_FB_PG("CODIGO");
+            this.Property(t => t.CodigoLinhasTerminais).HasColumnName_FB_PG("CODIGO_LINHAS_TERMINAIS");
+            this.Property(t => t.Logs).HasColumnName_FB_PG("LOGS");
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Apache.NMS;
+using System;
+
+namespace Dalnolia.Core.ConnectionMQ
+{
+    public class ConsumidorMQ:IDisposable
+    {
+        public IMessageConsumer Consumidor { get; set; }
+        public void Dispose()
+        {
+            Consumidor.Dispose();
+        }
+    }
+}

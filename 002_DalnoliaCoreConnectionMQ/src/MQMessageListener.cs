@@ -1,0 +1,4 @@
+namespace Dalnolia.Core.ConnectionMQ
+{
+    public delegate void MQMessageListener(MensagemMQ message);
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace BusClassesNet.Entidades.Carga
+{
+    public class LinhasEnlacesItinerarios
+    {
+        public int Codigo { get; set; }
+        public int CodigoLinha { get; set; }
+        public int CodigoTerminalInicio { get; set; }
+        public int CodigoTerminalFim { get; set; }
+        public string Identificador { get; set; }
+        public string Descricao { get; set; }
+        public int DistanciaTotalMetros { get; set; }
+        public DateTime? ToleranciaChegadaAdiantada { get; set; }
+        public DateTime? ToleranciaChegadaAtrasada { get; set; }
+        public DateTime? ToleranciaSaidaAdiantada { get; set; }
+        public DateTime? ToleranciaSaidaAtrasada { get; set; }
+        public string Plataforma { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ServicoLinhasTempoReal.Entidade.Carga
+{
+	public class VeiculosOpRealizadasCarga
+	{
+		public int CodigoVeiculo { get; set; }
+
+		public int CodigoOperacao { get; set; }
+	}                
+}

@@ -1,0 +1,5 @@
+namespace LogPrideLio.log {
+    public enum LogLevel {
+        Debug = 1, Log = 2, Error = 3
+    }
+}

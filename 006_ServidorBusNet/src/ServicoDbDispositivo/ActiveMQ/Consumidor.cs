@@ -1,0 +1,70 @@
+namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
+{
+    using System;
+    using Apache.NMS;
+    using Apache.NMS.Util;
+    using ServidorBusNet.Config;
+    using System.Threading;
+
+    public delegate void MQConsumerListener();
+
+    public class Consumidor : IDisposable
+    {
+        #region Propriedades e Campos
+        Apache.NMS.ActiveMQ.ConnectionFactory connectionFactory = null;
+        IConnection conn = null;
+        private ISession sessao = null;
+        MQConsumerListener OnConnectionSucced = null;
+        TipoMQ tipo = TipoMQ.TempoRealdbDispBusNet;
+        Thread t = null;
+        #endregion
+
+        public static Consumidor CreateInstance(TipoMQ tipo)
+        {
+            Consumidor instancia = new Consumidor(tipo);
+            return instancia;
+        }
+
+        private Consumidor(TipoMQ tipo)
+        {
+            this.tipo = tipo;
+            t = new Thread(Configurar);
+            t.Start();
+        }
+
+        void Configurar()
+        {
+            connectionFactory = new Apache.NMS.ActiveMQ.ConnectionFactory(Configuracao.UrlActiveMQ);
+            conn = connectionFactory.CreateConnection();
+            conn.Start();
+            sessao = conn.CreateSession(AcknowledgementMode.AutoAcknowledge);
+            OnConnectionSucced();
+        }
+
+        public void RegistrarOnConnectionSucced(MQConsumerListener listener)
+        {
+            this.OnConnectionSucced = listener;
+        }
+
+        public ConsumidorMQ StartConsumerFromTopic(MessageListener action)
+        {
+            if (sessao == null) return null;
+            var consumer = sessao.CreateConsumer(SessionUtil.GetDestination(sessao, this.tipo.Descricao(), DestinationType.Topic));
+            MessageListener listener = new MessageListener(action);
+            consumer.Listener += listener;
+            return new ConsumidorMQ
+            {
+                Consumidor = consumer
+            };
+        }
+
+        public void Dispose()
+        {
+            sessao.Close();
+            sessao.Dispose();
+            t = null;
+            conn.Dispose();
+            connectionFactory = null;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TempoRealEventos.Entities.EventSend
+{
+       public class FcvSend
+    {
+        public int Codigo { get; set; }
+    }
+}

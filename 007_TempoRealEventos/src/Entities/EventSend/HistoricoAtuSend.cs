@@ -1,0 +1,7 @@
+namespace TempoRealEventos.Entities.EventSend
+{
+    public class HistoricoAtuSend
+    {
+        public int CodigoFcv { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TempoRealEventos.Entities.EventSend
+{
+    public class VeiculoOperacaoSend
+    {
+        public int CodigoVeiculo { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace TempoRealEventos.Entities.Fcvs
+{
+    public class FcvControleMemRedis
+    {
+        public int Codigo { get; set; }
+        public string IdentificadorVeiculo { get; set; }
+    }
+}

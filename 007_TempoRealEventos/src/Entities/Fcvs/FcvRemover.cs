@@ -1,0 +1,8 @@
+namespace TempoRealEventos.Entities.Fcvs
+{
+    public class FcvRemover
+    {
+        public int CodigoFcv { get; set; }
+        public string IdentificadorVeiculo { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TempoRealEventos.Entities.Fcvs
+{
+    public class LinhaTabelaAtualizacaoTR
+    {
+        public int CodigoTerminalVigente { get; set; }
+    }
+}
