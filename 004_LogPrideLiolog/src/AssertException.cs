@@ -1,6 +1,6 @@
 using System;
 
-namespace LogPrideLio.log
+namespace LogBusNet.log
 {
     /// <summary>
     /// Implementa a exceção gerada pelo método Assert da classe Logger

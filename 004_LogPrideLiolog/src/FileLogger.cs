@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 
-namespace LogPrideLio.log
+namespace LogBusNet.log
 {
     /// <summary>
     /// Implementa uma classe para permitir a gravação de logs em arquivo.
@@ -42,7 +42,7 @@ namespace LogPrideLio.log
         /// Cria o arquivo de log atual, como "20090408_12_Log.txt"
         /// </summary>
         /// <remarks>
-        /// O arquivo será criado na pasta "Logs\ServidorPrideLio" ao lado do assembly,
+        /// O arquivo será criado na pasta "Logs\ServidorBusNet" ao lado do assembly,
         /// com o nome formado pela data atual, "_", a hora, "_" e o nome do arquivo,
         /// sendo os valores que possuem apenas um dígito preenchidos com "0".
         /// </remarks>
@@ -56,7 +56,7 @@ namespace LogPrideLio.log
             {
                 dirArquivo = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 dirArquivo = Path.Combine(dirArquivo, "Logs");
-                dirArquivo = Path.Combine(dirArquivo, "ServidorPrideLio");
+                dirArquivo = Path.Combine(dirArquivo, "ServidorBusNet");
             }
             DirectoryInfo Dir = Directory.CreateDirectory(dirArquivo);
 
@@ -67,7 +67,7 @@ namespace LogPrideLio.log
                         + NomeArquivo;
             if (!nameArquivoNovo.EndsWith(".txt")) nameArquivoNovo += ".txt";
 
-            String caminho = dirArquivo + "\\" + nameArquivoNovo;
+            String caminho = Path.Combine(dirArquivo, nameArquivoNovo);
             try
             {
                 if (File.Exists(caminho)) {

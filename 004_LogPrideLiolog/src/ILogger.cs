@@ -1,4 +1,4 @@
-namespace LogPrideLio.log {
+namespace LogBusNet.log {
     /// <summary>
     /// Identifica as classes de log do sistema, para que cada
     /// implementação de logger tenha uma implementação de erro

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace LogPrideLio.log
+namespace LogBusNet.log
 {
     /// <summary>
     /// Representa a pilha de chamadas de método do programa durante a execução

@@ -4,7 +4,7 @@ using System.Configuration;
 using System.Threading;
 using System.Diagnostics;
 
-namespace LogPrideLio.log {
+namespace LogBusNet.log {
     /// <summary>
     /// Implementa o logger de memória e de disco, para facilitar a depuração
     /// de programas. 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using DataAcces.Entidades.Alarme;
 using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Entidades.Historico;
-using DataAcces.Repository;
 
 namespace TempoRealEventos
 {

@@ -1,8 +1,6 @@
 using DataAcces.Entidades.Alarme;
-using DataAcces.Entidades.History;
 using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.Mapa;
-using DataAcces.Entidades.Mapa.MapLines;
 using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
 using Dalnolia.Core.Utils.Extensions;

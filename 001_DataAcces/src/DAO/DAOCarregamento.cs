@@ -7,7 +7,6 @@ using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
 using DataAcces.Entidades.RegraNegocio.ProjetosExclusao;
 using DataAcces.Entidades.RegraNegocio.Vinculacoes;
-using DataAcces.Extensoes;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using ServicoLinhasTempoReal.Servicos;
 using BusClassesNet.Entidades;
-using ServicoLinhasTempoReal.Metodos;
 using ServicoLinhasTempoReal.Entidade;
 using ServicoLinhasTempoReal.Entidade.Carga;
 using BusClassesNet.Entidades.Carga;

@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Reflection;
 using System.IO;
-using System.Windows.Forms;
 
 namespace ServidorBusNet.Config
 {

@@ -1,5 +1,4 @@
 using System;
-using System.Data.Objects.DataClasses;
 using DataAcces.Entidades;
 
 namespace DataAcces.Entidades.Auxiliares

@@ -1,6 +1,5 @@
 using DataAcces.Entidades.Auxiliares;
 using DataAcces.Entidades.Mapa;
-using DataAcces.Entidades.Mapa.Roteirizacao;
 using System.Collections.Generic;
 
 namespace DataAcces.Entidades.RegraNegocio

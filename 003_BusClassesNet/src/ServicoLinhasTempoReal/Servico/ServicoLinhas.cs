@@ -5,14 +5,12 @@ using System.ServiceModel;
 using BusClassesNet.Entidades;
 using BusClassesNet.Entidades.Atualizacao;
 using BusClassesNet.Entidades.Carga;
-using DataAcces.Entidades.Carga;
 using DataAcces.Entidades.RegraNegocio;
 using Dalnolia.Core.Utils.Extensions;
 using ServicoLinhasTempoReal.Contrato;
 using ServicoLinhasTempoReal.Host;
 using ServicoLinhasTempoReal.Entidade.Carga;
 using LogBusNet.log;
-using TempoRealEventos.Entities.Fcvs;
 using System.Net;
 
 namespace ServicoLinhasTempoReal.Servico
@@ -428,7 +426,7 @@ namespace ServicoLinhasTempoReal.Servico
             
             foreach (var ltPontoOnibus in terminal.ListaLinhasTerminaisPontoOnibus)
             {
-                var itemTr = new LinhaTerminalPontoOnibusTR
+                var itemTr = new ServicoLinhasTempoReal.Entidade.Carga.LinhaTerminalPontoOnibus
                 {
                     Codigo = ltPontoOnibus.CODIGO,
                     CodigoLinhaTabela = terminal.CODIGO_LINHAS_TABELAS,
@@ -447,6 +445,8 @@ namespace ServicoLinhasTempoReal.Servico
                 {
                     itemTr.DistanciaPercentual = linhasEnlacesPontoOnibus.DISTANCIA_PERCENTUAL.GetValueOrDefault();
                 }
+
+                lista.Add(itemTr);
             }
             
             return lista;

@@ -5,7 +5,6 @@ using System.Linq;
 using DataAcces.Entidades.RegraNegocio;
 using DataAcces.DAO;
 using DataAcces.Entidades;
-using DataAcces.Entidades.LogIntegracao;
 using DataAcces.Entidades.Alarme;
 using Dalnolia.Core.Utils;
 
@@ -20,7 +19,6 @@ using AutoMapper;
 
 using TempoRealEventos;
 
-using ServidorBusNet.Compartilhados.Planejamento;
 
 namespace ServidorBusNet.Threads.Carregamento
 {

@@ -7,10 +7,8 @@ using DataAcces.Entidades.RegraNegocio;
 using System.Data.SqlClient;
 using ServidorBusNet.Config;
 using ServidorBusNet.Compartilhados;
-using DataAcces.Util;
 using AutoMapper;
 using DataAcces.Entidades.Auxiliares;
-using DataAcces.Extenssoes.Util.AdicionaisAutoMapper;
 
 namespace ServidorBusNet.Threads.Carregamento
 {

@@ -146,9 +146,10 @@ namespace ServidorBusNet.Threads.Carregamento
             Cache_LinhasFcvsPercentualPrevisao = new List<LinhasFcvsPercentualPrevisao>();
 
 
-            Mapper.CreateMap<TabVertRepositorio, Entidade>();
-            Mapper.CreateMap<TabVertRepositorio, EntidadeValores>();
-            Mapper.CreateMap<ConfiguracoesPadroesEmpresa, ConfiguracoesPadroesEmpresa>();
+            Mapper.Initialize(cfg => {
+            cfg.CreateMap<TabVertRepositorio, Entidade>();
+            cfg.CreateMap<TabVertRepositorio, EntidadeValores>();
+            cfg.CreateMap<ConfiguracoesPadroesEmpresa, ConfiguracoesPadroesEmpresa>(); });
 
             Comp_DaoCarregamento.daoCarregamento = new DAOCarregamento();
             daoCarregamento = Compartilhados.Comp_DaoCarregamento.daoCarregamento;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using UserEntitiesInterface;
 
 using DataAcces.Entidades.Auxiliares;
 using DataAcces.Entidades.Mapa;
@@ -10,7 +9,6 @@ using DataAcces.Entidades.Historico;
 
 using ServidorBusNet.Compartilhados.Metodos;
 using DataAcces.DAO;
-using DataAcces.APIEntidades;
 
 namespace ServidorBusNet.Threads.Processamento
 {

@@ -1,8 +1,5 @@
 using DataAcces.DAO;
 using DataAcces.Entidades;
-using DataAcces.Entidades.BH_BUS;
-using DataAcces.Entidades.Enum;
-using DataAcces.Entidades.External;
 using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.RegraNegocio;
 using LogBusNet.log;

@@ -6,7 +6,6 @@ using System.Linq;
 using LogBusNet;
 using DataAcces.DAO;
 using DataAcces.Entidades;
-using DataAcces.Lib;
 using ServidorBusNet.Compartilhados;
 
 

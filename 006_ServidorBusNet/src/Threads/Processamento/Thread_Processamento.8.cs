@@ -10,26 +10,15 @@ using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Mapping;
 using DataAcces.Mapping.Extenders;
-using DataAcces.Seguranca;
 using LogBusNet.log;
 using ServicoLinhasTempoReal;
 using ServidorBusNet.Compartilhados;
-using ServidorBusNet.Compartilhados.Entidades;
 using ServidorBusNet.Compartilhados.Metodos;
-using ServidorBusNet.Compartilhados.MQSC;
 using ServidorBusNet.Config;
-using ServidorBusNet.Threads.Exportacao.BrabeLix;
-using ServidorBusNet.Threads.Exportacao.Orion;
-using ServidorBusNet.Threads.Processamento.DAO;
 using TempoRealEventos;
-using TempoRealEventos.AcumulaEventos;
 using DataAcces.Entidades;
 using ServidorBusNet.Threads.BrabeLix.Entidades;
-using ServidorBusNet.Threads.Apurada;
-using ServidorBusNet.Threads.Exportacao;
-using ServidorBusNet.Threads.Moovit.Dados;
 using ServidorBusNet.Threads.Moovit;
-using ServidorBusNet.Threads.Monitoramento;
 
 #endregion
 

@@ -5,29 +5,12 @@ using ServidorBusNet.Config;
 using ServidorBusNet.Compartilhados.Metodos;
 using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Entidades.Comando;
-using DataAcces.DataBaseUtils;
 using DataAcces.Entidades.Historico;
-using ServidorBusNet.Compartilhados.Enumerations;
-using DataAcces.Entidades.Arquivo;
-using Logradouros;
-using DataAcces.Entidades.Gerais;
 using DataAcces.Entidades.Auxiliares;
 using Dalnolia.Core.ConnectionMQ;
-using Dalnolia.Core.ConnectionMQ.Enumeration;
 using Dalnolia.Core.Utils.Extensions;
-using ApiWebCo.LocalizaVeiculo;
-using ApiWebCo.WorkTablesApi;
-using DataAcces.Entidades.Inspetoria;
-using DataAcces.Entidades.ControlePista;
 using Dalnolia.Core.Utils;
-using ApiWebCo.GtfsApi;
-using ApiWebCo.Comandos;
-using ApiWebCo.Comandos.Entidades;
-using Proxy.ServiceBusNet;
-using ServicoMensagem.Beans;
 using DataAcces.Entidades.Mapa;
-using ApiWebCo.Configuracoes;
-using ApiWebCo.Configuracoes.Entidades;
 
 namespace ServidorBusNet.Threads.Processamento
 {

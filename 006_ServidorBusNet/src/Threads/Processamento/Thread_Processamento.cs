@@ -7,11 +7,8 @@ using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.RegraNegocio;
 using LogBusNet.log;
 using DataAcces.DAO;
-using ServidorBusNet.Threads.Telemetria.Threads;
-using ServidorBusNet.Threads.Telemetria.Inclusores;
 using ServidorBusNet.Compartilhados;
 using CInsert = ServidorBusNet.Compartilhados.Comp_Entidades_PontoOnibus;
-using ServidorBusNet.Threads.Processamento.Inclusores;
 
 namespace ServidorBusNet.Threads.Processamento
 {
