@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using LogBusNet.log;
 using Mono.Unix;
 using Mono.Unix.Native;
+using ServidorBusNet.ServicoDbDispositivo;
+using ServidorBusNet.ServicoDbDispositivo.ActiveMQ;
+using ServidorBusNet.ServicoDbDispositivo.Entidades;
 
 namespace ServidorBusNet
 {
@@ -12,6 +16,9 @@ namespace ServidorBusNet
     public static class Program
     {
         private static Logger LogServidor = new Logger(new FileLogger("ServidorBusNet"), "LogServidorBusNet");
+        private static Logger LogDbDisp = new Logger(new FileLogger("ServicoDbDispositivo"), "LogServicoDbDispositivo");
+
+        private static ConsumidorMQHandler ConsumidorDbDisp;
 
         public static void Main(string[] args)
         {
@@ -21,12 +28,18 @@ namespace ServidorBusNet
             int indice = UnixSignal.WaitAny(sinais);
             LogServidor.Log("Sinal recebido: " + sinais[indice].Signum);
             Parar();
+            Environment.Exit(0); // threads que ainda dormem ou aguardam o broker não seguram o processo
         }
 
         #region Iniciar / Parar
         private static void Iniciar()
         {
             LogServidor.Start("Iniciar");
+
+            // Pacotes GPS dos dispositivos (ActiveMQ) -> caixa de entrada do processamento
+            ConsumidorDbDisp = new ConsumidorMQHandler(ProcessarMensagemDbDisp, TipoMQ.TempoRealdbDispBusNet);
+            LogServidor.Log("Consumidor dbDisp criado, tópico " + TipoMQ.TempoRealdbDispBusNet.Descricao());
+
             LogServidor.Log("ServidorBusNet iniciado");
             LogServidor.End();
             Console.WriteLine("ServidorBusNet iniciado");
@@ -35,9 +48,33 @@ namespace ServidorBusNet
         private static void Parar()
         {
             LogServidor.Start("Parar");
+            Executar("Fechar consumidor dbDisp", () => ConsumidorDbDisp.Dispose());
             LogServidor.Log("ServidorBusNet parado");
             LogServidor.End();
             Console.WriteLine("ServidorBusNet parado");
+        }
+
+        private static void Executar(string operacao, Action acao)
+        {
+            try { acao(); }
+            catch (Exception ex) { LogServidor.Error(ex, operacao); }
+        }
+        #endregion
+
+        #region Tratadores
+        /// <summary>
+        /// Mensagem do tópico dbDisp: {"Mensagem":[VeiculoBusNet_dbDisp,...]}.
+        /// </summary>
+        public static void ProcessarMensagemDbDisp(MensagemMQ mensagem)
+        {
+            try
+            {
+                HistoricoDbDisp_Bus.PreparaProcessamento(mensagem.GetConteudo<List<VeiculoBusNet_dbDisp>>(), LogDbDisp);
+            }
+            catch (Exception ex)
+            {
+                LogDbDisp.Error(ex, "Erro ao processar mensagem dbDisp: " + mensagem.GetConteudoCru());
+            }
         }
         #endregion
     }

@@ -6,7 +6,7 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
 {
     public delegate void MQMessageListener(MensagemMQ message);
 
-    public class ConsumidorMQHandler
+    public class ConsumidorMQHandler : IDisposable
     {
         MQListener listener;
         ConsumidorMQ consumidorListner = null;
@@ -26,6 +26,11 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
         void SessaoIniciada()
         {
             consumidorListner = instanciaConsumidor.StartConsumerFromTopic(listener.Action);
+        }
+
+        public void Dispose()
+        {
+            instanciaConsumidor.Dispose();
         }
     }
 }

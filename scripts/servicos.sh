@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Sobe nesta máquina, em loopback, os serviços de que o servidor precisa (se ainda não estão no ar).
+set -euo pipefail
+raiz="$(cd "$(dirname "$0")/.." && pwd)"
+base="${SERVIDORBUSNET_SERVICOS:-/tmp/servidorbusnet}"
+mkdir -p "$base"
+
+escutando() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
+aguardar() { # porta, nome
+    for _ in $(seq 1 120); do escutando "$1" && return 0; sleep 0.5; done
+    echo "$2 não abriu a porta $1" >&2; return 1
+}
+
+# ActiveMQ (Debian) com o conector STOMP de stubs/activemq/activemq.xml
+if ! escutando 61613; then
+    mkdir -p "$base/activemq/conf" "$base/activemq/data"
+    nohup java -Xmx256M -Dactivemq.home=/usr/share/activemq -Dactivemq.base="$base/activemq" \
+        -Dactivemq.conf="$base/activemq/conf" -Dactivemq.data="$base/activemq/data" \
+        -jar /usr/share/activemq/bin/activemq.jar start "xbean:file:$raiz/stubs/activemq/activemq.xml" \
+        > "$base/activemq/activemq.log" 2>&1 &
+    aguardar 61613 ActiveMQ
+fi
