@@ -20,3 +20,11 @@ if ! escutando 61613; then
         > "$base/activemq/activemq.log" 2>&1 &
     aguardar 61613 ActiveMQ
 fi
+
+# Redis (Debian), banco 11 pelo dbRedis do App.config
+if ! escutando 6379; then
+    mkdir -p "$base/redis"
+    redis-server --port 6379 --bind 127.0.0.1 --save "" --appendonly no --daemonize yes \
+        --dir "$base/redis" --logfile "$base/redis/redis.log"
+    aguardar 6379 Redis
+fi

@@ -19,11 +19,18 @@ namespace ServidorBusNet.Tests
             };
             using (var servidor = Process.Start(info))
             {
-                Assert.Equal("ServidorBusNet iniciado", servidor.StandardOutput.ReadLine());
+                try
+                {
+                    Assert.Equal("ServidorBusNet iniciado", servidor.StandardOutput.ReadLine());
 
-                Syscall.kill(servidor.Id, Signum.SIGTERM);
-                Assert.True(servidor.WaitForExit(60000), "o servidor não parou com SIGTERM");
-                Assert.Equal(0, servidor.ExitCode);
+                    Syscall.kill(servidor.Id, Signum.SIGTERM);
+                    Assert.True(servidor.WaitForExit(60000), "o servidor não parou com SIGTERM");
+                    Assert.Equal(0, servidor.ExitCode);
+                }
+                finally
+                {
+                    if (!servidor.HasExited) servidor.Kill();
+                }
             }
             string novas = LoggerTests.LerLog("ServidorBusNet").Substring(tamanhoAntes);
             Assert.Contains("ServidorBusNet iniciado", novas);

@@ -6,6 +6,7 @@ using Mono.Unix.Native;
 using ServidorBusNet.ServicoDbDispositivo;
 using ServidorBusNet.ServicoDbDispositivo.ActiveMQ;
 using ServidorBusNet.ServicoDbDispositivo.Entidades;
+using TempoRealEventos;
 
 namespace ServidorBusNet
 {
@@ -28,13 +29,19 @@ namespace ServidorBusNet
             int indice = UnixSignal.WaitAny(sinais);
             LogServidor.Log("Sinal recebido: " + sinais[indice].Signum);
             Parar();
-            Environment.Exit(0); // threads que ainda dormem ou aguardam o broker não seguram o processo
+            // exit() da libc: threads que ainda dormem ou aguardam o broker não seguram o processo, e o
+            // Environment.Exit do Mono pode travar com uma thread lendo o App.config nesse momento
+            Syscall.exit(0);
         }
 
         #region Iniciar / Parar
         private static void Iniciar()
         {
             LogServidor.Start("Iniciar");
+
+            // Eventos de tempo real -> Redis + tópicos do ActiveMQ
+            AcumulaEventosCarga.Instance.Init();
+            LogServidor.Log("AcumulaEventosCarga iniciado");
 
             // Pacotes GPS dos dispositivos (ActiveMQ) -> caixa de entrada do processamento
             ConsumidorDbDisp = new ConsumidorMQHandler(ProcessarMensagemDbDisp, TipoMQ.TempoRealdbDispBusNet);
@@ -49,6 +56,7 @@ namespace ServidorBusNet
         {
             LogServidor.Start("Parar");
             Executar("Fechar consumidor dbDisp", () => ConsumidorDbDisp.Dispose());
+            Executar("Parar AcumulaEventosCarga", () => AcumulaEventosCarga.Instance.Stop());
             LogServidor.Log("ServidorBusNet parado");
             LogServidor.End();
             Console.WriteLine("ServidorBusNet parado");

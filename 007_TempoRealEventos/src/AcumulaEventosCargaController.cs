@@ -867,10 +867,10 @@ namespace TempoRealEventos
                 List<LinhasCobradoresTR> lcob = fcvInt.LinhaCobrador.ToList();
                 List<VeiculosLinhasTabelasTR> lvei = fcvInt.LinhaVeiculo.ToList();
 
-                List<LinhaTabelaVeiculosTR> lv = _filaFcvsEvCargaInt.Select(x => new LinhaTabelaVeiculosTR()
+                List<LinhaTabelaVeiculosTR> lv = new List<LinhaTabelaVeiculosTR> { new LinhaTabelaVeiculosTR()
                 {
-                    CodigoFcv = x.Codigo, CodigoVeiculo = x.CodigoVeiculo, IdentificadorVeiculo = x.IdentificadorVeiculo
-                }).ToList();
+                    CodigoFcv = fcvInt.Codigo, CodigoVeiculo = fcvInt.CodigoVeiculo, IdentificadorVeiculo = fcvInt.IdentificadorVeiculo
+                } };
 
                 tran.HashSetAsync(RedisNameSpace.Fcv, fcvInt.Codigo.ToString(), fcvInt);
 
