@@ -12,7 +12,6 @@ using Xunit;
 namespace ServidorBusNet.Tests
 {
     /// <summary>Contra o broker ActiveMQ desta máquina (scripts/servicos.sh), pelo UrlActiveMQ do App.config.</summary>
-    [Collection("Estado compartilhado")]
     public class ActiveMQTests
     {
         public enum FuncaoTeste { Nenhuma, Carregar }

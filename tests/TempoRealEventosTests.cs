@@ -14,7 +14,6 @@ using Xunit;
 namespace ServidorBusNet.Tests
 {
     /// <summary>AcumulaEventosCarga contra o Redis e o ActiveMQ desta máquina (scripts/servicos.sh).</summary>
-    [Collection("Estado compartilhado")]
     public class TempoRealEventosTests
     {
         private static readonly Random Sorteio = new Random();
@@ -74,15 +73,7 @@ namespace ServidorBusNet.Tests
         public void CargaDeFcvGravaFcvTerminaisEVeiculoEAnunciaNovaFcv()
         {
             int fcv = Sorteio.Next(100000, 999999);
-            var linha = new Linha { CODIGO = 31, DESCRICAO = "Linha 31", IDENTIFICADOR = "L31" };
-            var enlace = new LinhasEnlaceItinerarios { CODIGO = 41, CODIGOLINHA = 31, CodigoTerminalInicio = 1, CodigoTerminalFim = 2, DistanciaTotalMetros = 1500 };
-            var lt = new LinhaTabela
-            {
-                CODIGO = fcv, CODIGO_LINHA = 31, CodigoVeiculo = 7, IdentificadorVeiculo = "V7",
-                DATA_EXECUCAO = DateTime.Today, DATA_HORA_INICIO = DateTime.Today.AddHours(8), DATA_HORA_FIM_PREVISTO = DateTime.Today.AddHours(9),
-            };
-            lt.LinhasTerminais.Add(new LinhaTerminal { CODIGO = 51, CODIGO_LINHAS_TABELAS = fcv, LINHA = linha, LinhasEnlaceItinerarios = enlace });
-            lt.LinhasTerminais.Add(new LinhaTerminal { CODIGO = 52, CODIGO_LINHAS_TABELAS = fcv, LINHA = linha, LinhasEnlaceItinerarios = enlace });
+            LinhaTabela lt = Fcvs.Nova(fcv);
 
             var recebidas = new List<string>();
             using (Assinar(Cfg.ActiveMq.ActiveMQ_NovaFcv, recebidas))

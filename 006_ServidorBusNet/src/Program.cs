@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using LogBusNet.log;
+using ServicoLinhasTempoReal.Host;
+using ServidorBusNet.Compartilhados;
 using Mono.Unix;
 using Mono.Unix.Native;
 using ServidorBusNet.ServicoDbDispositivo;
@@ -47,6 +49,10 @@ namespace ServidorBusNet
             ConsumidorDbDisp = new ConsumidorMQHandler(ProcessarMensagemDbDisp, TipoMQ.TempoRealdbDispBusNet);
             LogServidor.Log("Consumidor dbDisp criado, tópico " + TipoMQ.TempoRealdbDispBusNet.Descricao());
 
+            // Serviço WCF ServicoLinhasTempoReal (net.tcp e http) sobre as FCVs em memória
+            HostServico.Instancia.Iniciar(new HostLinhas());
+            LogServidor.Log("HostServico iniciado");
+
             LogServidor.Log("ServidorBusNet iniciado");
             LogServidor.End();
             Console.WriteLine("ServidorBusNet iniciado");
@@ -57,6 +63,7 @@ namespace ServidorBusNet
             LogServidor.Start("Parar");
             Executar("Fechar consumidor dbDisp", () => ConsumidorDbDisp.Dispose());
             Executar("Parar AcumulaEventosCarga", () => AcumulaEventosCarga.Instance.Stop());
+            Executar("Parar HostServico", () => HostServico.Instancia.Dispose());
             LogServidor.Log("ServidorBusNet parado");
             LogServidor.End();
             Console.WriteLine("ServidorBusNet parado");
