@@ -28,3 +28,22 @@ if ! escutando 6379; then
         --dir "$base/redis" --logfile "$base/redis/redis.log"
     aguardar 6379 Redis
 fi
+
+# PostgreSQL (Debian): o cluster do pacote; o banco do EntityContext é criado pelo esquema de 001_DataAcces
+if ! escutando 5432; then
+    read -r versao cluster _ < <(pg_lsclusters -h | head -1)
+    pg_ctlcluster "$versao" "$cluster" start
+    aguardar 5432 PostgreSQL
+fi
+if ! su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = 'servidorbusnet'\"" | grep -q 1; then
+    su postgres -c "psql -v ON_ERROR_STOP=1 -q" <<'SQL'
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'servidorbusnet') THEN
+        CREATE ROLE servidorbusnet LOGIN PASSWORD 'servidorbusnet';
+    END IF;
+END $$;
+CREATE DATABASE servidorbusnet OWNER servidorbusnet;
+SQL
+    PGPASSWORD=servidorbusnet psql -h 127.0.0.1 -U servidorbusnet -d servidorbusnet -v ON_ERROR_STOP=1 -q \
+        -f "$raiz/001_DataAcces/sql/esquema.sql"
+fi

@@ -21,7 +21,7 @@ namespace DataAcces.DAO
         /// Log configurado atraves do arquivo LogBusNet.config
         /// solicitar o bouget do componente para configurar seus parâmetros
         /// </summary>
-        public static LogBusNet.log.Logger LogDAOProcessamento;
+        public static LogBusNet.log.Logger LogDAOProcessamento = new LogBusNet.log.Logger(new LogBusNet.log.FileLogger("DAOProcessamento"), "LogDAOProcessamento");
         private static string LogarAtualizacao(object obj)
         {
 			string retorno = string.Empty;

@@ -17,7 +17,7 @@ namespace DataAcces.Mapping.Alarme
             this.ToTable_FB_PG("VEICULOS_ALARMES");
             this.Property(t => t.CODIGO).HasColumnName_FB_PG("CODIGO");
             this.Property(t => t.CODIGOVEICULO).HasColumnName_FB_PG("CODIGOVEICULO");
-            this.Property(t => t.CODIGOAVL).HasColumnName("CODIGOAVL");
+            this.Property(t => t.CODIGOAVL).HasColumnName_FB_PG("CODIGOAVL");
             this.Property(t => t.CODIGODISPOSITIVO).HasColumnName_FB_PG("CODIGODISPOSITIVO");
             this.Property(t => t.CODIGOALARMEEVENTO).HasColumnName_FB_PG("CODIGOALARMEEVENTO");
             this.Property(t => t.CODIGOEMPRESA).HasColumnName_FB_PG("CODIGOEMPRESA");

@@ -85,6 +85,7 @@ namespace DataAcces.Mapping.RegraNegocio
             this.Property(t => t.GERAR_OP_REAL_FIMFCV).HasColumnName_FB_PG("GERAR_OP_REAL_FIMFCV");
             this.Property(t => t.OP_REAL_FIMFCV_DATALIMITE).HasColumnName_FB_PG("OP_REAL_FIMFCV_DATALIMITE");
             this.Property(t => t.TROCA).HasColumnName_FB_PG("TROCA");
+            this.Property(t => t.CANCELADO).HasColumnName_FB_PG("CANCELADO");
         }
     }
 }

@@ -170,6 +170,7 @@ namespace DataAcces.Mapping.RegraNegocio
             this.Property(t => t.GARAGEM).HasColumnName_FB_PG("GARAGEM");
             this.Property(t => t.CODIGO_VEICULO_CHEGADA).HasColumnName_FB_PG("CODIGO_VEICULO_CHEGADA");
             this.Property(t => t.CODIGO_OPERACAO).HasColumnName_FB_PG("CODIGO_OPERACAO");
+            this.Property(t => t.CONSUMO_ABSOLUTO).HasColumnName_FB_PG("CONSUMO_ABSOLUTO");
         }
     }
 }
