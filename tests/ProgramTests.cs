@@ -21,7 +21,11 @@ namespace ServidorBusNet.Tests
             {
                 try
                 {
-                    Assert.Equal("ServidorBusNet iniciado", servidor.StandardOutput.ReadLine());
+                    string linha;
+                    do linha = servidor.StandardOutput.ReadLine(); // antes, o SQL que o EntityContext escreve no console
+                    while (linha != null && linha != "ServidorBusNet iniciado");
+                    Assert.Equal("ServidorBusNet iniciado", linha);
+                    servidor.StandardOutput.ReadToEndAsync(); // o resto da saída não enche o pipe
 
                     Syscall.kill(servidor.Id, Signum.SIGTERM);
                     Assert.True(servidor.WaitForExit(60000), "o servidor não parou com SIGTERM");

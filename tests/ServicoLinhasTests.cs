@@ -53,11 +53,10 @@ namespace ServidorBusNet.Tests
             {
                 IServicoLinhas cliente = ClienteHttp();
 
-                var linhas = cliente.CarregarLinhas();
-                Assert.Equal(new[] { 8801 }, linhas.Select(x => x.Codigo));
-                Assert.Equal(new[] { "T1", "T2" }, linhas[0].LinhasTerminais.Select(x => x.IdentificadorTerminal));
+                var linhas = cliente.CarregarLinhas().Where(x => x.Codigo == 8801).ToList();
+                Assert.Equal(new[] { "T1", "T2" }, linhas.Single().LinhasTerminais.Select(x => x.IdentificadorTerminal));
 
-                var chave = cliente.CarregarChaves().Single();
+                var chave = cliente.CarregarChaves().Single(x => x.Codigo == 8801);
                 Assert.Equal(fcv.LinhaTabelaGuid.ToString(), chave.Guid);
 
                 var linha = cliente.CarregarLinha(8801);
@@ -93,8 +92,9 @@ namespace ServidorBusNet.Tests
                 var binding = new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
                 IServicoLinhas cliente = new ChannelFactory<IServicoLinhas>(binding, "net.tcp://127.0.0.1:10201/ServicoLinhas").CreateChannel();
 
-                var operacoes = cliente.CarregarVeiOpRealizada();
-                Assert.Equal(new[] { "9:1", "7:3" }, operacoes.Select(x => x.CodigoVeiculo + ":" + x.CodigoOperacao));
+                var operacoes = cliente.CarregarVeiOpRealizada().Select(x => x.CodigoVeiculo + ":" + x.CodigoOperacao).ToList();
+                Assert.Contains("9:1", operacoes);
+                Assert.Contains("7:3", operacoes);
             }
             finally
             {

@@ -8,6 +8,8 @@ using Mono.Unix.Native;
 using ServidorBusNet.ServicoDbDispositivo;
 using ServidorBusNet.ServicoDbDispositivo.ActiveMQ;
 using ServidorBusNet.ServicoDbDispositivo.Entidades;
+using ServidorBusNet.Threads.Carregamento;
+using ServidorBusNet.Threads.SaidaNaoRealizada;
 using TempoRealEventos;
 
 namespace ServidorBusNet
@@ -41,6 +43,12 @@ namespace ServidorBusNet
         {
             LogServidor.Start("Iniciar");
 
+            // Carga inicial das FCVs e cadastros (no construtor) e recarga periódica
+            Thread_Carregamento.Instance.Iniciar();
+            TControleRegrasAlarmes.Inicializar();
+            Thread_SaidaNaoRealizada.Instance.Iniciar();
+            LogServidor.Log("Carregamento iniciado, FCVs em memória = " + Comp_LinhasTabelas.ListaLinhasTabelas.Count);
+
             // Eventos de tempo real -> Redis + tópicos do ActiveMQ
             AcumulaEventosCarga.Instance.Init();
             LogServidor.Log("AcumulaEventosCarga iniciado");
@@ -61,6 +69,8 @@ namespace ServidorBusNet
         private static void Parar()
         {
             LogServidor.Start("Parar");
+            Executar("Parar Thread_Carregamento", () => Thread_Carregamento.Instance.Parar());
+            Executar("Parar Thread_SaidaNaoRealizada", () => Thread_SaidaNaoRealizada.Instance.Parar());
             Executar("Fechar consumidor dbDisp", () => ConsumidorDbDisp.Dispose());
             Executar("Parar AcumulaEventosCarga", () => AcumulaEventosCarga.Instance.Stop());
             Executar("Parar HostServico", () => HostServico.Instancia.Dispose());

@@ -1,5 +1,17 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using DataAcces.DAO;
+using DataAcces.Entidades.Alarme;
+using DataAcces.Entidades.Mapa;
+using DataAcces.Entidades.RegraNegocio;
+using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
+using Dalnolia.Core.Utils.Methods;
 using LogBusNet.log;
+using ServicoLinhasTempoReal;
+using ServidorBusNet.Config;
+using ServidorBusNet.Threads.Alarmes;
+using TempoRealEventos;
 
 namespace ServidorBusNet.Compartilhados.Metodos
 {
@@ -8,6 +20,8 @@ namespace ServidorBusNet.Compartilhados.Metodos
     /// </summary>
     public static class Comp_Metodos
     {
+        private static Logger LogMetodos = new Logger(new FileLogger("Metodos"), "LogMetodos");
+
         #region Veículos
         /// <summary>
         /// IMEI do dispositivo do veículo, pelos veículos e dispositivos carregados; "" se não há.
@@ -21,6 +35,235 @@ namespace ServidorBusNet.Compartilhados.Metodos
 
             log.Debug("GetImei - veículo " + codigoVeiculo + " sem dispositivo carregado");
             return "";
+        }
+        #endregion
+
+        #region Terminais e itinerário
+        public static GLatLng GetLatLngTerminalLinha(Linha linha, int codigoGrupoEntidade)
+        {
+            return LatLngTerminalLinha.GetLatLngTerminalLinha(linha, codigoGrupoEntidade);
+        }
+
+        /// <summary>
+        /// Tempo previsto (segundos) de cada ponto do itinerário do terminal até o terminal seguinte. Com a previsão
+        /// percentual da FCV, interpola os tempos dela pela distância percentual restante; sem ela, distribui o tempo
+        /// planejado do trecho (saída deste terminal até a chegada do próximo) pelos pontos que calculam tempo.
+        /// </summary>
+        public static void MontaItinerarioTempo(LinhaTerminal terminal, Logger log)
+        {
+            LinhasEnlaceItinerarios enlace = terminal.LinhasEnlaceItinerarios;
+            if (enlace == null) return;
+
+            List<LinhasFcvsPercentualPrevisaoIti> previsao = terminal.FcvPercentualPrevisao == null || terminal.FcvPercentualPrevisao.ListaFcvsPercPrevIti == null ? null
+                : terminal.FcvPercentualPrevisao.ListaFcvsPercPrevIti.OrderByDescending(x => x.DISTANCIA_PERCENTUAL).ToList();
+            if (previsao != null && previsao.Count > 0)
+            {
+                foreach (LinhasEnlaceItinerariosCoordenadas ponto in enlace.linhasEnlaceItinerariosCoordenadas)
+                    ponto.TempoPercPrev = Interpolar(previsao.Where(x => x.CODIGO_DESVIO == null).ToList(), ponto.DISTANCIAPERCENTUAL);
+                foreach (LinhasEnlacesDesvios desvio in enlace.LINHAS_ENLACES_DESVIOS)
+                {
+                    List<LinhasFcvsPercentualPrevisaoIti> previsaoDesvio = previsao.Where(x => x.CODIGO_DESVIO == desvio.CODIGO).ToList();
+                    foreach (LinhasEnlacesDesviosPontos ponto in desvio.LINHAS_ENL_DESV_PONTOS ?? new List<LinhasEnlacesDesviosPontos>())
+                        ponto.TempoPercPrev = Interpolar(previsaoDesvio.Count > 0 ? previsaoDesvio : previsao, ponto.DISTANCIA_PERCENTUAL.GetValueOrDefault());
+                }
+                enlace.PrevisaoCalculada = true;
+                log.Log("MontaItinerarioTempo - terminal " + terminal.CODIGO + " pela previsão " + terminal.FcvPercentualPrevisao.CODIGO);
+                return;
+            }
+
+            LinhaTabela fcv = Comp_LinhasTabelas.ListaLinhasTabelas.FirstOrDefault(x => x.CODIGO == terminal.CODIGO_LINHAS_TABELAS);
+            LinhaTerminal proximo = fcv == null || terminal.Indice + 1 >= fcv.LinhasTerminais.Count ? null : fcv.LinhasTerminais[terminal.Indice + 1];
+            if (proximo == null || !terminal.HORA_PREVISTA_SAIDA.HasValue || !proximo.HORA_PREVISTA_CHEGADA.HasValue) return;
+
+            double segundos = (proximo.HORA_PREVISTA_CHEGADA.Value - terminal.HORA_PREVISTA_SAIDA.Value).TotalSeconds;
+            foreach (LinhasEnlaceItinerariosCoordenadas ponto in enlace.linhasEnlaceItinerariosCoordenadas.Where(x => x.CALCULA_TEMPO != "F"))
+                ponto.TempoPercPrev = (int)(segundos * ponto.DISTANCIAPERCENTUAL / 100);
+            log.Log("MontaItinerarioTempo - terminal " + terminal.CODIGO + " pelo horário planejado, " + segundos + " s");
+        }
+
+        /// <summary>Tempo na distância percentual, entre os dois pontos da previsão que a cercam.</summary>
+        private static int Interpolar(List<LinhasFcvsPercentualPrevisaoIti> previsao, double distanciaPercentual)
+        {
+            if (previsao.Count == 0) return 0;
+            LinhasFcvsPercentualPrevisaoIti acima = previsao.LastOrDefault(x => x.DISTANCIA_PERCENTUAL >= distanciaPercentual) ?? previsao.First();
+            LinhasFcvsPercentualPrevisaoIti abaixo = previsao.FirstOrDefault(x => x.DISTANCIA_PERCENTUAL <= distanciaPercentual) ?? previsao.Last();
+            if (acima.DISTANCIA_PERCENTUAL == abaixo.DISTANCIA_PERCENTUAL) return acima.TEMPO;
+            double fator = (distanciaPercentual - abaixo.DISTANCIA_PERCENTUAL) / (acima.DISTANCIA_PERCENTUAL - abaixo.DISTANCIA_PERCENTUAL);
+            return (int)Math.Round(abaixo.TEMPO + (acima.TEMPO - abaixo.TEMPO) * fator);
+        }
+        #endregion
+
+        #region FCV
+        /// <summary>
+        /// Viagens previstas até agora e viagens realizadas da FCV, em proporção aos trechos entre terminais
+        /// (previstas: chegada planejada já passou; realizadas: chegada registrada). Grava só quando mudam.
+        /// No tempo real, "agora" é o último ponto processado da FCV.
+        /// </summary>
+        public static void AtualizarViagensPrevRealizadas(int codigoLinhaTabela, bool tempoReal)
+        {
+            LinhaTabela fcv = Comp_LinhasTabelas.ListaLinhasTabelas.FirstOrDefault(x => x.CODIGO == codigoLinhaTabela);
+            if (fcv == null || fcv.LinhasTerminais.Count < 2) return;
+
+            DateTime agora = tempoReal ? fcv.ControladorLinha.UltimaDataHora ?? DateTime.Now : DateTime.Now;
+            List<LinhaTerminal> trechos = fcv.LinhasTerminais.Skip(1).ToList();
+            double viagensPorTrecho = fcv.VIAGENS.GetValueOrDefault(trechos.Count) / trechos.Count;
+            double previstas = Math.Round(trechos.Count(x => x.HORA_PREVISTA_CHEGADA <= agora) * viagensPorTrecho, 2);
+            double realizadas = Math.Round(trechos.Count(x => x.HORA_REALIZADA_CHEGADA.HasValue) * viagensPorTrecho, 2);
+            if (previstas == fcv.VIAGENS_PREVISTAS_REAL && realizadas == fcv.VIAGENS_REALIZADAS) return;
+
+            fcv.VIAGENS_PREVISTAS_REAL = previstas;
+            fcv.VIAGENS_REALIZADAS = realizadas;
+            DAOProcessamento.AtualizarLinhaTabela(new { CODIGO = fcv.CODIGO, VIAGENS_PREVISTAS_REAL = previstas, VIAGENS_REALIZADAS = realizadas }, !tempoReal);
+        }
+
+        /// <summary>
+        /// Encerra a FCV: grava o fim realizado, fecha as operações do veículo em aberto e avisa os clientes.
+        /// </summary>
+        public static void FinalizarFcv(LinhaTabela fcv, DateTime dataHoraFim, int tipoFimRealizado)
+        {
+            fcv.DATA_HORA_FIM_REALIZADO = dataHoraFim;
+            fcv.TIPO_FIM_REALIZADO = tipoFimRealizado;
+            fcv.ControladorLinha.FinalizouFcv = true;
+            DAOProcessamento.AtualizarLinhaTabela(new { CODIGO = fcv.CODIGO, DATA_HORA_FIM_REALIZADO = dataHoraFim, TIPO_FIM_REALIZADO = tipoFimRealizado });
+
+            foreach (VeiculosOperacaoRealizada operacao in fcv.ControladorLinha.ListaVeiculosOperacaoRealizada)
+            {
+                operacao.DATA_HORA_FIM = dataHoraFim;
+                DAOProcessamento.AtualizaVeiculosOperacaoRealizada(new { CODIGO = operacao.CODIGO, DATA_HORA_FIM = dataHoraFim, DATA_HORA_ULTIMA_ATUALIZACAO = dataHoraFim });
+                ContainerEventos.AddVeiOpRealizada(operacao);
+                AcumulaEventosCarga.Instance.AddVeiculosOpRealizadasAtu(operacao);
+            }
+            fcv.ControladorLinha.ListaVeiculosOperacaoRealizada.Clear();
+
+            ContainerEventos.AddLinhaTabelaAtualizacao(fcv);
+            AcumulaEventosCarga.Instance.AddRecargaFcvCarga(fcv);
+        }
+
+        /// <summary>
+        /// Encerra à força as FCVs que passaram do fim previsto mais o tempo de fechamento forçado da linha e tira da
+        /// memória as encerradas há mais que o tempo de fechamento da linha (avisando Redis/MQ e os clientes WCF).
+        /// Chamado pela carga, sob a trava das FCVs.
+        /// </summary>
+        public static void DeletaLinhasTabelasFinalizadasTimer()
+        {
+            DateTime agora = DateTime.Now;
+            foreach (LinhaTabela fcv in Comp_LinhasTabelas.ListaLinhasTabelas.ToList())
+            {
+                int fechar = fcv.LINHA == null ? Cfg.FecharLinhaMinutos : fcv.LINHA.FECHAR_LINHA_MINUTOS ?? Cfg.FecharLinhaMinutos;
+                int fecharForcada = fcv.LINHA == null ? Cfg.FecharLinhaForcadaMinutos : fcv.LINHA.FECHAR_LINHA_FORCADA_MINUTOS ?? Cfg.FecharLinhaForcadaMinutos;
+
+                if (!fcv.DATA_HORA_FIM_REALIZADO.HasValue && fcv.DATA_HORA_FIM_PREVISTO.HasValue && fcv.DATA_HORA_FIM_PREVISTO.Value.AddMinutes(fecharForcada) < agora)
+                {
+                    LogMetodos.Log("DeletaLinhasTabelasFinalizadasTimer - encerrando FCV " + fcv.CODIGO + " (fim previsto " + fcv.DATA_HORA_FIM_PREVISTO + ")");
+                    FinalizarFcv(fcv, agora, 2);
+                }
+
+                if (fcv.DATA_HORA_FIM_REALIZADO.HasValue && fcv.DATA_HORA_FIM_REALIZADO.Value.AddMinutes(fechar) < agora)
+                {
+                    LogMetodos.Log("DeletaLinhasTabelasFinalizadasTimer - removendo da memória a FCV " + fcv.CODIGO);
+                    fcv.ControladorLinha.FinalizadoLiberadoMemoria = true;
+                    Comp_LinhasTabelas.ListaLinhasTabelas.Remove(fcv);
+                    AcumulaEventosCarga.Instance.RemFcv(fcv);
+                    ContainerEventos.SetarLinhaTabelaDelAdd(true);
+                }
+            }
+        }
+        #endregion
+
+        #region Alarmes
+        /// <summary>
+        /// Gera o alarme da regra se a operação tem a regra ativa para o veículo e ainda não há alarme igual
+        /// (mesma FCV, terminal e regra): grava em VEICULOS_ALARMES com as informações adicionais e avisa os
+        /// clientes WCF e o Redis/MQ.
+        /// </summary>
+        public static void GerarAlarme(int regraOrigem, int codigoLinhaTabela, int codigoRegistroTerminal, int codigoRegistroTerminalOcorrencia,
+            int latitude, int longitude, int velocidade, int codigoEmpresa, int codigoVeiculo, int codigoOperacao, int codigoDispositivo,
+            DateTime dataHora, List<string> adicionais, DateTime dataHoraFim, DateTime dataHoraGmt, DateTime dataHoraFimGmt)
+        {
+            try
+            {
+                AlarmeOperacao operacao = TControleRegrasAlarmes.ListaAlarmeOperacao.FirstOrDefault(x => x.Codigo == codigoOperacao);
+                AlarmeConfigAlarme config = operacao == null ? null : operacao.ListaConfigAlarmes.FirstOrDefault(x => RegraAtiva(x, regraOrigem));
+                AlarmeVeiculoRegra veiculo = config == null ? null
+                    : operacao.ListaVeiculoRegra.FirstOrDefault(x => x.Codigo_Veiculo == codigoVeiculo && x.Codigo_Alarme == config.CodigoAlarme);
+                if (veiculo == null)
+                {
+                    LogMetodos.Log("GerarAlarme - regra " + regraOrigem + " sem configuração para operação " + codigoOperacao + " e veículo " + codigoVeiculo);
+                    return;
+                }
+                if (Comp_DaoCarregamento.daoCarregamento.GetAlarmes(codigoLinhaTabela, codigoRegistroTerminal, regraOrigem).Count > 0)
+                    return;
+
+                var alarme = new VeiculoAlarme
+                {
+                    CODIGOVEICULO = codigoVeiculo,
+                    CODIGODISPOSITIVO = codigoDispositivo,
+                    CODIGOALARMEEVENTO = config.CodigoAlarme,
+                    CODIGOEMPRESA = codigoEmpresa,
+                    DATAHORA_ALARME = dataHora,
+                    DATAHORA_FIM = dataHoraFim,
+                    DATAHORA_GMT = dataHoraGmt,
+                    DATAHORA_FIM_GMT = dataHoraFimGmt,
+                    EVENTO_SINCRONIZADO = "F",
+                    LATITUDE = latitude,
+                    LONGITUDE = longitude,
+                    VELOCIDADE = velocidade,
+                    STATUS = "N",
+                    REGRA_ORIGEM = regraOrigem,
+                    CODIGOLINHA = codigoLinhaTabela,
+                    CODIGOREGISTROTERMINAL = codigoRegistroTerminal,
+                    CODIGOREGISTROTERMINAL_OCORRENC = codigoRegistroTerminalOcorrencia,
+                    UF = "--",
+                    CODIGO_OPERACAO = codigoOperacao,
+                };
+                foreach (string adicional in adicionais ?? new List<string>())
+                    alarme.LISTA_VEICULOALARMEINFDIM.Add(new VeiculoAlarmeInfDin { INFORMACAO = adicional });
+                Comp_DaoCarregamento.daoCarregamento.InserirAlarmes(alarme);
+
+                var aviso = new List<TAvisoNovosAlarmes>
+                {
+                    new TAvisoNovosAlarmes
+                    {
+                        CodigoAlarmeVeiculo = alarme.CODIGO, CodigoAlarmeEvento = config.CodigoAlarme, CodigoVeiculo = codigoVeiculo,
+                        CodigoDispositivo = codigoDispositivo, CodigoEmpresa = codigoEmpresa, CodigoOperacao = codigoOperacao,
+                        Latitude = latitude, Longitude = longitude, Velocidade = velocidade, DataHora = dataHora, DataHoraFim = dataHoraFim,
+                        DataHora_Gmt = dataHoraGmt, DataHoraFim_Gmt = dataHoraFimGmt, Status = alarme.STATUS, NivelAcesso = config.NivelUsuario,
+                        Identificador = veiculo.Identificador, Placa = veiculo.Placa, DescricaoAlarme = config.Descricao, Operacao = operacao.Descricao,
+                        CodigoLinha = codigoLinhaTabela, RegraOrigem = regraOrigem, CodigoRegistroTerminal = codigoRegistroTerminal,
+                        CodigoRegistroTerminalOcorrencia = codigoRegistroTerminalOcorrencia, Adicionais = adicionais ?? new List<string>()
+                    }
+                };
+                ContainerEventos.AddAlarmesBusAtualizacao(aviso);
+                AcumulaEventosCarga.Instance.AddInconformidades(aviso);
+                LogMetodos.Log("GerarAlarme - regra " + regraOrigem + " FCV " + codigoLinhaTabela + " alarme " + alarme.CODIGO);
+            }
+            catch (Exception ex)
+            {
+                LogMetodos.Error(ex, "GerarAlarme regra " + regraOrigem + " FCV " + codigoLinhaTabela);
+            }
+        }
+
+        private static bool RegraAtiva(AlarmeConfigAlarme config, int regraOrigem)
+        {
+            switch ((ERegraOrigem)regraOrigem)
+            {
+                case ERegraOrigem.QuebraItinerario: return config.QuebraItinerario;
+                case ERegraOrigem.ChegadaAdiantada: return config.ChegadaAdiantada;
+                case ERegraOrigem.ChegadaAtrasada: return config.ChegadaAtrasada;
+                case ERegraOrigem.SaidaAdiantada: return config.SaidaAdiantada;
+                case ERegraOrigem.SaidaAtrasada: return config.SaidaAtrasada;
+                case ERegraOrigem.Comboio:
+                case ERegraOrigem.FormacaoComboio: return config.Comboio;
+                case ERegraOrigem.SupressaoDeViagem: return config.SupressaoViagem;
+                case ERegraOrigem.RotogramaVelociadeComChuva: return config.RotoExcessoVelocidadeComChuva;
+                case ERegraOrigem.RotogramaVelociadeSemChuva: return config.RotoExcessoVelocidadeSemChuva;
+                case ERegraOrigem.RotogramaParadaIndevida: return config.RotoParadaIndevida;
+                case ERegraOrigem.RotogramaRestricaoDeHorario: return config.RotoRestricaoHorario;
+                case ERegraOrigem.QuebraDePlanejamento: return config.QuebraPlanejamento;
+                case ERegraOrigem.AtrasoOperacao: return config.AtrasoOperacao;
+                case ERegraOrigem.SaidaNaoRealizada: return config.SaidaNaoRealizada;
+                default: return false;
+            }
         }
         #endregion
     }

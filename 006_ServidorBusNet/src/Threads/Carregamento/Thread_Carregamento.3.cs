@@ -94,6 +94,9 @@ namespace ServidorBusNet.Threads.Carregamento
                 //Verificar se na tabela LinhasTerminais existe LinhasEnlaceItinerarios
                 if (fLinhaTabela.LinhasTerminais[i].LinhasEnlaceItinerarios != null)
                 {
+                    if (!fLinhaTabela.DATA_EXECUCAO.HasValue || !fLinhaTabela.LinhasTerminais[i].HORA_PREVISTA_SAIDA.HasValue)
+                        continue;
+
                     LogCarregamento.Log(string.Format("LinhasEnlaceItinerarios.CODIGO = {0} ", fLinhaTabela.LinhasTerminais[i].LinhasEnlaceItinerarios.CODIGO));
 
                     fLinhaTabela.LinhasTerminais[i].FcvPercentualPrevisao = null;

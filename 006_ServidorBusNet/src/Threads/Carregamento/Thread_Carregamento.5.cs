@@ -73,6 +73,14 @@ namespace ServidorBusNet.Threads.Carregamento
             try
             {
                 List<ConfiguracoesPadroesEmpresa> listTemp = daoCarregamento.ConfiguracoesGetAll();
+                foreach (ConfiguracoesPadroesEmpresa existe in listTemp)
+                {
+                    if (existe.BUS_NUM_PACOTES_ACUMULAR_REPROC == 0)
+                        existe.BUS_NUM_PACOTES_ACUMULAR_REPROC = 3;
+
+                    if (existe.BUS_NUM_PACOTES_ACUMULAR_TEMP_R == 0)
+                        existe.BUS_NUM_PACOTES_ACUMULAR_TEMP_R = 3;
+                }
                 if (Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa == null)
                 {
                     Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa = listTemp;
@@ -84,12 +92,6 @@ namespace ServidorBusNet.Threads.Carregamento
                         ConfiguracoesPadroesEmpresa existe = listTemp.Where(x => x.CODIGO == Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa[i].CODIGO).FirstOrDefault();
                         if (existe != null)
                         {
-                            if (existe.BUS_NUM_PACOTES_ACUMULAR_REPROC == 0)
-                                existe.BUS_NUM_PACOTES_ACUMULAR_REPROC = 3;
-
-                            if (existe.BUS_NUM_PACOTES_ACUMULAR_TEMP_R == 0)
-                                existe.BUS_NUM_PACOTES_ACUMULAR_TEMP_R = 3;
-
                             Mapper.Map(existe, Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa[i]);
                         }
                     }
@@ -167,7 +169,7 @@ namespace ServidorBusNet.Threads.Carregamento
                 else
                 {
                     LogCarregamento.Log("Buscou LinhaEntidade no Banco");
-                    listReturn = CarregarLinhasEntidades(CodigoLinha, carregarFormas);
+                    listReturn = CarregarLinhasEntidades(CodigoLinha, carregarFormas).Where(le => le.TIPO == 1).ToList();
                     Cache_Thread_LinhasEntidades.AddRange(listReturn);
                 }
             }

@@ -10,7 +10,6 @@ using DataAcces.Entidades;
 using DataAcces.Entidades.Auxiliares;
 using DataAcces.DAO;
 using DataAcces.Entidades.RegraNegocio;
-using ServidorBusNet.Threads.Processamento;
 using ServidorBusNet.Compartilhados;
 using ServidorBusNet.Threads.Carregamento;
 using global::Dalnolia.Core.Utils.Extensions;

@@ -6,7 +6,10 @@ using DataAcces.Entidades.RegraNegocio;
 using System.Threading;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ServidorBusNet.Compartilhados.Metodos;
+using DataAcces.Entidades.Auxiliares.ENum;
+using DataAcces.Entidades.Mapa;
 using DataAcces.Entidades.RegraNegocio.ProjetosExclusao;
 using DataAcces.Entidades.Auxiliares;
 using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
@@ -22,6 +25,23 @@ namespace ServidorBusNet.Threads.Carregamento
     // 
     public partial class Thread_Carregamento
     {
+        private static Thread_Carregamento s_Thread_Carregamento;
+        private System.Threading.Thread Thread_CarregamentoBanco;
+        private Logger LogCarregamento;
+        private DAOCarregamento daoCarregamento;
+
+        /// <summary>Verdadeiro só durante a carga inicial, feita no construtor.</summary>
+        private bool CargaInicial;
+
+        // Caches de um ciclo de carga (refeitos a cada ciclo)
+        private List<LinhasEntidades> Cache_Thread_LinhasEntidades;
+        private List<LinhasEnlaceItinerarios> Cache_Thread_LinhasEnlacesItinerarios;
+        private List<Entidade> Cache_Thread_Entidade;
+        private List<Linha> Cache_Thread_Linha;
+        private List<Operacao> Cache_Thread_Operacao;
+        private List<Projetos> Cache_Thread_Projetos;
+        private List<LinhasFcvsPercentualPrevisao> Cache_LinhasFcvsPercentualPrevisao;
+
         private bool CarregouLinhasTabelasCarga = false;
 
         private volatile bool parar = false;
@@ -74,7 +94,7 @@ namespace ServidorBusNet.Threads.Carregamento
                                 _LinhaTerminalAXT.CHEGADA_ANULADA = _LinhaTerminalNovo.CHEGADA_ANULADA;
                                 _LinhaTerminalAXT.SAIDA_ANULADA = _LinhaTerminalNovo.SAIDA_ANULADA;
                                 _LinhaTerminalAXT.HORA_REALIZADA_CHEGADA = _LinhaTerminalNovo.HORA_REALIZADA_CHEGADA;
-                                _LinhaTerminalAXT.HORA_REALIZADA_SAIDA = _LinhaTerminalNovo.HORA_REALIZADA_SAIDA.GetValueOrDefault();
+                                _LinhaTerminalAXT.HORA_REALIZADA_SAIDA = _LinhaTerminalNovo.HORA_REALIZADA_SAIDA;
                                 _LinhaTerminalAXT.EXCLUIDO_OPERADOR = _LinhaTerminalNovo.EXCLUIDO_OPERADOR;
                                 _LinhaTerminalAXT.CHEGADA_ATRASADA = _LinhaTerminalNovo.CHEGADA_ATRASADA;
                                 _LinhaTerminalAXT.CHEGADA_ADIANTADA = _LinhaTerminalNovo.CHEGADA_ADIANTADA;
@@ -90,6 +110,41 @@ namespace ServidorBusNet.Threads.Carregamento
                                 _LinhaTerminalAXT.DESCRICAO_LINHA = _LinhaTerminalNovo.DESCRICAO_LINHA;
                             }
                 }
+        }
+
+        /// <summary>
+        /// Copia para a FCV em memória os campos da FCV recarregada do banco (inclusive a troca de veículo).
+        /// </summary>
+        private void RecarregarCamposLinhasTabelas(LinhaTabela LinhaParam)
+        {
+            LinhaTabela memoria = Compartilhados.Comp_LinhasTabelas.ListaLinhasTabelas.FirstOrDefault(x => x.CODIGO == LinhaParam.CODIGO);
+            if (memoria == null)
+                return;
+
+            memoria.IDENTIFICADOR_LINHA = LinhaParam.IDENTIFICADOR_LINHA;
+            memoria.IDENTIFICADOR_TABELA = LinhaParam.IDENTIFICADOR_TABELA;
+            memoria.IDENTIFICADOR_JORNADA = LinhaParam.IDENTIFICADOR_JORNADA;
+            memoria.DESCRICAO_LINHA = LinhaParam.DESCRICAO_LINHA;
+            memoria.CODIGO_LINHA = LinhaParam.CODIGO_LINHA;
+            memoria.CODIGO_OPERACAO = LinhaParam.CODIGO_OPERACAO;
+            memoria.DATA_EXECUCAO = LinhaParam.DATA_EXECUCAO;
+            memoria.DATA_HORA_INICIO = LinhaParam.DATA_HORA_INICIO;
+            memoria.DATA_HORA_INICIO_GMT = LinhaParam.DATA_HORA_INICIO_GMT;
+            memoria.DATA_HORA_FIM_PREVISTO = LinhaParam.DATA_HORA_FIM_PREVISTO;
+            memoria.DATA_HORA_FIM_PREVISTO_GMT = LinhaParam.DATA_HORA_FIM_PREVISTO_GMT;
+            memoria.DATA_HORA_FIM_REALIZADO = LinhaParam.DATA_HORA_FIM_REALIZADO;
+            memoria.TIPO_FIM_REALIZADO = LinhaParam.TIPO_FIM_REALIZADO;
+            memoria.DATA_HORA_ATIVACAO = LinhaParam.DATA_HORA_ATIVACAO;
+            memoria.FcvGmt = LinhaParam.FcvGmt;
+            memoria.VIAGENS = LinhaParam.VIAGENS;
+            memoria.CANCELADO = LinhaParam.CANCELADO;
+            memoria.TROCA = LinhaParam.TROCA;
+            memoria.GERAR_OP_REAL_FIMFCV = LinhaParam.GERAR_OP_REAL_FIMFCV;
+            memoria.OP_REAL_FIMFCV_DATALIMITE = LinhaParam.OP_REAL_FIMFCV_DATALIMITE;
+            memoria.LINHAS_TABELAS_VEICULOS = LinhaParam.LINHAS_TABELAS_VEICULOS;
+
+            CarregarLinhaTabelaVeiculos(memoria);
+            memoria.LinhaTabelaGuid = Guid.NewGuid();
         }
 
         private void RecarregarMotoristasCobradores(LinhaTabela LinhaParam)
@@ -117,6 +172,150 @@ namespace ServidorBusNet.Threads.Carregamento
                     Comp_Metodos.MontaItinerarioTempo(_LinhaTabela.LinhasTerminais[_LinhaTabela.ControladorLinha.IndiceTerminalVigente], LogCarregamento);
                 }
         }
+
+        #region Montar FCV
+        /// <summary>
+        /// Monta a FCV nova: veículo, configuração da empresa, controlador, linhas dos terminais, entidades
+        /// geográficas, planejamento (enlaces e itinerários), motoristas, cobradores e operações em aberto.
+        /// Só vai para a lista principal (CarregaListaPrincipal) se todos os terminais tiverem linha e enlace.
+        /// </summary>
+        private void CarregarLinhaTabela(LinhaTabela fLinhaTabela)
+        {
+            LogCarregamento.Start(this, "CarregarLinhaTabela codigo = " + fLinhaTabela.CODIGO);
+            try
+            {
+                DateTime inicio = DateTime.Now;
+                CarregarLinhaTabelaVeiculos(fLinhaTabela);
+                TimeSpan_CarregarLinhaTabelaVeiculos += DateTime.Now - inicio;
+
+                fLinhaTabela.ConfiguracoesPadroes = Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa.FirstOrDefault(x => x.CODIGO == fLinhaTabela.CodigoEmpresa)
+                    ?? Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa.FirstOrDefault(x => x.CODIGO == fLinhaTabela.CODIGO_EMPRESA);
+                if (fLinhaTabela.ConfiguracoesPadroes == null)
+                {
+                    LogCarregamento.Log("FCV sem configuração de empresa, não carregada: " + fLinhaTabela.CODIGO);
+                    return;
+                }
+                fLinhaTabela.NumeroPacotesAcumular = fLinhaTabela.ConfiguracoesPadroes.BUS_NUM_PACOTES_ACUMULAR_TEMP_R ?? 3;
+
+                inicio = DateTime.Now;
+                carregarControladorLinha(fLinhaTabela);
+                TimeSpan_ControladorLinha += DateTime.Now - inicio;
+
+                inicio = DateTime.Now;
+                MontarLinhasTerminais(fLinhaTabela);
+                TimeSpan_MontarLinhasTerminais += DateTime.Now - inicio;
+
+                inicio = DateTime.Now;
+                CriarEntidadesGeograficas(fLinhaTabela);
+                TimeSpan_CriaEntidadesGeograficas += DateTime.Now - inicio;
+
+                inicio = DateTime.Now;
+                CarregarLinhasTerminaisPlanejamento(fLinhaTabela.CODIGO_LINHA, fLinhaTabela.LinhasTerminais, true, fLinhaTabela);
+                TimeSpan_CarregarLinhasTerminaisPlanejamento += DateTime.Now - inicio;
+
+                inicio = DateTime.Now;
+                fLinhaTabela.LinhaMotorista = carregarLinhasMotorista(fLinhaTabela.CODIGO) ?? new List<LinhaMotorista>();
+                TimeSpan_carregarLinhasMotorista += DateTime.Now - inicio;
+
+                inicio = DateTime.Now;
+                fLinhaTabela.LinhaCobrador = carregarLinhaCobrador(fLinhaTabela.CODIGO) ?? new List<LinhaCobrador>();
+                TimeSpan_carregarLinhaCobrador += DateTime.Now - inicio;
+
+                inicio = DateTime.Now;
+                fLinhaTabela.ControladorLinha.ListaVeiculosOperacaoRealizada = CarregarVeiculosOperacaoRealizada(fLinhaTabela.CodigoVeiculo, fLinhaTabela.CODIGO) ?? new List<VeiculosOperacaoRealizada>();
+                TimeSpan_CarregarVeiculosOperacaoRealizada += DateTime.Now - inicio;
+
+                inicio = DateTime.Now;
+                fLinhaTabela.ControladorLinha.RFIDPontoHistoricoAberturaPorta = CarregarLinhasTabelasAberturaPorta(fLinhaTabela.CODIGO);
+                TimeSpan_CarregarLinhasTabelasAberturaPorta += DateTime.Now - inicio;
+
+                fLinhaTabela.LinhaTabelaGuid = Guid.NewGuid();
+                IniciarControladorTerminais(fLinhaTabela);
+
+                fLinhaTabela.CarregaListaPrincipal = fLinhaTabela.LinhasTerminais.All(x => x.LINHA != null && x.LinhasEnlaceItinerarios != null);
+                LogCarregamento.Log("CarregarLinhaTabela codigo = " + fLinhaTabela.CODIGO + " - CarregaListaPrincipal = " + fLinhaTabela.CarregaListaPrincipal);
+            }
+            catch (Exception ex)
+            {
+                LogCarregamento.Error(ex);
+            }
+            finally
+            {
+                LogCarregamento.End();
+            }
+        }
+
+        /// <summary>
+        /// Entidades geográficas da FCV: as das suas linhas (Todas) e as dos seus terminais.
+        /// </summary>
+        private void CriarEntidadesGeograficas(LinhaTabela fLinhaTabela)
+        {
+            fLinhaTabela.LinhasEntidades = fLinhaTabela.ListaLinhas.SelectMany(l => l.LinhasEntidades).Where(le => le.Entidade != null).ToList();
+            fLinhaTabela.LinhasEntidadesGLinhaTodas = MontarGLinha(fLinhaTabela.LinhasEntidades);
+            List<int> gruposTerminais = fLinhaTabela.LinhasTerminais.Select(x => x.CODIGO_GRUPO_ENTIDADE).ToList();
+            fLinhaTabela.LinhasEntidadesGLinha = MontarGLinha(fLinhaTabela.LinhasEntidades.Where(le => gruposTerminais.Contains(le.CODIGOGRUPOENTIDADE)));
+        }
+
+        private static GLinha MontarGLinha(IEnumerable<LinhasEntidades> linhasEntidades)
+        {
+            var gLinha = new GLinha();
+            foreach (LinhasEntidades linhaEntidade in linhasEntidades.Where(le => le.Entidade != null))
+                gLinha.AddEntidade(new GEntidade(linhaEntidade));
+            return gLinha;
+        }
+
+        /// <summary>
+        /// Terminal vigente inicial: o último terminal com chegada realizada (FCV recarregada em andamento)
+        /// ou nenhum, com o primeiro terminal como próximo.
+        /// </summary>
+        private static void IniciarControladorTerminais(LinhaTabela fLinhaTabela)
+        {
+            ControladorLinha controlador = fLinhaTabela.ControladorLinha;
+            int vigente = fLinhaTabela.LinhasTerminais.FindLastIndex(x => x.HORA_REALIZADA_CHEGADA.HasValue);
+            int proximo = vigente + 1;
+
+            controlador.IndiceTerminalVigente = Math.Max(vigente, 0);
+            controlador.CodigoTerminalVigente = vigente >= 0 ? fLinhaTabela.LinhasTerminais[vigente].CODIGO : 0;
+            controlador.CodigoGrupoEntidadeVigente = vigente >= 0 ? fLinhaTabela.LinhasTerminais[vigente].CODIGO_GRUPO_ENTIDADE : 0;
+            controlador.IndiceRegTerminalItinerario = controlador.IndiceTerminalVigente;
+            controlador.CodigoRegTerminalItinerario = controlador.CodigoTerminalVigente;
+            bool haProximo = proximo < fLinhaTabela.LinhasTerminais.Count;
+            controlador.IndiceTerminalProximo = haProximo ? proximo : -1;
+            controlador.CodigoTerminalProximo = haProximo ? fLinhaTabela.LinhasTerminais[proximo].CODIGO : -1;
+            controlador.CodigoGrupoEntidadeProximo = haProximo ? fLinhaTabela.LinhasTerminais[proximo].CODIGO_GRUPO_ENTIDADE : -1;
+            controlador.CodigoSentidoEntidadeProximo = haProximo ? fLinhaTabela.LinhasTerminais[proximo].CodigoGrupoEntidadeProximo : -1;
+            controlador.LinhaAtivacao = fLinhaTabela.DATA_HORA_ATIVACAO.HasValue ? ELinhaAtivacao.stAtivada : ELinhaAtivacao.stInativa;
+        }
+
+        /// <summary>
+        /// Liga o terminal à sua linha (da lista da FCV, do cache do ciclo ou do banco), com as entidades da linha.
+        /// Sem a linha no banco, o terminal fica sem LINHA.
+        /// </summary>
+        private void MontarLinhaTerminal(LinhaTerminal pLinhaTerminal, List<Linha> ListaLinhas)
+        {
+            int codigoLinha = pLinhaTerminal.CODIGO_LINHA ?? 0;
+            Linha linha = ListaLinhas.FirstOrDefault(l => l.CODIGO == codigoLinha) ?? Cache_Thread_Linha.FirstOrDefault(l => l.CODIGO == codigoLinha);
+            if (linha == null)
+            {
+                Linha linhaBanco = daoCarregamento.GetLinha(codigoLinha);
+                if (linhaBanco == null)
+                {
+                    LogCarregamento.Log("MontarLinhaTerminal - linha não encontrada = " + codigoLinha);
+                    return;
+                }
+                linha = CarregarLinha(codigoLinha, linhaBanco.CODIGOEMPRESA);
+                linha.LinhasEntidades = CarregarLinhasEntidades_Cache(codigoLinha, true) ?? new List<LinhasEntidades>();
+                linha.LinhaEntidadesGLinha = MontarGLinha(linha.LinhasEntidades);
+                Cache_Thread_Linha.Add(linha);
+            }
+            linha.IdentificadorLinha_LinhasTerminais = pLinhaTerminal.IDENTIFICADOR_LINHA;
+            if (!ListaLinhas.Contains(linha))
+                ListaLinhas.Add(linha);
+
+            pLinhaTerminal.LINHA = linha;
+            pLinhaTerminal.LinhaEntidade = CarregarLinhaEntidadeTerminal(codigoLinha, ListaLinhas, pLinhaTerminal.CODIGO_GRUPO_ENTIDADE);
+        }
+        #endregion
 
         public static Thread_Carregamento Instance
         {

@@ -1,0 +1,164 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DataAcces.Entidades.RegraNegocio;
+using ServidorBusNet.Compartilhados;
+using ServidorBusNet.Compartilhados.Metodos;
+using ServidorBusNet.Threads.Carregamento;
+using ServidorBusNet.Threads.SaidaNaoRealizada;
+using Xunit;
+
+namespace ServidorBusNet.Tests
+{
+    /// <summary>
+    /// Cenário no banco (códigos 900xxx): empresa, operação com a regra de saída não realizada, linha com dois
+    /// terminais (um polígono e um círculo), enlace com itinerário, veículo com dispositivo e duas FCVs de hoje.
+    /// A carga inicial da Thread_Carregamento roda uma vez, quando o cenário está pronto.
+    /// </summary>
+    public class CenarioCarregamento : IDisposable
+    {
+        public const int Fcv = 900081, FcvRemovida = 900082;
+
+        public CenarioCarregamento()
+        {
+            Apagar();
+            DateTime agora = DateTime.Now;
+            Banco.Inserir("empresas", new { codigo = 900001, descricao = "Empresa teste", apagado = "F" });
+            Banco.Inserir("operacoes", new { codigo = 900001, codigoempresa = 900001, descricao = "Operação teste", apagado = "F" });
+            Banco.Inserir("bus_net_alarme_veiculo", new { codigoveiculo = 900051, identificador = "V900", codigodispositivo = 900061, codigoalarmes = 900111, codigooperacoes = 900001 });
+            Banco.Inserir("bus_net_alarme_config", new { codigo = 900121, codigoalarme = 900111, codigooperacao = 900001, descricao_usuario = "Saída não realizada", saida_nao_realizada = "T" });
+
+            Banco.Inserir("tab_vert_repositorio", new { codigo = 900011, codigo_grupo = 900011, valor_string = "Terminal A", apagado = "F" });
+            Banco.Inserir("tab_vert_repositorio", new { codigo = 900012, codigo_grupo = 900012, valor_string = "Terminal B", apagado = "F" });
+            Banco.Inserir("formas", new { codigo = 900021, codigoempresa = 900001, tipo = 1, apagado = "F" });
+            Banco.Inserir("formas", new { codigo = 900022, codigoempresa = 900001, tipo = 3, centro_latitude = -25410000, centro_longitude = -49210000, raio = 100, apagado = "F" });
+            Banco.Inserir("formas_coordenadas", new { codigo = 900201, codigoforma = 900021, latitude = -25400000, longitude = -49200000, sequencia = 1 });
+            Banco.Inserir("formas_coordenadas", new { codigo = 900202, codigoforma = 900021, latitude = -25400000, longitude = -49201000, sequencia = 2 });
+            Banco.Inserir("formas_coordenadas", new { codigo = 900203, codigoforma = 900021, latitude = -25401000, longitude = -49201000, sequencia = 3 });
+            Banco.Inserir("tab_vert_rep_formas", new { codigo = 900031, codigo_forma = 900021, codigo_grupo = 900011, apagado = "F" });
+            Banco.Inserir("tab_vert_rep_formas", new { codigo = 900032, codigo_forma = 900022, codigo_grupo = 900012, apagado = "F" });
+
+            Banco.Inserir("linhas", new { codigo = 900031, codigoempresa = 900001, descricao = "Linha teste", identificador = "L900", apagado = "F", ativo = "T", tolerancia_saida_nao_realizada = 10 });
+            Banco.Inserir("linhas_entidades", new { codigo = 900041, codigolinha = 900031, codigogrupoentidade = 900011, tipo = 1, apagado = "F" });
+            Banco.Inserir("linhas_entidades", new { codigo = 900042, codigolinha = 900031, codigogrupoentidade = 900012, tipo = 1, apagado = "F" });
+            Banco.Inserir("linhas_enlaces", new { codigo = 900041, codigolinha = 900031, codigogrupoentidadeini = 900011, codigogrupoentidadefim = 900012, identificador = "E1", distanciatotal = 1000, apagado = "F", ativo = "T" });
+            for (int i = 0; i < 3; i++)
+                Banco.Inserir("linhas_enlaces_itinerarios", new { codigo = 900301 + i, codigoenlace = 900041, latitude = -25400500 - i * 5000, longitude = -49200500 - i * 5000, distancia = 1000 - i * 500, distanciapercentual = 100 - i * 50, sequencia = i, calcula_tempo = "T" });
+
+            Banco.Inserir("veiculos", new { codigo = 900051, codigoempresa = 900001, identificador = "V900", apagado = "F" });
+            Banco.Inserir("dispositivos", new { codigo = 900061, numero_serie = "S900", imei = "356000000000900", apagado = "F" });
+            Banco.Inserir("veiculos_dispositivos", new { codigo = 900071, codigoveiculo = 900051, codigodispositivo = 900061, removido = "F", codigoavls = 0 });
+
+            foreach (int fcv in new[] { Fcv, FcvRemovida })
+            {
+                Banco.Inserir("linhas_tabelas", new
+                {
+                    codigo = fcv, codigo_linha = 900031, identificador_linha = "L900", descricao_linha = "Linha teste", status_remocao = "0", atualizado = "F",
+                    data_execucao = agora.Date, data_hora_inicio = agora.AddHours(-1), data_hora_fim_previsto = agora.AddHours(2), viagens = 1.0
+                });
+                Banco.Inserir("linhas_tabelas_veiculos", new { codigo = fcv + 10, codigo_veiculo = 900051, identificador_veiculo = "V900", codigo_linha_tabela = fcv });
+                Banco.Inserir("linhas_terminais", new
+                {
+                    codigo = fcv * 10 + 1, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900011, codigo_linha = 900031, codigo_operacao = 900001,
+                    identificador_itinerario = "E1", hora_prevista_saida = agora.AddMinutes(-30)
+                });
+                Banco.Inserir("linhas_terminais", new
+                {
+                    codigo = fcv * 10 + 2, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900012, codigo_linha = 900031, codigo_operacao = 900001,
+                    identificador_itinerario = "0", hora_prevista_chegada = agora.AddMinutes(30)
+                });
+            }
+
+            Carregamento = Thread_Carregamento.Instance; // carga inicial, como o Program faz
+            TControleRegrasAlarmes.Inicializar();
+        }
+
+        public Thread_Carregamento Carregamento { get; private set; }
+
+        /// <summary>Um ciclo de recarga da thread.</summary>
+        public void Recarregar()
+        {
+            typeof(Thread_Carregamento).GetMethod("GetLinhasTabelas", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Carregamento, null);
+        }
+
+        public static LinhaTabela EmMemoria(int codigo)
+        {
+            lock (Comp_LinhasTabelas.SecaoCriticaLinhaTabela)
+                return Comp_LinhasTabelas.ListaLinhasTabelas.FirstOrDefault(x => x.CODIGO == codigo);
+        }
+
+        private static void Apagar()
+        {
+            foreach (string tabela in new[] { "empresas", "operacoes", "bus_net_alarme_config", "tab_vert_repositorio", "formas", "formas_coordenadas", "tab_vert_rep_formas",
+                "linhas", "linhas_entidades", "linhas_enlaces", "linhas_enlaces_itinerarios", "veiculos", "dispositivos", "veiculos_dispositivos",
+                "linhas_tabelas", "linhas_tabelas_veiculos", "linhas_terminais" })
+                Banco.Executar("DELETE FROM " + tabela + " WHERE codigo >= 900000");
+            Banco.Executar("DELETE FROM bus_net_alarme_veiculo WHERE codigoveiculo >= 900000; DELETE FROM veiculos_alarmes WHERE codigoveiculo >= 900000");
+        }
+
+        public void Dispose()
+        {
+            Apagar();
+        }
+    }
+
+    public class CarregamentoTests : IClassFixture<CenarioCarregamento>
+    {
+        private readonly CenarioCarregamento cenario;
+
+        public CarregamentoTests(CenarioCarregamento cenario)
+        {
+            this.cenario = cenario;
+        }
+
+        [Fact]
+        public void CargaInicialPoeAFcvComTerminaisLinhaItinerarioEImeiNaMemoria()
+        {
+            LinhaTabela fcv = CenarioCarregamento.EmMemoria(CenarioCarregamento.Fcv);
+
+            Assert.NotNull(fcv);
+            Assert.Equal("356000000000900", fcv.Imei);
+            Assert.Equal(900001, fcv.ConfiguracoesPadroes.CODIGO);
+            Assert.Equal(new[] { 900011, 900012 }, fcv.LinhasTerminais.Select(x => x.CODIGO_GRUPO_ENTIDADE));
+            Assert.All(fcv.LinhasTerminais, x => Assert.Equal("L900", x.LINHA.IDENTIFICADOR));
+            LinhasEnlaceItinerarios enlace = fcv.LinhasTerminais[0].LinhasEnlaceItinerarios;
+            Assert.Equal(900041, enlace.CODIGO);
+            Assert.Equal(new[] { 0, 1, 2 }, enlace.linhasEnlaceItinerariosCoordenadas.Select(x => x.SEQUENCIA));
+            Assert.Equal(2, fcv.LinhasEntidadesGLinha.Entidades.Count);
+
+            Entidade terminalA = Comp_ConfiguracoesPadroes.ListaEntidades.Single(x => x.CODIGO_GRUPO == 900011);
+            Assert.Equal(3, terminalA.EntidadesFormas.Single().Forma.FormasCoordenadas.Count);
+            Assert.Equal(100, Comp_ConfiguracoesPadroes.ListaFormas.Single(x => x.CODIGO == 900022).RAIO);
+        }
+
+        [Fact]
+        public void RecargaTiraAFcvRemovidaERecarregaAAtualizada()
+        {
+            Assert.NotNull(CenarioCarregamento.EmMemoria(CenarioCarregamento.FcvRemovida));
+            Banco.Executar("UPDATE linhas_tabelas SET status_remocao = '1' WHERE codigo = " + CenarioCarregamento.FcvRemovida);
+            Banco.Executar("UPDATE linhas_tabelas SET atualizado = 'T', descricao_linha = 'Linha alterada' WHERE codigo = " + CenarioCarregamento.Fcv);
+
+            cenario.Recarregar();
+
+            Assert.Null(CenarioCarregamento.EmMemoria(CenarioCarregamento.FcvRemovida));
+            Assert.Equal("2", Banco.Valor("SELECT status_remocao FROM linhas_tabelas WHERE codigo = " + CenarioCarregamento.FcvRemovida));
+            Assert.Equal("Linha alterada", CenarioCarregamento.EmMemoria(CenarioCarregamento.Fcv).DESCRICAO_LINHA);
+            Assert.Equal("F", Banco.Valor("SELECT atualizado FROM linhas_tabelas WHERE codigo = " + CenarioCarregamento.Fcv));
+        }
+
+        [Fact]
+        public void SaidaNaoRealizadaAposATolereranciaGeraUmAlarmeDaRegra26()
+        {
+            var saidas = Comp_LinhasTabelas.ListaLinhasTabelas.Select(x => new SaidaNaoRealizada(x)).ToList();
+            Thread_SaidaNaoRealizada.Instance.InserirSaidaNaoRealizada(saidas);
+
+            Thread_SaidaNaoRealizada.Instance.VerificarSaidas(DateTime.Now);
+            Thread_SaidaNaoRealizada.Instance.VerificarSaidas(DateTime.Now);
+
+            string alarmes = "SELECT count(*) FROM veiculos_alarmes WHERE regra_origem = 26 AND codigolinha = " + CenarioCarregamento.Fcv;
+            Assert.Equal(1L, Convert.ToInt64(Banco.Valor(alarmes)));
+            Assert.Equal(900111L, Convert.ToInt64(Banco.Valor("SELECT codigoalarmeevento FROM veiculos_alarmes WHERE regra_origem = 26 AND codigolinha = " + CenarioCarregamento.Fcv)));
+            Assert.True(CenarioCarregamento.EmMemoria(CenarioCarregamento.Fcv).AlarmeSaidaNaoRealizada);
+        }
+    }
+}
