@@ -8,6 +8,7 @@ using Mono.Unix.Native;
 using ServidorBusNet.ServicoDbDispositivo;
 using ServidorBusNet.ServicoDbDispositivo.ActiveMQ;
 using ServidorBusNet.ServicoDbDispositivo.Entidades;
+using ServidorBusNet.Threads;
 using ServidorBusNet.Threads.Carregamento;
 using ServidorBusNet.Threads.SaidaNaoRealizada;
 using TempoRealEventos;
@@ -47,6 +48,8 @@ namespace ServidorBusNet
             Thread_Carregamento.Instance.Iniciar();
             TControleRegrasAlarmes.Inicializar();
             Thread_SaidaNaoRealizada.Instance.Iniciar();
+            // Itinerários pendentes montados pelo histórico GPS, e compactação dos logs antigos
+            Thread_CriarItinerarios.Instance.Iniciar();
             LogServidor.Log("Carregamento iniciado, FCVs em memória = " + Comp_LinhasTabelas.ListaLinhasTabelas.Count);
 
             // Eventos de tempo real -> Redis + tópicos do ActiveMQ
@@ -71,6 +74,7 @@ namespace ServidorBusNet
             LogServidor.Start("Parar");
             Executar("Parar Thread_Carregamento", () => Thread_Carregamento.Instance.Parar());
             Executar("Parar Thread_SaidaNaoRealizada", () => Thread_SaidaNaoRealizada.Instance.Parar());
+            Executar("Parar Thread_CriarItinerarios", () => Thread_CriarItinerarios.Instance.Parar());
             Executar("Fechar consumidor dbDisp", () => ConsumidorDbDisp.Dispose());
             Executar("Parar AcumulaEventosCarga", () => AcumulaEventosCarga.Instance.Stop());
             Executar("Parar HostServico", () => HostServico.Instancia.Dispose());

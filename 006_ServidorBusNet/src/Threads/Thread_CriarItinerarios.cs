@@ -95,7 +95,7 @@ namespace ServidorBusNet.Threads
                         LogThread_CriarItinerarios.Log(" - HORA_REALIZADA_CHEGADA = " + ItiPendente.LinhaTerminalFim.HORA_REALIZADA_CHEGADA.GetValueOrDefault());
 
                         //ir no histórico de espera e pegar os pontos desse período
-                        ItiPendente.ListaRastreamentoHistorico = Comp_DaoCarregamento.daoCarregamento.CarregarHistoricoReprocessamentos(
+                        ItiPendente.ListaRastreamentoHistorico = Comp_DaoCarregamento.daoCarregamento.CarregarHistoricoReprocessamentosLocal(
                             ItiPendente.CODIGO_VEICULO,
                             ItiPendente.LinhaTerminalIni.HORA_REALIZADA_SAIDA.GetValueOrDefault(),
                             ItiPendente.LinhaTerminalFim.HORA_REALIZADA_CHEGADA.GetValueOrDefault());
@@ -103,7 +103,7 @@ namespace ServidorBusNet.Threads
                         if (ItiPendente.ListaRastreamentoHistorico == null || ItiPendente.ListaRastreamentoHistorico.Count <= 0)
                         {
                             LogThread_CriarItinerarios.Log("Fim Problema - ListaRastreamentoHistorico nulla ou vazia - EnlaceItinerarioPendente.CODIGO = " + ItiPendente.CODIGO);
-                            DataAcces.DAO.DAOProcessamento.AtualizaEnlaceItinerarioPendente(new { ID = ItiPendente.CODIGO, STATUS = "T", DT_INCLUSAO = DateTime.Now }, true);
+                            DataAcces.DAO.DAOProcessamento.AtualizaEnlaceItinerarioPendente(new { CODIGO = ItiPendente.CODIGO, PROCESSADO = "T", DATA_HORA_PROCESSADO = DateTime.Now }, true);
                             continue;
                         }
                         LogThread_CriarItinerarios.Log(" - Histórico primeiro ponto = " + ItiPendente.ListaRastreamentoHistorico.First().DATAHORA);
@@ -121,7 +121,7 @@ namespace ServidorBusNet.Threads
                         {
                             // Itinerario já criado e sendo finalizado
                             LogThread_CriarItinerarios.Log("Fim Problema - Itinerário já existente - EnlaceItinerarioPendente.CODIGO = " + ItiPendente.CODIGO);
-                            DataAcces.DAO.DAOProcessamento.AtualizaEnlaceItinerarioPendente(new { ID = ItiPendente.CODIGO, STATUS = "T", DT_INCLUSAO = DateTime.Now }, true);
+                            DataAcces.DAO.DAOProcessamento.AtualizaEnlaceItinerarioPendente(new { CODIGO = ItiPendente.CODIGO, PROCESSADO = "T", DATA_HORA_PROCESSADO = DateTime.Now }, true);
                             continue;
                         }
                         MontarItinerarioCoordenadas(ItiPendente);
@@ -130,10 +130,10 @@ namespace ServidorBusNet.Threads
                             LogThread_CriarItinerarios.Log("Fim Problema - Gerou menos que 2 pontos de itinerário - EnlaceItinerarioPendente.CODIGO = " + ItiPendente.CODIGO);
                             continue;
                         }
-                        DataAcces.DAO.DAOProcessamento.AtualizaLinhaEnlace(new { CodigoEnlace = ItiPendente.CODIGO_ENLACE, DistanciaTotalMetros = ItiPendente.Enlace.DistanciaTotalMetros }, true);
+                        DataAcces.DAO.DAOProcessamento.AtualizaLinhaEnlace(new { CODIGO = ItiPendente.CODIGO_ENLACE, DistanciaTotalMetros = ItiPendente.Enlace.DistanciaTotalMetros }, true);
                         DataAcces.DAO.DAOProcessamento.InserirLinhasEnlaceItinerariosCoordenadas(ItiPendente.ListaEnlaceItinerariosCoordenadas, true);
-                        DataAcces.DAO.DAOProcessamento.AtualizaEnlaceItinerarioPendente(new { ID = ItiPendente.CODIGO, STATUS = "T", DT_INCLUSAO = DateTime.Now }, true);
-                        DataAcces.DAO.DAOProcessamento.AtualizarLinhaTabela(new { CODIGO_LINHA_TABELA = ItiPendente.CODIGO_LINHA_TABELA, ITINERARIO_PENDENTE = "T" }, true);
+                        DataAcces.DAO.DAOProcessamento.AtualizaEnlaceItinerarioPendente(new { CODIGO = ItiPendente.CODIGO, PROCESSADO = "T", DATA_HORA_PROCESSADO = DateTime.Now }, true);
+                        DataAcces.DAO.DAOProcessamento.AtualizarLinhaTabela(new { CODIGO = ItiPendente.CODIGO_LINHA_TABELA, ATUALIZADO = "T" }, true);
                         LogThread_CriarItinerarios.Log("Fim - Criar Itinerário - EnlaceItinerarioPendente.CODIGO = " + ItiPendente.CODIGO);
 
                     }
@@ -269,7 +269,7 @@ namespace ServidorBusNet.Threads
                     path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                     path = System.IO.Path.Combine(path, "Logs");
                     path = System.IO.Path.Combine(path, "ServidorBusNet");
-                    LogThread_CriarItinerarios.Log("Diretório log = {0}", path);
+                    LogThread_CriarItinerarios.Log(string.Format("Diretório log = {0}", path));
                     DirectoryInfo directorySelected = new DirectoryInfo(path);
 
                     FileInfo[] files = directorySelected.GetFiles("*.*");
@@ -277,7 +277,7 @@ namespace ServidorBusNet.Threads
                     foreach (FileInfo fi in files)
                     {
                         LogThread_CriarItinerarios.Log(fi.Name);
-                        DateTime minDate = DateTime.Now.Date.AddDays(2);
+                        DateTime minDate = DateTime.Now.Date.AddDays(-2);
                         int cont = (from x in files where x.Name == (fi.Name + ".gz") select x).Count();
                         if (fi.CreationTime.Date < minDate && fi.Length > 100 && cont == 0)
                         {
