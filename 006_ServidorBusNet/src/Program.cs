@@ -1,15 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.ServiceModel;
+using System.ServiceModel.Description;
+using System.ServiceModel.Web;
 using LogBusNet.log;
 using ServicoLinhasTempoReal.Host;
 using ServidorBusNet.Compartilhados;
+using ServidorBusNet.Config;
 using Mono.Unix;
 using Mono.Unix.Native;
 using ServidorBusNet.ServicoDbDispositivo;
 using ServidorBusNet.ServicoDbDispositivo.ActiveMQ;
 using ServidorBusNet.ServicoDbDispositivo.Entidades;
 using ServidorBusNet.Threads;
+using ServidorBusNet.Threads.BrabeLix;
 using ServidorBusNet.Threads.Carregamento;
+using ServidorBusNet.Threads.Moovit;
 using ServidorBusNet.Threads.SaidaNaoRealizada;
 using TempoRealEventos;
 
@@ -25,6 +32,7 @@ namespace ServidorBusNet
         private static Logger LogDbDisp = new Logger(new FileLogger("ServicoDbDispositivo"), "LogServicoDbDispositivo");
 
         private static ConsumidorMQHandler ConsumidorDbDisp;
+        private static List<WebServiceHost> HostsRest = new List<WebServiceHost>();
 
         public static void Main(string[] args)
         {
@@ -64,6 +72,14 @@ namespace ServidorBusNet
             HostServico.Instancia.Iniciar(new HostLinhas());
             LogServidor.Log("HostServico iniciado");
 
+            // Integrações: serviços REST da Moovit e da BrabeLix e a exportação dos históricos
+            if (Cfg.UtilizaIntegracaoMoovit)
+                HostsRest.Add(HospedarRest(typeof(ServiceRestTempoReal), typeof(IServiceRestTempoReal), ConfigurationManager.AppSettings["UrlRestMoovit"]));
+            if (Cfg.UtilizaIntegracaoBrabeLix)
+                HostsRest.Add(HospedarRest(typeof(ServiceRestBrabeLix), typeof(IServiceRestBrabeLix), ConfigurationManager.AppSettings["UrlRestBrabeLix"]));
+            if (Cfg.UtilizaExportacaoBrabeLix)
+                Thread_Envia_Historico_Integracao.Instance.Iniciar();
+
             LogServidor.Log("ServidorBusNet iniciado");
             LogServidor.End();
             Console.WriteLine("ServidorBusNet iniciado");
@@ -78,9 +94,21 @@ namespace ServidorBusNet
             Executar("Fechar consumidor dbDisp", () => ConsumidorDbDisp.Dispose());
             Executar("Parar AcumulaEventosCarga", () => AcumulaEventosCarga.Instance.Stop());
             Executar("Parar HostServico", () => HostServico.Instancia.Dispose());
+            HostsRest.ForEach(host => Executar("Fechar " + host.BaseAddresses[0], () => host.Close()));
+            Executar("Parar Thread_Envia_Historico_Integracao", () => Thread_Envia_Historico_Integracao.Instance.Parar());
             LogServidor.Log("ServidorBusNet parado");
             LogServidor.End();
             Console.WriteLine("ServidorBusNet parado");
+        }
+
+        /// <summary>Serviço REST (webHttp) no endereço dado.</summary>
+        public static WebServiceHost HospedarRest(Type servico, Type contrato, string endereco)
+        {
+            var host = new WebServiceHost(servico, new Uri(endereco));
+            host.AddServiceEndpoint(contrato, new WebHttpBinding(), "").Behaviors.Add(new WebHttpBehavior());
+            host.Open();
+            LogServidor.Log("Serviço REST " + servico.Name + " em " + endereco);
+            return host;
         }
 
         private static void Executar(string operacao, Action acao)

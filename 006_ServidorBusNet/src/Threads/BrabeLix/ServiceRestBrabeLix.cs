@@ -1,3 +1,4 @@
+using ServidorBusNet.Compartilhados;
 using ServidorBusNet.Threads.BrabeLix.Entidades;
 using System;
 using System.Collections.Generic;
@@ -26,7 +27,6 @@ namespace ServidorBusNet.Threads.BrabeLix
 
     public class ServiceRestBrabeLix: IServiceRestBrabeLix
     {
-        [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare, UriTemplate = "BrabeLixTempoReal")]
         public Stream BrabeLixTempoReal()
         {
             List<VeiculoHistoricoBrabeLixPersist> ListaHistoricoBusNet = new List<VeiculoHistoricoBrabeLixPersist>();

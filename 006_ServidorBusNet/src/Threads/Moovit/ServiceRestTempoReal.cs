@@ -1,4 +1,5 @@
 using System;
+using ServidorBusNet.Compartilhados;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization.Json;
@@ -37,7 +38,6 @@ namespace ServidorBusNet.Threads.Moovit
 
     public class ServiceRestTempoReal : IServiceRestTempoReal
     {
-        [WebInvoke(Method = "GET", ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare, UriTemplate = "GetTempoReal")]
         public Moovit GetTempoReal()
         {
             List<VeiculoHistoricoMoovit> ListaHistoricoBusNet = new List<VeiculoHistoricoMoovit>();
