@@ -11,22 +11,34 @@ using Xunit;
 namespace ServidorBusNet.Tests
 {
     /// <summary>
-    /// Cenário no banco (códigos 900xxx): empresa, operação com a regra de saída não realizada, linha com dois
-    /// terminais (um polígono e um círculo), enlace com itinerário, veículo com dispositivo e duas FCVs de hoje.
-    /// A carga inicial da Thread_Carregamento roda uma vez, quando o cenário está pronto.
+    /// Cenário no banco (códigos 900xxx): empresa com tolerâncias, operação com as regras de saída não realizada,
+    /// saída e chegada atrasadas e saída de itinerário, linha com dois terminais (um polígono e um círculo), enlace com
+    /// itinerário e um ponto de ônibus, veículo com dispositivo e duas FCVs de hoje, e as FCVs do processamento, cada
+    /// uma com seu veículo. A carga inicial da Thread_Carregamento roda uma vez, quando o cenário está pronto.
     /// </summary>
     public class CenarioCarregamento : IDisposable
     {
         public const int Fcv = 900081, FcvRemovida = 900082;
+        public const int FcvViagem = 900083, FcvPorta = 900084, FcvForaItinerario = 900085, FcvPrimeira = 900086, FcvSegunda = 900087;
+        public readonly DateTime Agora = DateTime.Now;
 
         public CenarioCarregamento()
         {
             Apagar();
-            DateTime agora = DateTime.Now;
-            Banco.Inserir("empresas", new { codigo = 900001, descricao = "Empresa teste", apagado = "F" });
+            DateTime agora = Agora, tolerancia = DateTime.Today.AddMinutes(5);
+            Banco.Inserir("empresas", new
+            {
+                codigo = 900001, descricao = "Empresa teste", apagado = "F", bus_num_pacotes_acumular_temp_r = 1, bus_itinerario_saida = 1, bus_itinerario_entrada = 1,
+                bus_distancia_afastamento = 100, bus_tolerancia_cheg_atrasada = tolerancia, bus_tolerancia_cheg_adiantada = tolerancia, bus_tolerancia_saida_atrasada = tolerancia,
+                bus_tolerancia_saida_adiantada = tolerancia, bus_toler_delta_cheg_atrasada = DateTime.Today, bus_toler_delta_cheg_adiantada = DateTime.Today,
+                bus_toler_delta_saida_atrasada = DateTime.Today, bus_toler_delta_saida_adiantada = DateTime.Today
+            });
             Banco.Inserir("operacoes", new { codigo = 900001, codigoempresa = 900001, descricao = "Operação teste", apagado = "F" });
-            Banco.Inserir("bus_net_alarme_veiculo", new { codigoveiculo = 900051, identificador = "V900", codigodispositivo = 900061, codigoalarmes = 900111, codigooperacoes = 900001 });
-            Banco.Inserir("bus_net_alarme_config", new { codigo = 900121, codigoalarme = 900111, codigooperacao = 900001, descricao_usuario = "Saída não realizada", saida_nao_realizada = "T" });
+            Banco.Inserir("bus_net_alarme_config", new
+            {
+                codigo = 900121, codigoalarme = 900111, codigooperacao = 900001, descricao_usuario = "Horários e itinerário", saida_nao_realizada = "T",
+                saida_atrasada_bus = "T", chegada_atrasada_bus = "T", quebra_itinerario_bus = "T"
+            });
 
             Banco.Inserir("tab_vert_repositorio", new { codigo = 900011, codigo_grupo = 900011, valor_string = "Terminal A", apagado = "F" });
             Banco.Inserir("tab_vert_repositorio", new { codigo = 900012, codigo_grupo = 900012, valor_string = "Terminal B", apagado = "F" });
@@ -37,40 +49,65 @@ namespace ServidorBusNet.Tests
             Banco.Inserir("formas_coordenadas", new { codigo = 900203, codigoforma = 900021, latitude = -25401000, longitude = -49201000, sequencia = 3 });
             Banco.Inserir("tab_vert_rep_formas", new { codigo = 900031, codigo_forma = 900021, codigo_grupo = 900011, apagado = "F" });
             Banco.Inserir("tab_vert_rep_formas", new { codigo = 900032, codigo_forma = 900022, codigo_grupo = 900012, apagado = "F" });
+            Banco.Inserir("tab_vert_repositorio", new { codigo = 900013, codigo_grupo = 900013, valor_string = "Ponto de ônibus", apagado = "F" });
+            Banco.Inserir("formas", new { codigo = 900023, codigoempresa = 900001, tipo = 3, centro_latitude = -25405500, centro_longitude = -49205500, raio = 50, apagado = "F" });
+            Banco.Inserir("tab_vert_rep_formas", new { codigo = 900033, codigo_forma = 900023, codigo_grupo = 900013, apagado = "F" });
 
-            Banco.Inserir("linhas", new { codigo = 900031, codigoempresa = 900001, descricao = "Linha teste", identificador = "L900", apagado = "F", ativo = "T", tolerancia_saida_nao_realizada = 10 });
+            Banco.Inserir("linhas", new { codigo = 900031, codigoempresa = 900001, descricao = "Linha teste", identificador = "L900", apagado = "F", ativo = "T", tolerancia_saida_nao_realizada = 10, tipocomboio = "0" });
             Banco.Inserir("linhas_entidades", new { codigo = 900041, codigolinha = 900031, codigogrupoentidade = 900011, tipo = 1, apagado = "F" });
             Banco.Inserir("linhas_entidades", new { codigo = 900042, codigolinha = 900031, codigogrupoentidade = 900012, tipo = 1, apagado = "F" });
             Banco.Inserir("linhas_enlaces", new { codigo = 900041, codigolinha = 900031, codigogrupoentidadeini = 900011, codigogrupoentidadefim = 900012, identificador = "E1", distanciatotal = 1000, apagado = "F", ativo = "T" });
             for (int i = 0; i < 3; i++)
                 Banco.Inserir("linhas_enlaces_itinerarios", new { codigo = 900301 + i, codigoenlace = 900041, latitude = -25400500 - i * 5000, longitude = -49200500 - i * 5000, distancia = 1000 - i * 500, distanciapercentual = 100 - i * 50, sequencia = i, calcula_tempo = "T" });
+            Banco.Inserir("linhas_enlaces_pontos_onibus", new { codigo = 900401, codigoenlace = 900041, codigogrupoentidade = 900013, sequencia = 1, distancia = 500, distancia_percentual = 50.0 });
 
-            Banco.Inserir("veiculos", new { codigo = 900051, codigoempresa = 900001, identificador = "V900", apagado = "F" });
+            InserirVeiculo(900051);
             Banco.Inserir("dispositivos", new { codigo = 900061, numero_serie = "S900", imei = "356000000000900", apagado = "F" });
             Banco.Inserir("veiculos_dispositivos", new { codigo = 900071, codigoveiculo = 900051, codigodispositivo = 900061, removido = "F", codigoavls = 0 });
+            InserirFcv(Fcv, 900051, agora.AddHours(-1), agora.AddMinutes(30));
+            InserirFcv(FcvRemovida, 900051, agora.AddHours(-1), agora.AddMinutes(30));
 
-            foreach (int fcv in new[] { Fcv, FcvRemovida })
+            // Processamento: a chegada prevista ao terminal B já passou; a segunda FCV do veículo 900055 começa depois da primeira
+            int veiculo = 900052;
+            foreach (int fcv in new[] { FcvViagem, FcvPorta, FcvForaItinerario, FcvPrimeira })
             {
-                Banco.Inserir("linhas_tabelas", new
-                {
-                    codigo = fcv, codigo_linha = 900031, identificador_linha = "L900", descricao_linha = "Linha teste", status_remocao = "0", atualizado = "F",
-                    data_execucao = agora.Date, data_hora_inicio = agora.AddHours(-1), data_hora_fim_previsto = agora.AddHours(2), viagens = 1.0
-                });
-                Banco.Inserir("linhas_tabelas_veiculos", new { codigo = fcv + 10, codigo_veiculo = 900051, identificador_veiculo = "V900", codigo_linha_tabela = fcv });
-                Banco.Inserir("linhas_terminais", new
-                {
-                    codigo = fcv * 10 + 1, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900011, codigo_linha = 900031, codigo_operacao = 900001,
-                    identificador_itinerario = "E1", hora_prevista_saida = agora.AddMinutes(-30)
-                });
-                Banco.Inserir("linhas_terminais", new
-                {
-                    codigo = fcv * 10 + 2, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900012, codigo_linha = 900031, codigo_operacao = 900001,
-                    identificador_itinerario = "0", hora_prevista_chegada = agora.AddMinutes(30)
-                });
+                InserirVeiculo(veiculo);
+                InserirFcv(fcv, veiculo++, agora.AddHours(-1), agora.AddMinutes(-20));
             }
+            InserirFcv(FcvSegunda, 900055, agora.AddMinutes(-40), agora.AddMinutes(-20));
 
             Carregamento = Thread_Carregamento.Instance; // carga inicial, como o Program faz
             TControleRegrasAlarmes.Inicializar();
+        }
+
+        private static void InserirVeiculo(int veiculo)
+        {
+            Banco.Inserir("veiculos", new { codigo = veiculo, codigoempresa = 900001, identificador = "V" + veiculo, apagado = "F" });
+            Banco.Inserir("bus_net_alarme_veiculo", new { codigoveiculo = veiculo, identificador = "V" + veiculo, codigodispositivo = 900061, codigoalarmes = 900111, codigooperacoes = 900001 });
+        }
+
+        /// <summary>
+        /// FCV do veículo na linha 900031: saída de A prevista meia hora antes de agora, chegada a B na hora dada; o trecho
+        /// de A é o itinerário "0", o cadastrado com os pontos de ônibus.
+        /// </summary>
+        private static void InserirFcv(int fcv, int veiculo, DateTime inicio, DateTime chegadaB)
+        {
+            Banco.Inserir("linhas_tabelas", new
+            {
+                codigo = fcv, codigo_linha = 900031, identificador_linha = "L900", descricao_linha = "Linha teste", status_remocao = "0", atualizado = "F",
+                data_execucao = inicio.Date, data_hora_inicio = inicio, data_hora_fim_previsto = DateTime.Now.AddHours(2), viagens = 1.0
+            });
+            Banco.Inserir("linhas_tabelas_veiculos", new { codigo = fcv + 10, codigo_veiculo = veiculo, identificador_veiculo = "V" + veiculo, codigo_linha_tabela = fcv });
+            Banco.Inserir("linhas_terminais", new
+            {
+                codigo = fcv * 10 + 1, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900011, codigo_linha = 900031, codigo_operacao = 900001,
+                identificador_itinerario = "0", hora_prevista_saida = DateTime.Now.AddMinutes(-30)
+            });
+            Banco.Inserir("linhas_terminais", new
+            {
+                codigo = fcv * 10 + 2, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900012, codigo_linha = 900031, codigo_operacao = 900001,
+                identificador_itinerario = "0", hora_prevista_chegada = chegadaB
+            });
         }
 
         public Thread_Carregamento Carregamento { get; private set; }
@@ -91,9 +128,10 @@ namespace ServidorBusNet.Tests
         {
             foreach (string tabela in new[] { "empresas", "operacoes", "bus_net_alarme_config", "tab_vert_repositorio", "formas", "formas_coordenadas", "tab_vert_rep_formas",
                 "linhas", "linhas_entidades", "linhas_enlaces", "linhas_enlaces_itinerarios", "veiculos", "dispositivos", "veiculos_dispositivos",
-                "linhas_tabelas", "linhas_tabelas_veiculos", "linhas_terminais" })
+                "linhas_tabelas", "linhas_tabelas_veiculos", "linhas_terminais", "linhas_enlaces_pontos_onibus" })
                 Banco.Executar("DELETE FROM " + tabela + " WHERE codigo >= 900000");
-            Banco.Executar("DELETE FROM bus_net_alarme_veiculo WHERE codigoveiculo >= 900000; DELETE FROM veiculos_alarmes WHERE codigoveiculo >= 900000");
+            Banco.Executar("DELETE FROM bus_net_alarme_veiculo WHERE codigoveiculo >= 900000; DELETE FROM veiculos_alarmes WHERE codigoveiculo >= 900000; "
+                + "DELETE FROM veiculos_operacao_realizada WHERE codigo_veiculo >= 900000; DELETE FROM linhas_terminais_ponto_onibus WHERE codigo_linha_terminal >= 9000000");
         }
 
         public void Dispose()
@@ -102,7 +140,13 @@ namespace ServidorBusNet.Tests
         }
     }
 
-    public class CarregamentoTests : IClassFixture<CenarioCarregamento>
+    [CollectionDefinition("Cenario")]
+    public class ColecaoCenario : ICollectionFixture<CenarioCarregamento>
+    {
+    }
+
+    [Collection("Cenario")]
+    public class CarregamentoTests
     {
         private readonly CenarioCarregamento cenario;
 

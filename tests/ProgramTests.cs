@@ -1,15 +1,40 @@
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
+using Dalnolia.Core.ConnectionMQ;
 using Mono.Unix.Native;
+using ServidorBusNet.ServicoDbDispositivo.ActiveMQ;
 using Xunit;
 
 namespace ServidorBusNet.Tests
 {
     public class ProgramTests
     {
-        [Fact]
-        public void ServidorIniciaELogaEParaComSigterm()
+        private const string OperacaoDeslocamento = "SELECT count(*) FROM veiculos_operacao_realizada WHERE codigo_veiculo = 900951 AND codigo_linha_tabela IS NULL";
+
+        /// <summary>
+        /// O servidor de pé processa um pacote do tópico dbDisp: o veículo 900951 não tem FCV, então abre a operação
+        /// realizada de deslocamento na operação do veículo.
+        /// </summary>
+        private static void PacoteDeVeiculoSemFcvAbreOperacaoDeDeslocamento()
         {
+            using (MQProducer produtor = ActiveMQTests.Conectar().newProducerMQTopic(TipoMQ.TempoRealdbDispBusNet.Descricao()))
+                Assert.True(ActiveMQTests.Aguardar(() =>
+                {
+                    string agora = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+                    produtor.SendMessage("{\"Mensagem\":[{\"Codigo\":900951,\"HistoricoPeriodico\":0,\"ListaHistoricosBus\":[{\"DataHora\":\"" + agora
+                        + "\",\"Latitude\":-25400000,\"Longitude\":-49200000,\"ListaRFID\":[]}]}]}");
+                    Thread.Sleep(1000); // o consumidor do servidor assina o tópico logo depois de iniciar
+                    return Convert.ToInt64(Banco.Valor(OperacaoDeslocamento)) > 0;
+                }, 2), "o pacote não foi processado"); // até 40 tentativas de ~1 s
+        }
+
+        [Fact]
+        public void ServidorIniciaProcessaPacoteELogaEParaComSigterm()
+        {
+            Banco.Executar("DELETE FROM bus_net_alarme_veiculo WHERE codigoveiculo = 900951; DELETE FROM veiculos_operacao_realizada WHERE codigo_veiculo = 900951");
+            Banco.Inserir("bus_net_alarme_veiculo", new { codigoveiculo = 900951, codigoalarmes = 900951, codigooperacoes = 900951 });
             int tamanhoAntes = LoggerTests.LerLog("ServidorBusNet").Length;
             var info = new ProcessStartInfo("mono", "ServidorBusNet.exe")
             {
@@ -26,6 +51,7 @@ namespace ServidorBusNet.Tests
                     while (linha != null && linha != "ServidorBusNet iniciado");
                     Assert.Equal("ServidorBusNet iniciado", linha);
                     servidor.StandardOutput.ReadToEndAsync(); // o resto da saída não enche o pipe
+                    PacoteDeVeiculoSemFcvAbreOperacaoDeDeslocamento();
 
                     Syscall.kill(servidor.Id, Signum.SIGTERM);
                     Assert.True(servidor.WaitForExit(60000), "o servidor não parou com SIGTERM");
@@ -34,6 +60,7 @@ namespace ServidorBusNet.Tests
                 finally
                 {
                     if (!servidor.HasExited) servidor.Kill();
+                    Banco.Executar("DELETE FROM bus_net_alarme_veiculo WHERE codigoveiculo = 900951; DELETE FROM veiculos_operacao_realizada WHERE codigo_veiculo = 900951");
                 }
             }
             string novas = LoggerTests.LerLog("ServidorBusNet").Substring(tamanhoAntes);

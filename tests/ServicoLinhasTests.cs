@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.RegraNegocio;
 using ServicoLinhasTempoReal;
@@ -19,7 +20,22 @@ namespace ServidorBusNet.Tests
         private static void IniciarHost()
         {
             lock (Trava)
-                if (HostServico.Instancia.HostLinhas == null) HostServico.Instancia.Iniciar(new HostLinhas());
+                if (HostServico.Instancia.HostLinhas == null) EmOutraThread(() => { HostServico.Instancia.Iniciar(new HostLinhas()); return 0; });
+        }
+
+        /// <summary>
+        /// O WCF do Mono deixa uma TransactionScope ambiente na thread que abre um canal net.tcp, e o que essa thread
+        /// gravasse no banco depois ficaria nessa transação; os canais net.tcp são abertos numa thread à parte.
+        /// </summary>
+        private static T EmOutraThread<T>(Func<T> acao)
+        {
+            T resultado = default(T);
+            Exception erro = null;
+            var thread = new Thread(() => { try { resultado = acao(); } catch (Exception ex) { erro = ex; } });
+            thread.Start();
+            thread.Join();
+            if (erro != null) throw erro;
+            return resultado;
         }
 
         private static IServicoLinhas ClienteHttp()
@@ -90,9 +106,8 @@ namespace ServidorBusNet.Tests
             try
             {
                 var binding = new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
-                IServicoLinhas cliente = new ChannelFactory<IServicoLinhas>(binding, "net.tcp://127.0.0.1:10201/ServicoLinhas").CreateChannel();
-
-                var operacoes = cliente.CarregarVeiOpRealizada().Select(x => x.CodigoVeiculo + ":" + x.CodigoOperacao).ToList();
+                var operacoes = EmOutraThread(() => new ChannelFactory<IServicoLinhas>(binding, "net.tcp://127.0.0.1:10201/ServicoLinhas").CreateChannel()
+                    .CarregarVeiOpRealizada().Select(x => x.CodigoVeiculo + ":" + x.CodigoOperacao).ToList());
                 Assert.Contains("9:1", operacoes);
                 Assert.Contains("7:3", operacoes);
             }

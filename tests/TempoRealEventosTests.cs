@@ -90,11 +90,14 @@ namespace ServidorBusNet.Tests
         [Fact]
         public void ComORedisForaDoArOsEventosSaoDescartados()
         {
-            int descartado = Sorteio.Next(100000, 999999), depois = descartado + 1;
+            int descartado = Sorteio.Next(100000, 999999), depois = descartado + 1, antes = descartado + 2;
             AcumulaEventosCarga eventos = Iniciar();
             var recebidas = new List<string>();
             using (Assinar(Cfg.ActiveMq.ActiveMQ_VeiculosOperacoesAtu, recebidas))
             {
+                // os eventos que outros testes acumularam saem antes de o Redis cair
+                eventos.AddVeiculosOpRealizadasAtu(new VeiculosOperacaoRealizada { CODIGO_VEICULO = antes, CODIGO_OPERACAO = 2 });
+                Assert.True(Recebeu(recebidas, "{\"CodigoVeiculo\":" + antes + "}"));
                 Executar("redis-cli", "-p 6379 shutdown nosave");
                 try
                 {

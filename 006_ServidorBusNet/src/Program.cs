@@ -17,6 +17,7 @@ using ServidorBusNet.Threads;
 using ServidorBusNet.Threads.BrabeLix;
 using ServidorBusNet.Threads.Carregamento;
 using ServidorBusNet.Threads.Moovit;
+using ServidorBusNet.Threads.Processamento;
 using ServidorBusNet.Threads.SaidaNaoRealizada;
 using TempoRealEventos;
 
@@ -56,6 +57,8 @@ namespace ServidorBusNet
             Thread_Carregamento.Instance.Iniciar();
             TControleRegrasAlarmes.Inicializar();
             Thread_SaidaNaoRealizada.Instance.Iniciar();
+            // Pacotes GPS recebidos -> FCVs em memória (terminais, itinerário, alarmes, eventos)
+            Thread_Processamento.Instance.Iniciar();
             // Itinerários pendentes montados pelo histórico GPS, e compactação dos logs antigos
             Thread_CriarItinerarios.Instance.Iniciar();
             LogServidor.Log("Carregamento iniciado, FCVs em memória = " + Comp_LinhasTabelas.ListaLinhasTabelas.Count);
@@ -90,6 +93,7 @@ namespace ServidorBusNet
             LogServidor.Start("Parar");
             Executar("Parar Thread_Carregamento", () => Thread_Carregamento.Instance.Parar());
             Executar("Parar Thread_SaidaNaoRealizada", () => Thread_SaidaNaoRealizada.Instance.Parar());
+            Executar("Parar Thread_Processamento", () => Thread_Processamento.Instance.Parar());
             Executar("Parar Thread_CriarItinerarios", () => Thread_CriarItinerarios.Instance.Parar());
             Executar("Fechar consumidor dbDisp", () => ConsumidorDbDisp.Dispose());
             Executar("Parar AcumulaEventosCarga", () => AcumulaEventosCarga.Instance.Stop());

@@ -343,7 +343,7 @@ namespace DataAcces.DAO
             {
                 foreach (var al in ListaAlarmes)
                 {
-                    db.dbsVeiculoAlarme.Update<VeiculoAlarme>(db, new { CODIGO = al.CODIGO, DELETADO = "D"});
+                    db.dbsVeiculoAlarme.Update<VeiculoAlarme>(db, new { CODIGO = al.CODIGO, STATUS = "D"});
                     LogDAOProcessamento.Log("FechaVeiculoOperacaoRealizada - Setou Deletado para o alarme = " + al.CODIGO);
                 }
 

@@ -6,7 +6,14 @@ namespace DataAcces.Entidades.Mapa
     {
         PontoIni = 0,
         PontoFim = 1,
-        Intersec = 3
+        Intersec = 3,
+
+        // nomes com que o processamento e a criação de pontos de ônibus se referem às posições
+        ANTES = PontoIni,
+        APOS = PontoFim,
+        Meio = Intersec,
+        ENTRE = Intersec,
+        NaReta = Intersec
     }
 
     public struct GLatLng

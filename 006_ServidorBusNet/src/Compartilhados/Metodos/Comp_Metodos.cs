@@ -3,10 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using DataAcces.DAO;
 using DataAcces.Entidades.Alarme;
+using DataAcces.Entidades.Auxiliares;
+using DataAcces.Entidades.Comando;
+using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.Mapa;
 using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
 using Dalnolia.Core.Utils.Methods;
+using Dalnolia.Core.Utils.Extensions;
 using LogBusNet.log;
 using ServicoLinhasTempoReal;
 using ServidorBusNet.Config;
@@ -42,6 +46,74 @@ namespace ServidorBusNet.Compartilhados.Metodos
         public static GLatLng GetLatLngTerminalLinha(Linha linha, int codigoGrupoEntidade)
         {
             return LatLngTerminalLinha.GetLatLngTerminalLinha(linha, codigoGrupoEntidade);
+        }
+
+        /// <summary>Posição do terminal (grupo de entidade) na linha de código dado entre as linhas da FCV; {0,0} sem a linha.</summary>
+        public static GLatLng GetLatLngTerminalListaLinha(List<Linha> linhas, int codigoGrupoEntidade, int codigoLinha)
+        {
+            Linha linha = linhas == null ? null : linhas.FirstOrDefault(l => l.CODIGO == codigoLinha);
+            return linha == null ? new GLatLng() : GetLatLngTerminalLinha(linha, codigoGrupoEntidade);
+        }
+
+        /// <summary>
+        /// Localiza o ponto no itinerário do enlace do terminal do itinerário vigente: primeiro no vigente (principal = 0
+        /// ou um desvio), a partir da última posição conhecida, depois no principal e nos desvios, no raio de afastamento
+        /// do enlace (ou da empresa). Dentro de uma entidade de exclusão do enlace o itinerário não é validado.
+        /// Com atualizarControlador, guarda o itinerário vigente e a posição no terminal.
+        /// </summary>
+        public static TItinerarioResult GetItinerariosPonto(HistoricoBusNet ponto, LinhaTabela fcv, bool atualizarControlador)
+        {
+            ControladorLinha controlador = fcv.ControladorLinha;
+            LinhaTerminal terminal = fcv.LinhasTerminais[controlador.IndiceRegTerminalItinerario];
+            LinhasEnlaceItinerarios enlace = terminal.LinhasEnlaceItinerarios;
+            TItinerarioResult resultado = new TItinerarioResult
+            {
+                PosicaoItinerario = -1,
+                PosicaoItinerarioReal = -1,
+                CodigoGrupoEntidade = terminal.CODIGO_GRUPO_ENTIDADE,
+                CodigoGrupoEntidadeProximo = terminal.CodigoGrupoEntidadeProximo,
+                ListaItinerariosCoordenadas = enlace == null ? new List<LinhasEnlaceItinerariosCoordenadas>() : enlace.linhasEnlaceItinerariosCoordenadas
+            };
+            if (enlace == null) return resultado;
+
+            resultado.NumeroPontosEnlacesItinerarios = enlace.linhasEnlaceItinerariosCoordenadas.Count;
+            resultado.ValidarItinerario = !enlace.LINHAS_ENLACES_EXCLUSAO.Any(exclusao => Comp_ConfiguracoesPadroes.ListaEntidades.Any(e => e.CODIGO_GRUPO == exclusao.CODIGO_GRUPO
+                && e.EntidadesFormas != null && e.EntidadesFormas.Any(f => f.GForma != null && f.GForma.Contem(ponto.PontoGLatLng))));
+
+            var itinerarios = new List<KeyValuePair<int, List<LinhasEnlaceItinerariosCoordenadas>>>();
+            itinerarios.Add(new KeyValuePair<int, List<LinhasEnlaceItinerariosCoordenadas>>(0, enlace.linhasEnlaceItinerariosCoordenadas));
+            foreach (LinhasEnlacesDesvios desvio in enlace.LINHAS_ENLACES_DESVIOS)
+                itinerarios.Add(new KeyValuePair<int, List<LinhasEnlaceItinerariosCoordenadas>>(desvio.CODIGO, (desvio.LINHAS_ENL_DESV_PONTOS ?? new List<LinhasEnlacesDesviosPontos>())
+                    .OrderBy(p => p.SEQUENCIA).Select(p => new LinhasEnlaceItinerariosCoordenadas
+                    {
+                        LATITUDE = p.LATITUDE ?? 0, LONGITUDE = p.LONGITUDE ?? 0, DISTANCIA = p.DISTANCIA ?? 0, DISTANCIAPERCENTUAL = (float)p.DISTANCIA_PERCENTUAL.GetValueOrDefault(),
+                        SEQUENCIA = p.SEQUENCIA ?? 0, CODIGOROTOGRAMA = p.CODIGO_ROTOGRAMA, LINHAS_ROTOGRAMAS = p.LINHAS_ROTOGRAMAS, CALCULA_TEMPO = p.CALCULA_TEMPO, TempoPercPrev = p.TempoPercPrev
+                    }).ToList()));
+
+            int raio = enlace.DISTANCIA_AFASTAMENTO ?? (fcv.ConfiguracoesPadroes == null ? null : fcv.ConfiguracoesPadroes.BUS_ITINERARIO_DISTANCIA) ?? 100;
+            foreach (var itinerario in itinerarios.OrderBy(i => i.Key == controlador.ItinerarioVigente ? 0 : 1))
+            {
+                if (itinerario.Value.Count < 2) continue;
+                int posicao = -1;
+                TDistanciaItinerario distancia = new TDistanciaItinerario();
+                int posicaoAnterior = itinerario.Key == controlador.ItinerarioVigente ? terminal.PosicaoItinerarioUltima : 0;
+                if (!new GArrayLatLng(itinerario.Value).ContemItinerario(ponto.PontoGLatLng, raio, ref posicao, posicaoAnterior, ref distancia) || posicao < 0)
+                    continue;
+
+                resultado.DentroItinerario = true;
+                resultado.PosicaoItinerario = posicao;
+                resultado.PosicaoItinerarioReal = posicao;
+                resultado.DistanciaIti = distancia;
+                resultado.CodigoItinerario = itinerario.Key;
+                resultado.ListaItinerariosCoordenadas = itinerario.Value;
+                if (atualizarControlador)
+                {
+                    controlador.ItinerarioVigente = itinerario.Key;
+                    terminal.PosicaoItinerarioUltima = posicao;
+                }
+                break;
+            }
+            return resultado;
         }
 
         /// <summary>
@@ -140,6 +212,27 @@ namespace ServidorBusNet.Compartilhados.Metodos
         }
 
         /// <summary>
+        /// Quebra de planejamento: o veículo foi do terminal planejado ao realizado pulando os terminais entre eles, que ficam
+        /// com chegada e saída em quebra de planejamento; com incluiPlanejado (o planejado nem foi visitado) e incluiRealizado,
+        /// também esses. Com gravar, grava em LINHAS_TERMINAIS.
+        /// </summary>
+        public static void SetRegisrosTerminaisQuebraPlanejamento(int codigoTerminalPlanejado, int codigoTerminalRealizado, LinhaTabela fcv,
+            bool incluiPlanejado, bool incluiRealizado, bool gravar)
+        {
+            int planejado = fcv.LinhasTerminais.FindIndex(x => x.CODIGO == codigoTerminalPlanejado);
+            int realizado = fcv.LinhasTerminais.FindIndex(x => x.CODIGO == codigoTerminalRealizado);
+            for (int i = planejado + (incluiPlanejado ? 0 : 1); i < realizado + (incluiRealizado ? 1 : 0); i++)
+            {
+                LinhaTerminal terminal = fcv.LinhasTerminais[i];
+                terminal.ChegadaQuebraPlanejamento = terminal.SaidaQuebraPlanejamento = true;
+                terminal.CHEGADA_QUEBRA_PLANEJAMENTO = terminal.SAIDA_QUEBRA_PLANEJAMENTO = true.ToBString();
+                if (gravar)
+                    DAOProcessamento.AtualizarLinhaTabelaTerminais(new { terminal.CODIGO, terminal.CHEGADA_QUEBRA_PLANEJAMENTO, terminal.SAIDA_QUEBRA_PLANEJAMENTO });
+            }
+            fcv.ControladorLinha.LinhaTabelaAtualizada = true;
+        }
+
+        /// <summary>
         /// Encerra à força as FCVs que passaram do fim previsto mais o tempo de fechamento forçado da linha e tira da
         /// memória as encerradas há mais que o tempo de fechamento da linha (avisando Redis/MQ e os clientes WCF).
         /// Chamado pela carga, sob a trava das FCVs.
@@ -167,6 +260,87 @@ namespace ServidorBusNet.Compartilhados.Metodos
                     ContainerEventos.SetarLinhaTabelaDelAdd(true);
                 }
             }
+        }
+        #endregion
+
+        #region Operações realizadas (VOR)
+        /// <summary>
+        /// Fecha a operação realizada da FCV na operação do terminal dado: fim e última atualização, fora da lista da FCV,
+        /// avisa os clientes; no reprocesso, pede o reprocessamento da VOR.
+        /// </summary>
+        public static void FechaVeiculoOperacaoRealizada(LinhaTabela fcv, int indiceTerminal, DateTime dataHoraGmt, bool reprocesso)
+        {
+            int? codigoOperacao = fcv.LinhasTerminais[indiceTerminal].CODIGO_OPERACAO;
+            foreach (VeiculosOperacaoRealizada operacao in fcv.ControladorLinha.ListaVeiculosOperacaoRealizada.Where(x => x.CODIGO_OPERACAO == codigoOperacao).ToList())
+            {
+                operacao.DATA_HORA_FIM = operacao.DATA_HORA_ULTIMA_ATUALIZACAO = dataHoraGmt;
+                DAOProcessamento.AtualizaVeiculosOperacaoRealizada(new { operacao.CODIGO, operacao.DATA_HORA_FIM, operacao.DATA_HORA_ULTIMA_ATUALIZACAO });
+                fcv.ControladorLinha.ListaVeiculosOperacaoRealizada.Remove(operacao);
+                ContainerEventos.AddVeiOpRealizada(operacao);
+                AcumulaEventosCarga.Instance.AddVeiculosOpRealizadasAtu(operacao);
+                if (reprocesso)
+                    ReprocessaVor(operacao.CODIGO);
+            }
+        }
+
+        /// <summary>
+        /// Abre a operação realizada de deslocamento (sem FCV) do veículo, na operação de deslocamento da empresa ou,
+        /// sem ela, na operação do veículo.
+        /// </summary>
+        public static void IniciaVeiOpRealizadaDeslocamento(DateTime dataHoraIniGmt, int codigoVeiculo)
+        {
+            Veiculo veiculo = Comp_ConfiguracoesPadroes.ListaVeiculos.FirstOrDefault(v => v.CODIGO == codigoVeiculo);
+            ConfiguracoesPadroesEmpresa empresa = veiculo == null || Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa == null ? null
+                : Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa.FirstOrDefault(x => x.CODIGO == veiculo.CODIGOEMPRESA);
+            int codigoOperacao = (empresa == null ? null : empresa.CODIGO_OPERACAO_DESLOCAMENTO) ?? Comp_DaoCarregamento.daoCarregamento.GetCodigoOperacaoVeiculo(codigoVeiculo);
+            if (codigoOperacao == 0)
+            {
+                LogMetodos.Log("IniciaVeiOpRealizadaDeslocamento - veículo " + codigoVeiculo + " sem operação de deslocamento");
+                return;
+            }
+
+            var operacao = new VeiculosOperacaoRealizada
+            {
+                CODIGO_VEICULO = codigoVeiculo,
+                CODIGO_OPERACAO = codigoOperacao,
+                DATA_HORA_INI = dataHoraIniGmt,
+                DATA_HORA_ULTIMA_ATUALIZACAO = dataHoraIniGmt,
+                APAGADO = "F"
+            };
+            DAOProcessamento.InserirVeiculosOperacaoRealizada(operacao);
+            Comp_ConfiguracoesPadroes.ListaVeiculosOperacaoRealizada.Add(operacao);
+            ContainerEventos.AddVeiOpRealizada(operacao);
+            AcumulaEventosCarga.Instance.AddVeiculosOpRealizadasAtu(operacao);
+        }
+
+        public static void ReprocessaVor(int codigoVor)
+        {
+            DAOProcessamento.InserirVeiculosOpRealReproc(new VeiculosOpRealReproc { CODIGO_VEICULOS_OP_REAL = codigoVor, PROCESSADO = "F" });
+        }
+        #endregion
+
+        #region Comandos PLEDS
+        /// <summary>
+        /// Monta o comando do painel de LEDs (PLEDS) pelo modelo carregado (parâmetros na ordem de POSICAO; o parâmetro sem
+        /// valor fixo recebe o comando) e o registra no log. Comando de um ponto mais antigo que o tempo máximo é descartado.
+        /// A entrega ao dispositivo não faz parte deste projeto.
+        /// </summary>
+        public static void EnviarComandoPleds(int codigoVeiculo, int codigoDispositivo, string comando, string numeroSerie, DateTime dataHora)
+        {
+            DispositivosComandos modelo = Comp_DispositivosComandos.DispositivoComandoPleds;
+            if (modelo == null)
+            {
+                LogMetodos.Log("EnviarComandoPleds - sem modelo de comando PLEDS carregado, veículo " + codigoVeiculo);
+                return;
+            }
+            if ((DateTime.Now - dataHora).TotalSeconds > Cfg.Pleds.TempoMaximoAtrasadoAdiantadoComandoPledsSec)
+            {
+                LogMetodos.Log("EnviarComandoPleds - comando descartado, ponto de " + dataHora + ", veículo " + codigoVeiculo);
+                return;
+            }
+            string parametros = string.Join(";", modelo.DISPOSITIVOS_COMANDOS_PARAM.Where(p => p.APAGADO != "T").OrderBy(p => p.POSICAO)
+                .Select(p => string.IsNullOrEmpty(p.VALORFIXO) ? comando : p.VALORFIXO));
+            LogMetodos.Log("EnviarComandoPleds - veículo " + codigoVeiculo + " dispositivo " + codigoDispositivo + " série " + numeroSerie + ": " + modelo.IDENTIFICADOR + " " + parametros);
         }
         #endregion
 

@@ -196,6 +196,8 @@ namespace ServidorBusNet.Threads.Carregamento
                     return;
                 }
                 fLinhaTabela.NumeroPacotesAcumular = fLinhaTabela.ConfiguracoesPadroes.BUS_NUM_PACOTES_ACUMULAR_TEMP_R ?? 3;
+                // Sem a thread de reprocessamento, que liberaria as FCVs uma a uma, todas vão direto para o tempo real
+                fLinhaTabela.ProcessarTempoReal = Comp_ListaVeiculos.TodosVeiculos;
 
                 inicio = DateTime.Now;
                 carregarControladorLinha(fLinhaTabela);

@@ -80,7 +80,7 @@ namespace ServidorBusNet.Threads.Processamento
                                 };
                                 int Local = 0;
                                 var DistanciaForaIti = new TDistanciaItinerario();
-                                GArrayLatLngItinerario.ContemItinerario(PontoOnibusGLatLng, 100, out Local, historicoBusNet.PosicaoItinerario - 1, out DistanciaForaIti);
+                                GArrayLatLngItinerario.ContemItinerario(PontoOnibusGLatLng, 100, ref Local, historicoBusNet.PosicaoItinerario - 1, ref DistanciaForaIti);
                                 LogProcessamento.Log("historico.DataHora = " + historicoBusNet.DataHora);
                                 LogProcessamento.Log("historico.Latitude = " + historicoBusNet.Latitude);
                                 LogProcessamento.Log("historico.Longitude = " + historicoBusNet.Longitude);
@@ -324,8 +324,8 @@ namespace ServidorBusNet.Threads.Processamento
                             (
                                 PontoGLatLng.Lat,
                                 PontoGLatLng.Lng,
-                                PontoOnibus.EntidadesFormas[0].Forma.CENTRO_LATITUDE.Value / 1000000,
-                                PontoOnibus.EntidadesFormas[0].Forma.CENTRO_LONGITUDE.Value / 1000000
+                                PontoOnibus.EntidadesFormas[0].Forma.CENTRO_LATITUDE.Value / 1000000.0,
+                                PontoOnibus.EntidadesFormas[0].Forma.CENTRO_LONGITUDE.Value / 1000000.0
                             );
 
 

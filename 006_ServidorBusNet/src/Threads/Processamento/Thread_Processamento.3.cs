@@ -9,6 +9,7 @@ using DataAcces.Entidades.Historico;
 
 using ServidorBusNet.Compartilhados.Metodos;
 using DataAcces.DAO;
+using ENum = DataAcces.Entidades.Auxiliares.ENum;
 
 namespace ServidorBusNet.Threads.Processamento
 {
@@ -164,6 +165,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                     if (j == 0 && (i - j) < pLinhaTabela.ConfiguracoesPadroes.BUS_ITINERARIO_SAIDA)
                                                     {
                                                         //Alarme de saída de itinerário
+                                                        Mensagem = new List<string>();
                                                         Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
                                                         Comp_Metodos.GerarAlarme(9, pLinhaTabela.CODIGO,
                                                                               Veiculo.ListaHistoricosBus[i].CodigoRegistroTerminal, Veiculo.ListaHistoricosBus[i].CodigoRegistroTerminal,
@@ -176,6 +178,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                     if ((i - j) == pLinhaTabela.ConfiguracoesPadroes.BUS_ITINERARIO_SAIDA)
                                                     {
                                                         //Alarme de saída de itinerário
+                                                        Mensagem = new List<string>();
                                                         Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
                                                         Comp_Metodos.GerarAlarme(9, pLinhaTabela.CODIGO,
                                                                               Veiculo.ListaHistoricosBus[i].CodigoRegistroTerminal, Veiculo.ListaHistoricosBus[j].CodigoRegistroTerminal,
@@ -349,8 +352,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                                    pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaximaPrimeiroPonto.DataHora, Mensagem,
                                                                    DataHora_Fim, pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaximaPrimeiroPonto.DataHora_Gmt, DataHoraFim_Gmt);
             // Atualiza a variavel
-            pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaxima.Velocidade = 0;
-            pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaxima.CodigoRotograma = 0;
+            pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaxima = new HistoricoBusNet();
             pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaximaPrimeiroPonto = new HistoricoBusNet();
 
             pLinhaTabela.ControladorLinha.VelocidadeSemChuvaQtdPonto = 0;
@@ -467,8 +469,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                                    pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaximaPrimeiroPonto.DataHora, Mensagem,
                                                                    DataHoraFim, pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaximaPrimeiroPonto.DataHora_Gmt, DataHoraFim_Gmt);
             //Atualiza a variavel
-            pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaxima.Velocidade = 0;
-            pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaxima.CodigoRotograma = 0;
+            pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaxima = new HistoricoBusNet();
             pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaximaPrimeiroPonto = new HistoricoBusNet();
 
             pLinhaTabela.ControladorLinha.VelocidadeComChuvaQtdPonto = 0;

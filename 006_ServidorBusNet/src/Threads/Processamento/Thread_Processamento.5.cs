@@ -18,6 +18,7 @@ using Dalnolia.Core.Utils.Extensions;
 using DataAcces.Entidades.Mapa;
 
 #endregion
+using ENum = DataAcces.Entidades.Auxiliares.ENum;
 
 namespace ServidorBusNet.Threads.Processamento
 {
@@ -132,7 +133,6 @@ namespace ServidorBusNet.Threads.Processamento
                         {
                             if (pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_SAIDA.GetValueOrDefault() == DateTime.MinValue)
                             {
-                                pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_SAIDA = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
 
 
                                 int fd = 0;
@@ -150,12 +150,13 @@ namespace ServidorBusNet.Threads.Processamento
                                 DateTime? deferenciaData = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
 
                                DateTime? logcComObjPlaneajado = (dfs > deferenciaData) ?    pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora : pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
+                               pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_SAIDA = logcComObjPlaneajado;
 
                                 DAOProcessamento.AtualizarLinhaTabelaTerminais(
                                     new {
                                         CODIGO = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].CODIGO,
                                         HORA_REALIZADA_SAIDA = logcComObjPlaneajado ?? DateTime.MinValue,
-                                        REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString()
+                                        SAIDA_REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString()
                                     }, true);
                             }
                         }
@@ -243,17 +244,17 @@ namespace ServidorBusNet.Threads.Processamento
                               CODIGO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].CODIGO,
                               HORA_REALIZADA_CHEGADA = (DateTime)Ponto.DataHora,
                               VELOCIDADE_MEDIA = velocidade,
-                              REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString(),
+                              CHEGADA_REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString(),
                               HODOMETRO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO,
                               HORIMETRO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HORIMETRO,
                               HODOMETRO_SOBRA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO_SOBRA,
-                              VEICULO = pLinhaTabela.CodigoVeiculo,
+                              CODIGO_VEICULO_CHEGADA = pLinhaTabela.CodigoVeiculo,
                               CONSUMO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].CONSUMO ?? 0,
                               CONSUMO_ABSOLUTO = Ponto.ConsumoAbsoluto ?? 0,
                               HODOMETRO_SAIDA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO_SAIDA,
                               HORIMETRO_SAIDA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HORIMETRO_SAIDA,
                               HODOMETRO_SOBRA_SAIDA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO_SOBRA_SAIDA,
-                              VEICULO2 = pLinhaTabela.CodigoVeiculo
+                              CODIGO_VEICULO_SAIDA = pLinhaTabela.CodigoVeiculo
                           }, true);
                     }
                     else
@@ -264,11 +265,11 @@ namespace ServidorBusNet.Threads.Processamento
                               CODIGO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].CODIGO,
                               HORA_REALIZADA_CHEGADA = Ponto.DataHora,
                               VELOCIDADE_MEDIA = velocidade,
-                              REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString(),
+                              CHEGADA_REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString(),
                               HODOMETRO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO,
                               HORIMETRO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HORIMETRO,
                               HODOMETRO_SOBRA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO_SOBRA,
-                              VEICULO = pLinhaTabela.CodigoVeiculo,
+                              CODIGO_VEICULO_CHEGADA = pLinhaTabela.CodigoVeiculo,
                               CONSUMO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].CONSUMO ?? 0,
                               CONSUMO_ABSOLUTO = Ponto.ConsumoAbsoluto ?? 0
                           }, true);
@@ -293,7 +294,7 @@ namespace ServidorBusNet.Threads.Processamento
                               HODOMETRO_SAIDA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO_SAIDA,
                               HORIMETRO_SAIDA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HORIMETRO_SAIDA,
                               HODOMETRO_SOBRA_SAIDA = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO_SOBRA_SAIDA,
-                              VEICULO = pLinhaTabela.CodigoVeiculo
+                              CODIGO_VEICULO_SAIDA = pLinhaTabela.CodigoVeiculo
                           }, true);
             }
 
@@ -342,7 +343,7 @@ namespace ServidorBusNet.Threads.Processamento
                     pLinhaTabela.LinhasTerminais[i].ChegadaAtrasada = true;
                     DAOProcessamento.AtualizarLinhaTabelaTerminais(
                         new { CODIGO = pLinhaTabela.LinhasTerminais[i].CODIGO,
-                            CHEG_ATRASADA = pLinhaTabela.LinhasTerminais[i].ChegadaAtrasada.ToBString()
+                            CHEGADA_ATRASADA = pLinhaTabela.LinhasTerminais[i].ChegadaAtrasada.ToBString()
                         }, true);
 
                     LogProcessamento.Log(" Alarme chegada atrasada CodigoRegistroTerminalAnterior : " + CodigoRegistroTerminalAnterior.ToString() + " pLinhaTabela.CodigoTerminalVigente : " + pLinhaTabela.ControladorLinha.CodigoTerminalVigente.ToString());

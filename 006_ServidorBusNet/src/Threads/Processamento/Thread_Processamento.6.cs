@@ -89,7 +89,8 @@ namespace ServidorBusNet.Threads.Processamento
                     CODIGO_LINHA_TABELA = pLinhaTabela.CODIGO,
                     DATA_HORA_INI = pDataHora,
                     DATA_HORA_ULTIMA_ATUALIZACAO = pDataHora,
-                    INSTANCIA_EXECUCAO_FCV = pLinhaTabela.INSTANCIA_EXECUCAO
+                    INSTANCIA_EXECUCAO_FCV = pLinhaTabela.INSTANCIA_EXECUCAO,
+                    APAGADO = "F"
                 };
 
                 DAOProcessamento.InserirVeiculosOperacaoRealizada(VeiculosOperacaoRealizada);
@@ -116,7 +117,7 @@ namespace ServidorBusNet.Threads.Processamento
         {
             pLinhaTabela.LinhasTerminais[i].ChegadaAdiantada = true;
 
-            DAOProcessamento.AtualizarLinhaTabelaTerminais(new { pLinhaTabela.LinhasTerminais[i].CODIGO, ChegadaAdiantada = pLinhaTabela.LinhasTerminais[i].ChegadaAdiantada.ToBString() });
+            DAOProcessamento.AtualizarLinhaTabelaTerminais(new { pLinhaTabela.LinhasTerminais[i].CODIGO, CHEGADA_ADIANTADA = pLinhaTabela.LinhasTerminais[i].ChegadaAdiantada.ToBString() });
 
             LogProcessamento.Log(" Alarme chegada adiantada" +
                     " CodigoRegistroTerminalAnterior : " + CodigoRegistroTerminalAnterior +

@@ -11,6 +11,7 @@ using DataAcces.Entidades.RegraNegocio;
 using LogBusNet.log;
 using ServicoLinhasTempoReal;
 using ServidorBusNet.Compartilhados.Metodos;
+using ENum = DataAcces.Entidades.Auxiliares.ENum;
 
 namespace ServidorBusNet.Threads.Processamento
 {
@@ -40,7 +41,7 @@ namespace ServidorBusNet.Threads.Processamento
 
                             DAOProcessamento.AtualizarLinhaTabelaTerminais(new
                             {
-                                CodigoLinhaTabelaTerminal = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].CODIGO,
+                                CODIGO = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].CODIGO,
                                 CONSUMO_PARCIAL = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].CONSUMO_PARCIAL.GetValueOrDefault(),
                             }, true);
                         }

@@ -116,7 +116,7 @@ namespace ServidorBusNet.Threads.Processamento
 
 			if (!DescartarHistorico)
 			{
-				if (LinhaAtual.VeiculoProc.HistoricoPeriodico == EHistoricoPeriodicoNet.Nao)
+				if (LinhaAtual.VeiculoProc.HistoricoPeriodico != EHistoricoPeriodicoNet.PeriodicoSemHistoricoNet)
 				{
 					ProcessarHistoricoNet(LinhaAtual);
 				}
@@ -236,7 +236,7 @@ namespace ServidorBusNet.Threads.Processamento
                                    " - UltimaDataHoraGmtControlador = " + (UltimaDataHoraGmtControlador.ToString()) + " - UltimaDataHoraGmtPontoCalc = " + (UltimaDataHoraGmtPontoCalc.ToString()) +
                                    " - TempoAtualizaUltimaDataHoraLTSec = " + (Cfg.TempoAtualizaUltimaDataHoraLTSec.ToString()));
 
-                            DAOProcessamento.AtualizarLinhaTabela(new { LinhaAtual.CODIGO, LinhaAtual.ControladorLinha.UltimaDataHora, LinhaAtual.ControladorLinha.UltimaDataHora_Gmt }, true);
+                            DAOProcessamento.AtualizarLinhaTabela(new { LinhaAtual.CODIGO, DATAHORA_ULTIMO_HISTORICO = LinhaAtual.ControladorLinha.UltimaDataHora, DATAHORA_ULTIMO_HISTORICO_GMT = LinhaAtual.ControladorLinha.UltimaDataHora_Gmt }, true);
                         }
                         ValidaVeiculosOperacaoRealizadaFcv(LinhaAtual,ListaVeiculosPacotes, i);
 
@@ -254,7 +254,7 @@ namespace ServidorBusNet.Threads.Processamento
 						 
 						            LogProcessamento.Log("Atua UltimaDataHoraEnvio = " + LinhaAtual.ControladorLinha.UltimaDataHoraEnvio.ToString());
 						 
-						            DAOProcessamento.AtualizarLinhaTabela(new { LinhaAtual.CODIGO, ultimaDataHoraEnvio = dtaAtu }, true);
+						            DAOProcessamento.AtualizarLinhaTabela(new { LinhaAtual.CODIGO, DATAHORA_ULTIMO_HISTORICO_ENVIO = dtaAtu }, true);
 						        }                                
 						    }
 						}
@@ -399,10 +399,10 @@ namespace ServidorBusNet.Threads.Processamento
 						//------------------------------------------------
 						// Enviando para integração da Moovit
 						//------------------------------------------------
+						LinhaAtual.VeiculoProc.ListaHistoricosBus[0].IdentificadorLinha = LinhaAtual.LinhasTerminais[LinhaAtual.ControladorLinha.IndiceTerminalVigente].IDENTIFICADOR_LINHA;
 						if (Cfg.UtilizaIntegracaoMoovit)
 						{
 							LinhaAtual.VeiculoProc.ListaHistoricosBus[0].IdentificadorVeiculo = LinhaAtual.IdentificadorVeiculo;
-							LinhaAtual.VeiculoProc.ListaHistoricosBus[0].IdentificadorLinha = LinhaAtual.LinhasTerminais[LinhaAtual.ControladorLinha.IndiceTerminalVigente].IDENTIFICADOR_LINHA;
 
 							Thread_AcumulaHistoricoMoovit.Instance.RecebeHistorico(LinhaAtual.VeiculoProc.ListaHistoricosBus[0], LinhaAtual);
 						}

@@ -348,6 +348,7 @@ int x)
                 lHistorico.CodigoRotograma = fHistoricos[i].CodigoRotograma;
                 lHistorico.Apagado = fHistoricos[i].Apagado;
                 lHistorico.CodigoRegistroTerminalVigente = fHistoricos[i].CodigoRegistroTerminalVigente;
+                lHistorico.ImeiDispositivo = fHistoricos[i].ImeiDispositivo;
 
                 for (int x = 0; x < fHistoricos[i].ListaRFID.Count; x++)
                 {

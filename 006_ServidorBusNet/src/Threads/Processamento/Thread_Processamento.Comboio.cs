@@ -150,7 +150,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                     string ConcatComboioLinhaFiltrada = "{" + LinhaFiltrada.CODIGO.ToString() + "]";
 
                                                     //Caso a linha atual esteja dentro da outra, dos R30M
-                                                    if (itemListaHistoricoFiltroLinhaAtual.LINHAS_COMBOIO.Contains(ConcatComboioLinhaFiltrada))
+                                                    if (!itemListaHistoricoFiltroLinhaAtual.LINHAS_COMBOIO.Contains(ConcatComboioLinhaFiltrada))
                                                     {
                                                         itemListaHistoricoFiltroLinhaAtual.LINHAS_COMBOIO = itemListaHistoricoFiltroLinhaAtual.LINHAS_COMBOIO + "{" + LinhaFiltrada.CODIGO.ToString().Trim() + "]";
                                                     }
@@ -186,7 +186,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                         LogProcessamento.Log("Comboio - Fcv analisada - pontoIti PosicaoIni = " + itemListaHistoricoFiltroLinhaFiltradaDataHoraAtual.DistanciaIti.PosicaoIni.ToString());
                                                         LogProcessamento.Log("Comboio - Fcv analisada - ponto Distancia_LinhaPossivel = " + Distancia_LinhaFiltrada.ToString());
 
-                                                        if (itemListaHistoricoFiltroLinhaAtual.DistanciaIti.PontoProximoITI == DataAcces.Entidades.Mapa.ETipoPontoProximoITI.ENTRE)
+                                                        if (itemListaHistoricoFiltroLinhaFiltradaDataHoraAtual.DistanciaIti.PontoProximoITI == DataAcces.Entidades.Mapa.ETipoPontoProximoITI.ENTRE)
                                                         {
                                                             LogProcessamento.Log("Comboio - Fcv analisada - pontoIti PontoIntersecao.Lat = " + itemListaHistoricoFiltroLinhaFiltradaDataHoraAtual.DistanciaIti.PontoIntersecao.Lat.ToString());
                                                             LogProcessamento.Log("Comboio - Fcv analisada - pontoIti PontoIntersecao.Lng = " + itemListaHistoricoFiltroLinhaFiltradaDataHoraAtual.DistanciaIti.PontoIntersecao.Lng.ToString());
@@ -405,7 +405,7 @@ namespace ServidorBusNet.Threads.Processamento
             Distancia = 0;
 
             //Confirma se itinerario é valido e se posição é válida
-            if (Posicao >= 0 && Posicao < linhasEnlaceItinerariosCoordenadas.Count - 1)
+            if (Posicao >= 0 && Posicao < linhasEnlaceItinerariosCoordenadas.Count)
             {
                 Distancia = linhasEnlaceItinerariosCoordenadas[Posicao].DISTANCIA;
             }

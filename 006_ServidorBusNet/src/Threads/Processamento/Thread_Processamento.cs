@@ -89,7 +89,7 @@ namespace ServidorBusNet.Threads.Processamento
 
                         GLatLng PontoTeste = Ponto.EntidadesFormas[0].Forma.Get_GLatLng();
 
-                        LTerm.BuscaPontoOnibusProximo(PontoTeste, ref distCalcule);
+                        LTerm.BuscaPontoOnibusProximo(PontoTeste, out distCalcule);
 
                         bool LongeProximoPonto;
                         if ((distCalcule < 0) || (LTerm.LinhasEnlaceItinerarios.LINHAS_ENLACES_PONTOS_ONIBUS.Count == 0))
@@ -132,7 +132,7 @@ namespace ServidorBusNet.Threads.Processamento
                     {
                         //Verifica se o primeiro ponto dentro é o ponto procurado.
                         int distCalcule = -1;
-                        LTerm.BuscaPontoOnibusProximo(historico.PontoGLatLng, ref distCalcule);
+                        LTerm.BuscaPontoOnibusProximo(historico.PontoGLatLng, out distCalcule);
 
                         bool LongeProximoPonto;
                         if ((distCalcule < 0) || (LTerm.LinhasEnlaceItinerarios.LINHAS_ENLACES_PONTOS_ONIBUS.Count == 0))
@@ -313,7 +313,7 @@ namespace ServidorBusNet.Threads.Processamento
                 Entidade NovoOnibusCriado = CInsert.InserirPontoNotavel(Linha.CODIGO_EMPRESA.GetValueOrDefault(), Linha.ConfiguracoesPadroes.BUS_TABELA_CRIA_PONTO_ONIBUS.GetValueOrDefault(), Linha.ConfiguracoesPadroes.BUS_DESCRICAO_TAB_PONTO_ONIBUS.GetValueOrDefault(), String.Empty, Linha.ConfiguracoesPadroes.BUS_IDENT_TAB_PONTO_ONIBUS.GetValueOrDefault(), String.Empty, LTerm.LINHA.CODIGO
                                                                             , PtoDentro.LATITUDE_PRIMEIRO_PONTO
                                                                             , PtoDentro.LONGITUDE_PRIMEIRO_PONTO
-                                                                            , PtoDentro.RAIO_PRIMEIRO_PONTO, LogProcessamento);
+                                                                            , PtoDentro.RAIO_PRIMEIRO_PONTO, LogProcessamento, null, 0);
 
                 int PosicaoItinerarioPonto = 0;
                 float DistanciaPontoNoItinerario = 0;

@@ -5,7 +5,17 @@ namespace DataAcces.Entidades.Auxiliares.ENum
     {
         stInativa,
         stAtivando,
-        stAtivada
+        stAtivada,
+
+        // nomes com que o processamento se refere à FCV ativada
+        ItinerarioPontoTerminal = stAtivada,
+        EAtivadaRelatorioEvento = stAtivada,
+        TerminalOrigem = stAtivada
+    }
+
+    public enum EAlarmeCodigoEvento
+    {
+        Planejamento_ETA_ChegadaAtrasada = 11
     }
 
 }
