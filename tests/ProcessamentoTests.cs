@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Reflection;
+using DataAcces.Entidades.Comando;
 using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.RegraNegocio;
 using ServidorBusNet.Compartilhados;
+using ServidorBusNet.Compartilhados.Metodos;
 using ServidorBusNet.Threads.Processamento;
 using Xunit;
 
@@ -107,6 +111,33 @@ namespace ServidorBusNet.Tests
             Receber(veiculo, Ponto(t.AddSeconds(240), -25394000, -49194000));
 
             Assert.Equal(1L, Alarmes(9, fcv));
+        }
+
+        [Fact]
+        public void ComandoPledsVaiAoTopicoComOsParametrosNaOrdemDoModeloEOAtrasadoEDescartado()
+        {
+            var modelo = new DispositivosComandos { CODIGO = 900131, IDENTIFICADOR = "292" };
+            modelo.DISPOSITIVOS_COMANDOS_PARAM.Add(new DispositivosComandosParam { POSICAO = 2 }); // recebe o comando
+            modelo.DISPOSITIVOS_COMANDOS_PARAM.Add(new DispositivosComandosParam { POSICAO = 1, VALORFIXO = "01" });
+            DispositivosComandos anterior = Comp_DispositivosComandos.DispositivoComandoPleds;
+            Comp_DispositivosComandos.DispositivoComandoPleds = modelo;
+            var recebidas = new List<string>();
+            try
+            {
+                using (ActiveMQTests.Conectar().newConsumerMQTopic(m => { lock (recebidas) recebidas.Add(m.GetConteudoCru()); }, ConfigurationManager.AppSettings["ActiveMQ_ComandosPleds"]))
+                {
+                    Comp_Metodos.EnviarComandoPleds(900052, 900061, "A0000F00", "S900", DateTime.Now.AddMinutes(-5)); // passou do tempo máximo
+                    Comp_Metodos.EnviarComandoPleds(900052, 900061, "E0000F00", "S900", DateTime.Now);
+                    Assert.True(ActiveMQTests.Aguardar(() => { lock (recebidas) return recebidas.Count > 0; }), "o comando não chegou ao tópico");
+                }
+                string comando = recebidas.Single();
+                Assert.Contains("\"CodigoVeiculo\":900052", comando);
+                Assert.Contains("\"Parametros\":[\"01\",\"E0000F00\"]", comando);
+            }
+            finally
+            {
+                Comp_DispositivosComandos.DispositivoComandoPleds = anterior;
+            }
         }
 
         [Fact]

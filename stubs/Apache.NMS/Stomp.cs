@@ -137,14 +137,18 @@ namespace Apache.NMS.Stomp
 
         private void Ler(Stream entrada)
         {
+            Exception perda;
             try
             {
                 while (!fechada) Tratar(LerQuadro(entrada));
+                return;
             }
             catch (Exception ex)
             {
-                if (!fechada) Perdida(ex);
+                perda = ex;
             }
+            // fora do catch, para que um Abort (descarga do AppDomain) interrompa as tentativas de reconexão
+            if (!fechada && !(perda is ThreadAbortException)) Perdida(perda);
         }
 
         private void Perdida(Exception ex)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using DataAcces.DAO;
 using DataAcces.Entidades.Alarme;
@@ -11,6 +12,7 @@ using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
 using Dalnolia.Core.Utils.Methods;
 using Dalnolia.Core.Utils.Extensions;
+using Dalnolia.Core.ConnectionMQ;
 using LogBusNet.log;
 using ServicoLinhasTempoReal;
 using ServidorBusNet.Config;
@@ -321,26 +323,42 @@ namespace ServidorBusNet.Compartilhados.Metodos
 
         #region Comandos PLEDS
         /// <summary>
-        /// Monta o comando do painel de LEDs (PLEDS) pelo modelo carregado (parâmetros na ordem de POSICAO; o parâmetro sem
-        /// valor fixo recebe o comando) e o registra no log. Comando de um ponto mais antigo que o tempo máximo é descartado.
-        /// A entrega ao dispositivo não faz parte deste projeto.
+        /// Comando para o painel de LEDs (PLEDS) do veículo: pelo modelo carregado (parâmetros na ordem de POSICAO; o
+        /// parâmetro sem valor fixo recebe o comando), com a chave de VIEW_BUS_NET_NEXT_PK_COMANDO, entregue em JSON ao
+        /// lado dos dispositivos no tópico do ActiveMQ ActiveMQ_ComandosPleds. Comando de um ponto mais antigo que o
+        /// tempo máximo é descartado.
         /// </summary>
         public static void EnviarComandoPleds(int codigoVeiculo, int codigoDispositivo, string comando, string numeroSerie, DateTime dataHora)
         {
-            DispositivosComandos modelo = Comp_DispositivosComandos.DispositivoComandoPleds;
-            if (modelo == null)
+            try
             {
-                LogMetodos.Log("EnviarComandoPleds - sem modelo de comando PLEDS carregado, veículo " + codigoVeiculo);
-                return;
+                DispositivosComandos modelo = Comp_DispositivosComandos.DispositivoComandoPleds;
+                if (modelo == null || (DateTime.Now - dataHora).TotalSeconds > Cfg.Pleds.TempoMaximoAtrasadoAdiantadoComandoPledsSec)
+                {
+                    LogMetodos.Log("EnviarComandoPleds - comando " + comando + " do ponto de " + dataHora + " descartado, veículo " + codigoVeiculo + (modelo == null ? ", sem modelo de comando PLEDS" : ""));
+                    return;
+                }
+
+                var mensagem = new
+                {
+                    Codigo = Comp_DaoCarregamento.daoCarregamento.GetProximoPkComandosDispositivos().CODIGO,
+                    CodigoVeiculo = codigoVeiculo,
+                    CodigoDispositivo = codigoDispositivo,
+                    NumeroSerie = numeroSerie,
+                    DataHora = dataHora,
+                    CodigoComando = modelo.CODIGO,
+                    Identificador = modelo.IDENTIFICADOR,
+                    Parametros = modelo.DISPOSITIVOS_COMANDOS_PARAM.Where(p => p.APAGADO != "T").OrderBy(p => p.POSICAO)
+                        .Select(p => string.IsNullOrEmpty(p.VALORFIXO) ? comando : p.VALORFIXO).ToList()
+                };
+                using (MQProducer produtor = ConnectionGuard.Instance(Cfg.ActiveMq.UrlActiveMQ).newProducerMQTopic(ConfigurationManager.AppSettings["ActiveMQ_ComandosPleds"]))
+                    produtor.SendMessage(mensagem);
+                LogMetodos.Log("EnviarComandoPleds - comando " + mensagem.Codigo + " veículo " + codigoVeiculo + ": " + string.Join(";", mensagem.Parametros));
             }
-            if ((DateTime.Now - dataHora).TotalSeconds > Cfg.Pleds.TempoMaximoAtrasadoAdiantadoComandoPledsSec)
+            catch (Exception ex)
             {
-                LogMetodos.Log("EnviarComandoPleds - comando descartado, ponto de " + dataHora + ", veículo " + codigoVeiculo);
-                return;
+                LogMetodos.Error(ex, "EnviarComandoPleds veículo " + codigoVeiculo);
             }
-            string parametros = string.Join(";", modelo.DISPOSITIVOS_COMANDOS_PARAM.Where(p => p.APAGADO != "T").OrderBy(p => p.POSICAO)
-                .Select(p => string.IsNullOrEmpty(p.VALORFIXO) ? comando : p.VALORFIXO));
-            LogMetodos.Log("EnviarComandoPleds - veículo " + codigoVeiculo + " dispositivo " + codigoDispositivo + " série " + numeroSerie + ": " + modelo.IDENTIFICADOR + " " + parametros);
         }
         #endregion
 
