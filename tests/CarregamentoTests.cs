@@ -19,7 +19,7 @@ namespace ServidorBusNet.Tests
     public class CenarioCarregamento : IDisposable
     {
         public const int Fcv = 900081, FcvRemovida = 900082;
-        public const int FcvViagem = 900083, FcvPorta = 900084, FcvForaItinerario = 900085, FcvPrimeira = 900086, FcvSegunda = 900087;
+        public const int FcvViagem = 900083, FcvPorta = 900084, FcvForaItinerario = 900085, FcvPrimeira = 900086, FcvSegunda = 900087, FcvServidor = 900088;
         public readonly DateTime Agora = DateTime.Now;
 
         public CenarioCarregamento()
@@ -75,6 +75,8 @@ namespace ServidorBusNet.Tests
                 InserirFcv(fcv, veiculo++, agora.AddHours(-1), agora.AddMinutes(-20));
             }
             InserirFcv(FcvSegunda, 900055, agora.AddMinutes(-40), agora.AddMinutes(-20));
+            InserirVeiculo(900056); // percorrida pelo servidor de pé (ProgramTests)
+            InserirFcv(FcvServidor, 900056, agora.AddHours(-1), agora.AddMinutes(-20));
 
             Carregamento = Thread_Carregamento.Instance; // carga inicial, como o Program faz
             TControleRegrasAlarmes.Inicializar();

@@ -9,8 +9,16 @@ using Xunit;
 
 namespace ServidorBusNet.Tests
 {
+    [Collection("Cenario")]
     public class ProgramTests
     {
+        private readonly DateTime t;
+
+        public ProgramTests(CenarioCarregamento cenario)
+        {
+            t = cenario.Agora.AddMinutes(-10).AddTicks(-(cenario.Agora.Ticks % TimeSpan.TicksPerSecond));
+        }
+
         private const string OperacaoDeslocamento = "SELECT count(*) FROM veiculos_operacao_realizada WHERE codigo_veiculo = 900951 AND codigo_linha_tabela IS NULL";
 
         /// <summary>
@@ -28,6 +36,35 @@ namespace ServidorBusNet.Tests
                     Thread.Sleep(1000); // o consumidor do servidor assina o tópico logo depois de iniciar
                     return Convert.ToInt64(Banco.Valor(OperacaoDeslocamento)) > 0;
                 }, 2), "o pacote não foi processado"); // até 40 tentativas de ~1 s
+        }
+
+        private static string Ponto(DateTime dataHora, int lat, int lng, string parado = "F")
+        {
+            return "{\"DataHora\":\"" + dataHora.ToString("yyyy-MM-ddTHH:mm:ss") + "\",\"Latitude\":" + lat + ",\"Longitude\":" + lng + ",\"Parado\":\"" + parado + "\",\"ListaRFID\":[]}";
+        }
+
+        /// <summary>
+        /// Pacotes do veículo 900056 no tópico: parado em A, no itinerário, em B (cada pacote é processado quando chega o
+        /// seguinte); a FCV do cenário ganha a chegada e a saída de A e a chegada a B.
+        /// </summary>
+        private void ViagemPeloTopicoMudaOsTerminaisDaFcv()
+        {
+            const int terminalA = CenarioCarregamento.FcvServidor * 10 + 1, terminalB = CenarioCarregamento.FcvServidor * 10 + 2;
+            using (MQProducer produtor = ActiveMQTests.Conectar().newProducerMQTopic(TipoMQ.TempoRealdbDispBusNet.Descricao()))
+                foreach (string pontos in new[]
+                {
+                    Ponto(t, -25400330, -49200670, "T") + "," + Ponto(t.AddSeconds(60), -25400330, -49200670, "T"),
+                    Ponto(t.AddSeconds(120), -25403000, -49203000) + "," + Ponto(t.AddSeconds(240), -25406500, -49206500),
+                    Ponto(t.AddSeconds(300), -25410000, -49210000),
+                    Ponto(t.AddSeconds(360), -25410000, -49210000)
+                })
+                    produtor.SendMessage("{\"Mensagem\":[{\"Codigo\":900056,\"HistoricoPeriodico\":0,\"ListaHistoricosBus\":[" + pontos + "]}]}");
+
+            Assert.True(ActiveMQTests.Aguardar(() => Banco.Valor("SELECT hora_realizada_chegada FROM linhas_terminais WHERE codigo = " + terminalB) is DateTime, 20),
+                "a chegada a B não foi gravada");
+            Assert.Equal(t, Banco.Valor("SELECT hora_realizada_chegada FROM linhas_terminais WHERE codigo = " + terminalA));
+            Assert.Equal(t.AddSeconds(60), Banco.Valor("SELECT hora_realizada_saida FROM linhas_terminais WHERE codigo = " + terminalA));
+            Assert.Equal(t.AddSeconds(300), Banco.Valor("SELECT hora_realizada_chegada FROM linhas_terminais WHERE codigo = " + terminalB));
         }
 
         [Fact]
@@ -52,6 +89,7 @@ namespace ServidorBusNet.Tests
                     Assert.Equal("ServidorBusNet iniciado", linha);
                     servidor.StandardOutput.ReadToEndAsync(); // o resto da saída não enche o pipe
                     PacoteDeVeiculoSemFcvAbreOperacaoDeDeslocamento();
+                    ViagemPeloTopicoMudaOsTerminaisDaFcv();
 
                     Syscall.kill(servidor.Id, Signum.SIGTERM);
                     Assert.True(servidor.WaitForExit(60000), "o servidor não parou com SIGTERM");
