@@ -6,6 +6,7 @@ using System.Reflection;
 using DataAcces.Entidades.Comando;
 using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.RegraNegocio;
+using ServicoLinhasTempoReal;
 using ServidorBusNet.Compartilhados;
 using ServidorBusNet.Compartilhados.Metodos;
 using ServidorBusNet.Threads.Processamento;
@@ -63,6 +64,7 @@ namespace ServidorBusNet.Tests
         public void ViagemDeAaBRegistraSaidaChegadaPassagemPrevisaoEOperacaoRealizada()
         {
             const int fcv = CenarioCarregamento.FcvViagem, veiculo = 900052;
+            ContainerEventos.RetonaAcumulaAtualizacoesBus(); // descarta os eventos de antes
             ParadoEmA(veiculo);
             Receber(veiculo, Ponto(t.AddSeconds(120), -25403000, -49203000), Ponto(t.AddSeconds(180), -25405500, -49205500), Ponto(t.AddSeconds(240), -25406500, -49206500));
             Receber(veiculo, Ponto(t.AddSeconds(300), -25410000, -49210000));
@@ -79,6 +81,11 @@ namespace ServidorBusNet.Tests
             Assert.Equal(1L, Alarmes(11, fcv));
             Assert.Equal(0L, Alarmes(9, fcv)); // sempre no itinerário
             Assert.Equal(t.AddSeconds(180), Banco.Valor("SELECT hora_realizada_passagem FROM linhas_terminais_ponto_onibus WHERE codigo_linha_terminal = " + (fcv * 10 + 1)));
+
+            // Eventos para os clientes WCF: históricos e a troca de terminal para B
+            var eventos = ContainerEventos.RetonaAcumulaAtualizacoesBus();
+            Assert.Contains(eventos.ListaHistorico, h => h.CodigoLinhaTabela == fcv);
+            Assert.Contains(eventos.listaLinhasTabelas, l => l.Codigo == fcv && l.CodigoTerminalVigente == fcv * 10 + 2);
 
             // Operação realizada da FCV: da saída de A à chegada em B (GMT)
             Assert.Equal(t.AddSeconds(60).AddHours(3), Banco.Valor("SELECT data_hora_ini FROM veiculos_operacao_realizada WHERE codigo_linha_tabela = " + fcv));
