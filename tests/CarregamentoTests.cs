@@ -22,6 +22,12 @@ namespace ServidorBusNet.Tests
         public const int FcvViagem = 900083, FcvPorta = 900084, FcvForaItinerario = 900085, FcvPrimeira = 900086, FcvSegunda = 900087, FcvServidor = 900088;
         public readonly DateTime Agora = DateTime.Now;
 
+        /// <summary>Início das viagens dos testes de processamento: dez minutos antes de Agora, em segundos inteiros.</summary>
+        public DateTime InicioViagens
+        {
+            get { return Agora.AddMinutes(-10).AddTicks(-(Agora.Ticks % TimeSpan.TicksPerSecond)); }
+        }
+
         public CenarioCarregamento()
         {
             Apagar();

@@ -26,7 +26,7 @@ namespace ServidorBusNet.Tests
 
         public ProcessamentoTests(CenarioCarregamento cenario)
         {
-            t = cenario.Agora.AddMinutes(-10).AddTicks(-(cenario.Agora.Ticks % TimeSpan.TicksPerSecond));
+            t = cenario.InicioViagens;
         }
 
         private static HistoricoBusNet Ponto(DateTime dataHora, int lat, int lng, string parado = "F", string porta = "F")

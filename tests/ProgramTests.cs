@@ -16,7 +16,7 @@ namespace ServidorBusNet.Tests
 
         public ProgramTests(CenarioCarregamento cenario)
         {
-            t = cenario.Agora.AddMinutes(-10).AddTicks(-(cenario.Agora.Ticks % TimeSpan.TicksPerSecond));
+            t = cenario.InicioViagens;
         }
 
         private const string OperacaoDeslocamento = "SELECT count(*) FROM veiculos_operacao_realizada WHERE codigo_veiculo = 900951 AND codigo_linha_tabela IS NULL";

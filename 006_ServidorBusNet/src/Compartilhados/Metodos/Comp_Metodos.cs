@@ -201,12 +201,7 @@ namespace ServidorBusNet.Compartilhados.Metodos
             DAOProcessamento.AtualizarLinhaTabela(new { CODIGO = fcv.CODIGO, DATA_HORA_FIM_REALIZADO = dataHoraFim, TIPO_FIM_REALIZADO = tipoFimRealizado });
 
             foreach (VeiculosOperacaoRealizada operacao in fcv.ControladorLinha.ListaVeiculosOperacaoRealizada)
-            {
-                operacao.DATA_HORA_FIM = dataHoraFim;
-                DAOProcessamento.AtualizaVeiculosOperacaoRealizada(new { CODIGO = operacao.CODIGO, DATA_HORA_FIM = dataHoraFim, DATA_HORA_ULTIMA_ATUALIZACAO = dataHoraFim });
-                ContainerEventos.AddVeiOpRealizada(operacao);
-                AcumulaEventosCarga.Instance.AddVeiculosOpRealizadasAtu(operacao);
-            }
+                FecharOperacao(operacao, dataHoraFim);
             fcv.ControladorLinha.ListaVeiculosOperacaoRealizada.Clear();
 
             ContainerEventos.AddLinhaTabelaAtualizacao(fcv);
@@ -275,14 +270,20 @@ namespace ServidorBusNet.Compartilhados.Metodos
             int? codigoOperacao = fcv.LinhasTerminais[indiceTerminal].CODIGO_OPERACAO;
             foreach (VeiculosOperacaoRealizada operacao in fcv.ControladorLinha.ListaVeiculosOperacaoRealizada.Where(x => x.CODIGO_OPERACAO == codigoOperacao).ToList())
             {
-                operacao.DATA_HORA_FIM = operacao.DATA_HORA_ULTIMA_ATUALIZACAO = dataHoraGmt;
-                DAOProcessamento.AtualizaVeiculosOperacaoRealizada(new { operacao.CODIGO, operacao.DATA_HORA_FIM, operacao.DATA_HORA_ULTIMA_ATUALIZACAO });
+                FecharOperacao(operacao, dataHoraGmt);
                 fcv.ControladorLinha.ListaVeiculosOperacaoRealizada.Remove(operacao);
-                ContainerEventos.AddVeiOpRealizada(operacao);
-                AcumulaEventosCarga.Instance.AddVeiculosOpRealizadasAtu(operacao);
                 if (reprocesso)
                     ReprocessaVor(operacao.CODIGO);
             }
+        }
+
+        /// <summary>Fim e última atualização da operação realizada, gravados e avisados aos clientes.</summary>
+        private static void FecharOperacao(VeiculosOperacaoRealizada operacao, DateTime dataHoraFim)
+        {
+            operacao.DATA_HORA_FIM = operacao.DATA_HORA_ULTIMA_ATUALIZACAO = dataHoraFim;
+            DAOProcessamento.AtualizaVeiculosOperacaoRealizada(new { operacao.CODIGO, operacao.DATA_HORA_FIM, operacao.DATA_HORA_ULTIMA_ATUALIZACAO });
+            ContainerEventos.AddVeiOpRealizada(operacao);
+            AcumulaEventosCarga.Instance.AddVeiculosOpRealizadasAtu(operacao);
         }
 
         /// <summary>
