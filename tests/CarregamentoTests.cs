@@ -20,6 +20,7 @@ namespace ServidorBusNet.Tests
     {
         public const int Fcv = 900081, FcvRemovida = 900082;
         public const int FcvViagem = 900083, FcvPorta = 900084, FcvForaItinerario = 900085, FcvPrimeira = 900086, FcvSegunda = 900087, FcvServidor = 900088;
+        public const int FcvIda = 900089, FcvVolta = 900090, FcvReiniciada = 900091;
         public readonly DateTime Agora = DateTime.Now;
 
         /// <summary>Início das viagens dos testes de processamento: dez minutos antes de Agora, em segundos inteiros.</summary>
@@ -63,8 +64,12 @@ namespace ServidorBusNet.Tests
             Banco.Inserir("linhas_entidades", new { codigo = 900041, codigolinha = 900031, codigogrupoentidade = 900011, tipo = 1, apagado = "F" });
             Banco.Inserir("linhas_entidades", new { codigo = 900042, codigolinha = 900031, codigogrupoentidade = 900012, tipo = 1, apagado = "F" });
             Banco.Inserir("linhas_enlaces", new { codigo = 900041, codigolinha = 900031, codigogrupoentidadeini = 900011, codigogrupoentidadefim = 900012, identificador = "E1", distanciatotal = 1000, apagado = "F", ativo = "T" });
+            Banco.Inserir("linhas_enlaces", new { codigo = 900042, codigolinha = 900031, codigogrupoentidadeini = 900012, codigogrupoentidadefim = 900011, identificador = "E2", distanciatotal = 1000, apagado = "F", ativo = "T" });
             for (int i = 0; i < 3; i++)
+            {
                 Banco.Inserir("linhas_enlaces_itinerarios", new { codigo = 900301 + i, codigoenlace = 900041, latitude = -25400500 - i * 5000, longitude = -49200500 - i * 5000, distancia = 1000 - i * 500, distanciapercentual = 100 - i * 50, sequencia = i, calcula_tempo = "T" });
+                Banco.Inserir("linhas_enlaces_itinerarios", new { codigo = 900304 + i, codigoenlace = 900042, latitude = -25410500 + i * 5000, longitude = -49210500 + i * 5000, distancia = 1000 - i * 500, distanciapercentual = 100 - i * 50, sequencia = i, calcula_tempo = "T" });
+            }
             Banco.Inserir("linhas_enlaces_pontos_onibus", new { codigo = 900401, codigoenlace = 900041, codigogrupoentidade = 900013, sequencia = 1, distancia = 500, distancia_percentual = 50.0 });
 
             InserirVeiculo(900051);
@@ -83,6 +88,13 @@ namespace ServidorBusNet.Tests
             InserirFcv(FcvSegunda, 900055, agora.AddMinutes(-40), agora.AddMinutes(-20));
             InserirVeiculo(900056); // percorrida pelo servidor de pé (ProgramTests)
             InserirFcv(FcvServidor, 900056, agora.AddHours(-1), agora.AddMinutes(-20));
+            InserirVeiculo(900057); // duas FCVs em sequência: A-B e, começando depois, B-A
+            InserirFcv(FcvIda, 900057, agora.AddHours(-1), agora.AddMinutes(-20));
+            InserirFcv(FcvVolta, 900057, agora.AddMinutes(-40), agora.AddMinutes(-5), 900012, 900011);
+            InserirVeiculo(900058); // ativada e saída de A antes de o servidor reiniciar
+            InserirFcv(FcvReiniciada, 900058, agora.AddHours(-1), agora.AddMinutes(-20));
+            Banco.Executar("UPDATE linhas_tabelas SET data_hora_ativacao = now() - interval '15 minutes' WHERE codigo = " + FcvReiniciada
+                + "; UPDATE linhas_terminais SET hora_realizada_chegada = now() - interval '15 minutes', hora_realizada_saida = now() - interval '14 minutes' WHERE codigo = " + (FcvReiniciada * 10 + 1));
 
             Carregamento = Thread_Carregamento.Instance; // carga inicial, como o Program faz
             TControleRegrasAlarmes.Inicializar();
@@ -95,10 +107,10 @@ namespace ServidorBusNet.Tests
         }
 
         /// <summary>
-        /// FCV do veículo na linha 900031: saída de A prevista meia hora antes de agora, chegada a B na hora dada; o trecho
-        /// de A é o itinerário "0", o cadastrado com os pontos de ônibus.
+        /// FCV do veículo na linha 900031: saída de A (ou do terminal dado) prevista meia hora antes de agora, chegada a B
+        /// (ou ao outro) na hora dada; o trecho de A é o itinerário "0", o cadastrado com os pontos de ônibus.
         /// </summary>
-        private static void InserirFcv(int fcv, int veiculo, DateTime inicio, DateTime chegadaB)
+        private static void InserirFcv(int fcv, int veiculo, DateTime inicio, DateTime chegadaB, int terminalSaida = 900011, int terminalChegada = 900012)
         {
             Banco.Inserir("linhas_tabelas", new
             {
@@ -108,12 +120,12 @@ namespace ServidorBusNet.Tests
             Banco.Inserir("linhas_tabelas_veiculos", new { codigo = fcv + 10, codigo_veiculo = veiculo, identificador_veiculo = "V" + veiculo, codigo_linha_tabela = fcv });
             Banco.Inserir("linhas_terminais", new
             {
-                codigo = fcv * 10 + 1, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900011, codigo_linha = 900031, codigo_operacao = 900001,
+                codigo = fcv * 10 + 1, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = terminalSaida, codigo_linha = 900031, codigo_operacao = 900001,
                 identificador_itinerario = "0", hora_prevista_saida = DateTime.Now.AddMinutes(-30)
             });
             Banco.Inserir("linhas_terminais", new
             {
-                codigo = fcv * 10 + 2, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = 900012, codigo_linha = 900031, codigo_operacao = 900001,
+                codigo = fcv * 10 + 2, codigo_linhas_tabelas = fcv, codigo_grupo_entidade = terminalChegada, codigo_linha = 900031, codigo_operacao = 900001,
                 identificador_itinerario = "0", hora_prevista_chegada = chegadaB
             });
         }

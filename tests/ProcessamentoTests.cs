@@ -21,7 +21,7 @@ namespace ServidorBusNet.Tests
     [Collection("Cenario")]
     public class ProcessamentoTests
     {
-        private const int DentroA_Lat = -25400330, DentroA_Lng = -49200670;
+        private const int DentroA_Lat = -25400330, DentroA_Lng = -49200670, DentroB_Lat = -25410000, DentroB_Lng = -49210000;
         private readonly DateTime t;
 
         public ProcessamentoTests(CenarioCarregamento cenario)
@@ -157,6 +157,33 @@ namespace ServidorBusNet.Tests
             Assert.Equal(DBNull.Value, Valor("data_hora_ativacao", "linhas_tabelas", CenarioCarregamento.FcvSegunda));
             Assert.Equal(DBNull.Value, Valor("hora_realizada_chegada", "linhas_terminais", CenarioCarregamento.FcvSegunda * 10 + 1));
             Assert.All(CenarioCarregamento.EmMemoria(CenarioCarregamento.FcvSegunda).VeiculoProc.ListaHistoricosBus, h => Assert.True(h.Apagado));
+        }
+
+        [Fact]
+        public void ChegadaAoUltimoTerminalPassaOsPontosDoVeiculoASuaProximaFcv()
+        {
+            const int ida = CenarioCarregamento.FcvIda, volta = CenarioCarregamento.FcvVolta, veiculo = 900057;
+            ParadoEmA(veiculo);
+            Receber(veiculo, Ponto(t.AddSeconds(120), -25403000, -49203000), Ponto(t.AddSeconds(180), -25406500, -49206500));
+            Receber(veiculo, Ponto(t.AddSeconds(240), DentroB_Lat, DentroB_Lng, "T"), Ponto(t.AddSeconds(270), DentroB_Lat, DentroB_Lng, "T"));
+            Receber(veiculo, Ponto(t.AddSeconds(300), DentroB_Lat, DentroB_Lng, "T"));
+            Receber(veiculo, Ponto(t.AddSeconds(330), -25406500, -49206500), Ponto(t.AddSeconds(360), -25403000, -49203000));
+            Receber(veiculo, Ponto(t.AddSeconds(390), DentroA_Lat, DentroA_Lng, "T"));
+            Receber(veiculo, Ponto(t.AddSeconds(420), DentroA_Lat, DentroA_Lng, "T"));
+
+            Assert.Equal(t.AddSeconds(240), Valor("hora_realizada_chegada", "linhas_terminais", ida * 10 + 2));
+            Assert.Equal(t.AddSeconds(240), Valor("data_hora_ativacao", "linhas_tabelas", volta));
+            Assert.Equal(t.AddSeconds(300), Valor("hora_realizada_saida", "linhas_terminais", volta * 10 + 1)); // a última parada em B
+            Assert.Equal(t.AddSeconds(390), Valor("hora_realizada_chegada", "linhas_terminais", volta * 10 + 2));
+        }
+
+        [Fact]
+        public void FcvAtivadaAntesDeReiniciarRegistraAChegadaAoProximoTerminal()
+        {
+            Receber(900058, Ponto(t.AddSeconds(300), DentroB_Lat, DentroB_Lng, "T"), Ponto(t.AddSeconds(330), DentroB_Lat, DentroB_Lng, "T"));
+            Receber(900058, Ponto(t.AddSeconds(360), DentroB_Lat, DentroB_Lng, "T"));
+
+            Assert.Equal(t.AddSeconds(300), Valor("hora_realizada_chegada", "linhas_terminais", CenarioCarregamento.FcvReiniciada * 10 + 2));
         }
     }
 }

@@ -191,9 +191,9 @@ namespace ServidorBusNet.Compartilhados.Metodos
         }
 
         /// <summary>
-        /// Encerra a FCV: grava o fim realizado, fecha as operações do veículo em aberto e avisa os clientes.
+        /// Encerra a FCV: grava o fim realizado, fecha as operações do veículo em aberto (no horário GMT) e avisa os clientes.
         /// </summary>
-        public static void FinalizarFcv(LinhaTabela fcv, DateTime dataHoraFim, int tipoFimRealizado)
+        public static void FinalizarFcv(LinhaTabela fcv, DateTime dataHoraFim, DateTime dataHoraFimGmt, int tipoFimRealizado)
         {
             fcv.DATA_HORA_FIM_REALIZADO = dataHoraFim;
             fcv.TIPO_FIM_REALIZADO = tipoFimRealizado;
@@ -201,7 +201,7 @@ namespace ServidorBusNet.Compartilhados.Metodos
             DAOProcessamento.AtualizarLinhaTabela(new { CODIGO = fcv.CODIGO, DATA_HORA_FIM_REALIZADO = dataHoraFim, TIPO_FIM_REALIZADO = tipoFimRealizado });
 
             foreach (VeiculosOperacaoRealizada operacao in fcv.ControladorLinha.ListaVeiculosOperacaoRealizada)
-                FecharOperacao(operacao, dataHoraFim);
+                FecharOperacao(operacao, dataHoraFimGmt);
             fcv.ControladorLinha.ListaVeiculosOperacaoRealizada.Clear();
 
             ContainerEventos.AddLinhaTabelaAtualizacao(fcv);
@@ -245,7 +245,7 @@ namespace ServidorBusNet.Compartilhados.Metodos
                 if (!fcv.DATA_HORA_FIM_REALIZADO.HasValue && fcv.DATA_HORA_FIM_PREVISTO.HasValue && fcv.DATA_HORA_FIM_PREVISTO.Value.AddMinutes(fecharForcada) < agora)
                 {
                     LogMetodos.Log("DeletaLinhasTabelasFinalizadasTimer - encerrando FCV " + fcv.CODIGO + " (fim previsto " + fcv.DATA_HORA_FIM_PREVISTO + ")");
-                    FinalizarFcv(fcv, agora, 2);
+                    FinalizarFcv(fcv, agora, agora.ToUniversalTime(), 2);
                 }
 
                 if (fcv.DATA_HORA_FIM_REALIZADO.HasValue && fcv.DATA_HORA_FIM_REALIZADO.Value.AddMinutes(fechar) < agora)

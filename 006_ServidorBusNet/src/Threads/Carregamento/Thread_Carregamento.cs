@@ -268,7 +268,7 @@ namespace ServidorBusNet.Threads.Carregamento
 
         /// <summary>
         /// Terminal vigente inicial: o último terminal com chegada realizada (FCV recarregada em andamento)
-        /// ou nenhum, com o primeiro terminal como próximo.
+        /// ou nenhum, com o primeiro terminal como próximo. A FCV ativada antes (servidor reiniciado) volta ativada.
         /// </summary>
         private static void IniciarControladorTerminais(LinhaTabela fLinhaTabela)
         {
@@ -287,6 +287,8 @@ namespace ServidorBusNet.Threads.Carregamento
             controlador.CodigoGrupoEntidadeProximo = haProximo ? fLinhaTabela.LinhasTerminais[proximo].CODIGO_GRUPO_ENTIDADE : -1;
             controlador.CodigoSentidoEntidadeProximo = haProximo ? fLinhaTabela.LinhasTerminais[proximo].CodigoGrupoEntidadeProximo : -1;
             controlador.LinhaAtivacao = fLinhaTabela.DATA_HORA_ATIVACAO.HasValue ? ELinhaAtivacao.stAtivada : ELinhaAtivacao.stInativa;
+            fLinhaTabela.LinhaJaFoiAtivada = fLinhaTabela.DATA_HORA_ATIVACAO.HasValue;
+            if (vigente >= 0) fLinhaTabela.LinhasTerminais.Last().PermiteEntradaTerminal = true; // a primeira chegada já a liberou
         }
 
         /// <summary>

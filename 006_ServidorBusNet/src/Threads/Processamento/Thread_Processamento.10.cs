@@ -109,8 +109,9 @@ namespace ServidorBusNet.Threads.Processamento
         #region Ativação e terminais
 
         /// <summary>
-        /// Um veículo pode ter mais de uma FCV aberta; os pontos ficam com a que está ativada, ou com a que começa antes
-        /// enquanto ela ainda pode ser ativada (MAXIMO_ATRASADO_ATIVA_FCV). Nas outras os pontos são apagados.
+        /// Um veículo pode ter mais de uma FCV aberta; os pontos ficam com a que está ativada e ainda não chegou ao último
+        /// terminal, ou com a que começa antes enquanto ela ainda pode ser ativada (MAXIMO_ATRASADO_ATIVA_FCV). Nas outras os
+        /// pontos são apagados.
         /// A FCV livre fica em ativação no primeiro ponto da sua janela de início.
         /// </summary>
         private void ValidarMultiLinhas(VeiculoBusNet Veiculo, LinhaTabela pLinhaTabela)
@@ -122,7 +123,7 @@ namespace ServidorBusNet.Threads.Processamento
                 foreach (HistoricoBusNet ponto in Veiculo.ListaHistoricosBus)
                 {
                     LinhaTabela dona = Comp_LinhasTabelas.ListaLinhasTabelas.FirstOrDefault(o => o.CODIGO != pLinhaTabela.CODIGO && o.CodigoVeiculo == pLinhaTabela.CodigoVeiculo
-                        && o.DATA_HORA_FIM_REALIZADO.GetValueOrDefault() == DateTime.MinValue
+                        && o.DATA_HORA_FIM_REALIZADO.GetValueOrDefault() == DateTime.MinValue && !o.LinhasTerminais.Last().HORA_REALIZADA_CHEGADA.HasValue
                         && (o.LinhaJaFoiAtivada || (o.DATA_HORA_INICIO < pLinhaTabela.DATA_HORA_INICIO && ponto.DataHora <= LimiteAtivacao(o))));
                     if (dona != null)
                     {

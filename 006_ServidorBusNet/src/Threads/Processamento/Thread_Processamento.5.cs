@@ -187,7 +187,7 @@ namespace ServidorBusNet.Threads.Processamento
                 pLinhaTabela.ControladorLinha.UltimoTerminal = true;
                 pLinhaTabela.DATA_HORA_FIM_REALIZADO = Ponto.DataHora;
                 pLinhaTabela.ControladorLinha.FinalizouFcv = true;
-                Comp_Metodos.FinalizarFcv(pLinhaTabela, Ponto.DataHora, 1);
+                Comp_Metodos.FinalizarFcv(pLinhaTabela, Ponto.DataHora, Ponto.DataHora_Gmt, 1);
 
 
             }
