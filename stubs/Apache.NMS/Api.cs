@@ -64,11 +64,9 @@ namespace Apache.NMS.Util
 {
     public static class SessionUtil
     {
-        /// <summary>Destino pelo nome; aceita os prefixos "topic://" e "queue://".</summary>
+        /// <summary>Destino pelo nome, do tipo dado.</summary>
         public static IDestination GetDestination(ISession session, string destinationName, DestinationType destinationType)
         {
-            if (destinationName.StartsWith("topic://")) return new Stomp.Destino(DestinationType.Topic, destinationName.Substring(8));
-            if (destinationName.StartsWith("queue://")) return new Stomp.Destino(DestinationType.Queue, destinationName.Substring(8));
             return new Stomp.Destino(destinationType, destinationName);
         }
     }

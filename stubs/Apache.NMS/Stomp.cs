@@ -1,5 +1,5 @@
 // Substituto do cliente Apache.NMS: a conexão STOMP 1.2 sobre TCP (código próprio).
-// URIs aceitas: "tcp://host:porta", "stomp://host:porta" e "failover:(uri1,uri2,...)"; com failover,
+// URIs aceitas: "tcp://host:porta", "stomp://host:porta" e "failover:(uri)"; com failover,
 // Start() espera o broker subir e uma conexão perdida é refeita (Interrupted / Resumed).
 using System;
 using System.Collections.Generic;
@@ -59,7 +59,7 @@ namespace Apache.NMS.Stomp
 
     internal class ConexaoStomp : IConnection
     {
-        private readonly List<Uri> enderecos = new List<Uri>();
+        private readonly Uri endereco;
         private readonly bool failover;
         private readonly object travaEscrita = new object();
         private readonly Dictionary<string, ConsumidorStomp> assinaturas = new Dictionary<string, ConsumidorStomp>();
@@ -78,11 +78,7 @@ namespace Apache.NMS.Stomp
         {
             string lista = uri.Trim();
             failover = lista.StartsWith("failover:", StringComparison.OrdinalIgnoreCase);
-            if (failover) lista = lista.Substring(9).Trim('(', ')');
-            int opcoes = lista.IndexOf(")?");
-            if (opcoes >= 0) lista = lista.Substring(0, opcoes);
-            foreach (string item in lista.Split(','))
-                enderecos.Add(new Uri(item.Trim()));
+            endereco = new Uri(failover ? lista.Substring(9).Trim('(', ')') : lista);
         }
 
         public bool IsStarted { get { return iniciada; } }
@@ -112,27 +108,21 @@ namespace Apache.NMS.Stomp
         #region Conexão e leitura
         private void Conectar()
         {
-            Exception ultimo = null;
-            foreach (Uri endereco in enderecos)
+            TcpClient novo = new TcpClient();
+            try
             {
-                TcpClient novo = new TcpClient();
-                try
-                {
-                    novo.Connect(endereco.Host, endereco.Port);
-                    Stream rede = novo.GetStream();
-                    Stream entrada = new BufferedStream(rede);
-                    EscreverQuadro(rede, "CONNECT", new Dictionary<string, string> { { "accept-version", "1.2" }, { "host", "/" }, { "heart-beat", "0,0" } }, null);
-                    Quadro resposta = LerQuadro(entrada);
-                    if (resposta.Comando != "CONNECTED")
-                        throw new IOException("STOMP recusou a conexão: " + resposta.Cabecalho("message"));
-                    lock (travaEscrita) { cliente = novo; saida = rede; }
-                    Thread leitor = new Thread(() => Ler(entrada)) { IsBackground = true, Name = "STOMP leitor" };
-                    leitor.Start();
-                    return;
-                }
-                catch (Exception ex) { novo.Close(); ultimo = ex; }
+                novo.Connect(endereco.Host, endereco.Port);
+                Stream rede = novo.GetStream();
+                Stream entrada = new BufferedStream(rede);
+                EscreverQuadro(rede, "CONNECT", new Dictionary<string, string> { { "accept-version", "1.2" }, { "host", "/" }, { "heart-beat", "0,0" } }, null);
+                Quadro resposta = LerQuadro(entrada);
+                if (resposta.Comando != "CONNECTED")
+                    throw new IOException("STOMP recusou a conexão: " + resposta.Cabecalho("message"));
+                lock (travaEscrita) { cliente = novo; saida = rede; }
+                Thread leitor = new Thread(() => Ler(entrada)) { IsBackground = true, Name = "STOMP leitor" };
+                leitor.Start();
             }
-            throw ultimo;
+            catch (Exception) { novo.Close(); throw; }
         }
 
         private void Ler(Stream entrada)

@@ -82,10 +82,7 @@ namespace Npgsql
                 colunas.Add(Q(((DbPropertyExpression)clausula.Property).Property.Name));
                 valores.Add(Escalar(clausula.Value));
             }
-            var sql = new StringBuilder("INSERT INTO ").Append(tabela);
-            if (colunas.Count == 0) sql.Append(" DEFAULT VALUES");
-            else sql.Append(" (").Append(string.Join(", ", colunas)).Append(") VALUES (").Append(string.Join(", ", valores)).Append(")");
-            return sql.Append(Retornando(arvore.Returning)).ToString();
+            return "INSERT INTO " + tabela + " (" + string.Join(", ", colunas) + ") VALUES (" + string.Join(", ", valores) + ")" + Retornando(arvore.Returning);
         }
 
         private string Atualizar(DbUpdateCommandTree arvore)
@@ -94,11 +91,6 @@ namespace Npgsql
             Ligar(arvore.Target.VariableName, null, Colunas(arvore.Target.VariableType));
             var sets = arvore.SetClauses.Cast<DbSetClause>()
                 .Select(c => Q(((DbPropertyExpression)c.Property).Property.Name) + " = " + Escalar(c.Value)).ToList();
-            if (sets.Count == 0)
-            {
-                // nada a gravar: só confere a linha (o EF espera as linhas afetadas)
-                return "SELECT 1 FROM " + tabela + " WHERE " + Escalar(arvore.Predicate);
-            }
             return "UPDATE " + tabela + " SET " + string.Join(", ", sets) + " WHERE " + Escalar(arvore.Predicate) + Retornando(arvore.Returning);
         }
 
@@ -192,9 +184,7 @@ namespace Npgsql
                     // coleção de valores simples (ex.: lista.Contains(coluna))
                     var colecao = (DbNewInstanceExpression)e;
                     string apelido = "k" + (++apelidos);
-                    TypeUsage elemento = ((CollectionType)e.ResultType.EdmType).TypeUsage;
                     var linhas = colecao.Arguments.Select(a => "SELECT " + Escalar(a) + " AS " + Q(apelido)).ToList();
-                    if (linhas.Count == 0) linhas.Add("SELECT CAST(NULL AS " + TipoSql(elemento) + ") AS " + Q(apelido) + " WHERE FALSE");
                     return new Relacao { Sql = string.Join(" UNION ALL ", linhas), Forma = new Forma { Folha = apelido } };
                 }
                 default:
@@ -323,12 +313,6 @@ namespace Npgsql
                         sql.Append(" WHEN ").Append(Escalar(caso.When[i])).Append(" THEN ").Append(Escalar(caso.Then[i]));
                     return sql.Append(" ELSE ").Append(Escalar(caso.Else)).Append(" END").ToString();
                 }
-                case DbExpressionKind.In:
-                {
-                    var dentro = (DbInExpression)e;
-                    if (dentro.List.Count == 0) return "FALSE";
-                    return "(" + Escalar(dentro.Item) + " IN (" + string.Join(", ", dentro.List.Select(Escalar)) + "))";
-                }
             }
             throw new NotSupportedException("Expressão não suportada: " + e.ExpressionKind);
         }
@@ -378,14 +362,9 @@ namespace Npgsql
             switch (primitivo == null ? PrimitiveTypeKind.String : primitivo.PrimitiveTypeKind)
             {
                 case PrimitiveTypeKind.Binary: return DbType.Binary;
-                case PrimitiveTypeKind.Boolean: return DbType.Boolean;
-                case PrimitiveTypeKind.Byte: return DbType.Byte;
                 case PrimitiveTypeKind.DateTime: return DbType.DateTime;
-                case PrimitiveTypeKind.Decimal: return DbType.Decimal;
                 case PrimitiveTypeKind.Double: return DbType.Double;
-                case PrimitiveTypeKind.Guid: return DbType.Guid;
                 case PrimitiveTypeKind.Single: return DbType.Single;
-                case PrimitiveTypeKind.Int16: return DbType.Int16;
                 case PrimitiveTypeKind.Int32: return DbType.Int32;
                 case PrimitiveTypeKind.Int64: return DbType.Int64;
                 case PrimitiveTypeKind.Time: return DbType.Time;

@@ -80,8 +80,6 @@ namespace Npgsql
                     return TypeUsage.CreateDateTimeTypeUsage(tipo, null);
                 case PrimitiveTypeKind.Time:
                     return TypeUsage.CreateTimeTypeUsage(tipo, null);
-                case PrimitiveTypeKind.Decimal:
-                    return TypeUsage.CreateDecimalTypeUsage(tipo);
                 default:
                     return TypeUsage.CreateDefaultTypeUsage(tipo);
             }
@@ -93,19 +91,13 @@ namespace Npgsql
             var primitivo = (PrimitiveType)edmType.EdmType;
             switch (primitivo.PrimitiveTypeKind)
             {
-                case PrimitiveTypeKind.Byte:
-                case PrimitiveTypeKind.SByte:
-                case PrimitiveTypeKind.Int16: return "int2";
                 case PrimitiveTypeKind.Int32: return "int4";
                 case PrimitiveTypeKind.Int64: return "int8";
                 case PrimitiveTypeKind.Single: return "float4";
                 case PrimitiveTypeKind.Double: return "float8";
-                case PrimitiveTypeKind.Boolean: return "bool";
-                case PrimitiveTypeKind.Decimal: return "numeric";
                 case PrimitiveTypeKind.DateTime: return "timestamp";
                 case PrimitiveTypeKind.Time: return "time";
                 case PrimitiveTypeKind.Binary: return "bytea";
-                case PrimitiveTypeKind.Guid: return "uuid";
                 case PrimitiveTypeKind.String:
                     Facet fixo;
                     if (edmType.Facets.TryGetValue(FixedLengthFacetName, false, out fixo) && fixo.Value is bool && (bool)fixo.Value)
