@@ -76,9 +76,9 @@ namespace Apache.NMS.Stomp
 
         public ConexaoStomp(string uri)
         {
-            string lista = uri.Trim();
-            failover = lista.StartsWith("failover:", StringComparison.OrdinalIgnoreCase);
-            endereco = new Uri(failover ? lista.Substring(9).Trim('(', ')') : lista);
+            string texto = uri.Trim();
+            failover = texto.StartsWith("failover:", StringComparison.OrdinalIgnoreCase);
+            endereco = new Uri(failover ? texto.Substring(9).Trim('(', ')') : texto);
         }
 
         public bool IsStarted { get { return iniciada; } }
