@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
+using Dalnolia.Core.ConnectionMQ;
 using DataAcces.Entidades.Comando;
 using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.RegraNegocio;
@@ -128,11 +129,16 @@ namespace ServidorBusNet.Tests
             modelo.DISPOSITIVOS_COMANDOS_PARAM.Add(new DispositivosComandosParam { POSICAO = 1, VALORFIXO = "01" });
             DispositivosComandos anterior = Comp_DispositivosComandos.DispositivoComandoPleds;
             Comp_DispositivosComandos.DispositivoComandoPleds = modelo;
+            ConnectionGuard conexaoAnterior = Comp_DispositivosComandos.ConexaoComandosPleds;
             var recebidas = new List<string>();
             try
             {
-                using (ActiveMQTests.Conectar().newConsumerMQTopic(m => { lock (recebidas) recebidas.Add(m.GetConteudoCru()); }, ConfigurationManager.AppSettings["ActiveMQ_ComandosPleds"]))
+                ConnectionGuard conexao = ActiveMQTests.Conectar();
+                using (conexao.newConsumerMQTopic(m => { lock (recebidas) recebidas.Add(m.GetConteudoCru()); }, ConfigurationManager.AppSettings["ActiveMQ_ComandosPleds"]))
                 {
+                    Comp_DispositivosComandos.ConexaoComandosPleds = null;
+                    Comp_Metodos.EnviarComandoPleds(900052, 900061, "B0000F00", "S900", DateTime.Now); // sem conexão com o ActiveMQ
+                    Comp_DispositivosComandos.ConexaoComandosPleds = conexao; // como o Program faz na partida
                     Comp_Metodos.EnviarComandoPleds(900052, 900061, "A0000F00", "S900", DateTime.Now.AddMinutes(-5)); // passou do tempo máximo
                     Comp_Metodos.EnviarComandoPleds(900052, 900061, "E0000F00", "S900", DateTime.Now);
                     Assert.True(ActiveMQTests.Aguardar(() => { lock (recebidas) return recebidas.Count > 0; }), "o comando não chegou ao tópico");
@@ -144,6 +150,7 @@ namespace ServidorBusNet.Tests
             finally
             {
                 Comp_DispositivosComandos.DispositivoComandoPleds = anterior;
+                Comp_DispositivosComandos.ConexaoComandosPleds = conexaoAnterior;
             }
         }
 

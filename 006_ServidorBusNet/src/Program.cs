@@ -53,6 +53,9 @@ namespace ServidorBusNet
         {
             LogServidor.Start("Iniciar");
 
+            // Conexão dos comandos PLEDS: conecta na sua própria thread e fica online antes de chegar o primeiro pacote
+            Comp_DispositivosComandos.ConexaoComandosPleds = Dalnolia.Core.ConnectionMQ.ConnectionGuard.Instance(Cfg.ActiveMq.UrlActiveMQ);
+
             // Carga inicial das FCVs e cadastros (no construtor) e recarga periódica
             Thread_Carregamento.Instance.Iniciar();
             TControleRegrasAlarmes.Inicializar();

@@ -326,17 +326,19 @@ namespace ServidorBusNet.Compartilhados.Metodos
         /// <summary>
         /// Comando para o painel de LEDs (PLEDS) do veículo: pelo modelo carregado (parâmetros na ordem de POSICAO; o
         /// parâmetro sem valor fixo recebe o comando), com a chave de VIEW_BUS_NET_NEXT_PK_COMANDO, entregue em JSON ao
-        /// lado dos dispositivos no tópico do ActiveMQ ActiveMQ_ComandosPleds. Comando de um ponto mais antigo que o
-        /// tempo máximo é descartado.
+        /// lado dos dispositivos no tópico do ActiveMQ ActiveMQ_ComandosPleds, pela conexão feita na partida. Comando de
+        /// um ponto mais antigo que o tempo máximo, ou com o ActiveMQ fora do ar, é descartado.
         /// </summary>
         public static void EnviarComandoPleds(int codigoVeiculo, int codigoDispositivo, string comando, string numeroSerie, DateTime dataHora)
         {
             try
             {
                 DispositivosComandos modelo = Comp_DispositivosComandos.DispositivoComandoPleds;
-                if (modelo == null || (DateTime.Now - dataHora).TotalSeconds > Cfg.Pleds.TempoMaximoAtrasadoAdiantadoComandoPledsSec)
+                ConnectionGuard conexao = Comp_DispositivosComandos.ConexaoComandosPleds;
+                bool online = conexao != null && conexao.IsOnline;
+                if (modelo == null || !online || (DateTime.Now - dataHora).TotalSeconds > Cfg.Pleds.TempoMaximoAtrasadoAdiantadoComandoPledsSec)
                 {
-                    LogMetodos.Log("EnviarComandoPleds - comando " + comando + " do ponto de " + dataHora + " descartado, veículo " + codigoVeiculo + (modelo == null ? ", sem modelo de comando PLEDS" : ""));
+                    LogMetodos.Log("EnviarComandoPleds - comando " + comando + " do ponto de " + dataHora + " descartado, veículo " + codigoVeiculo + (modelo == null ? ", sem modelo de comando PLEDS" : !online ? ", ActiveMQ fora do ar" : ""));
                     return;
                 }
 
@@ -352,7 +354,7 @@ namespace ServidorBusNet.Compartilhados.Metodos
                     Parametros = modelo.DISPOSITIVOS_COMANDOS_PARAM.Where(p => p.APAGADO != "T").OrderBy(p => p.POSICAO)
                         .Select(p => string.IsNullOrEmpty(p.VALORFIXO) ? comando : p.VALORFIXO).ToList()
                 };
-                using (MQProducer produtor = ConnectionGuard.Instance(Cfg.ActiveMq.UrlActiveMQ).newProducerMQTopic(ConfigurationManager.AppSettings["ActiveMQ_ComandosPleds"]))
+                using (MQProducer produtor = conexao.newProducerMQTopic(ConfigurationManager.AppSettings["ActiveMQ_ComandosPleds"]))
                     produtor.SendMessage(mensagem);
                 LogMetodos.Log("EnviarComandoPleds - comando " + mensagem.Codigo + " veículo " + codigoVeiculo + ": " + string.Join(";", mensagem.Parametros));
             }
