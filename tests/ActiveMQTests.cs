@@ -46,6 +46,7 @@ namespace ServidorBusNet.Tests
         public void PacoteDoTopicoDbDispChegaNaCaixaDeEntradaDoProcessamento()
         {
             ConnectionGuard guarda = Conectar();
+            new ConsumidorMQHandler(m => { }, TipoMQ.TempoRealdbDispBusNet).Dispose(); // descartado antes de conectar
             using (var consumidor = new ConsumidorMQHandler(Program.ProcessarMensagemDbDisp, TipoMQ.TempoRealdbDispBusNet))
             using (MQProducer produtor = guarda.newProducerMQTopic(TopicoDbDisp))
             {
@@ -124,6 +125,7 @@ namespace ServidorBusNet.Tests
         public void ConsumidorDa002LeAFuncaoDasPropriedadesDaMensagem()
         {
             ConnectionGuard guarda = Conectar();
+            Assert.Same(guarda, ConnectionGuard.Instance(Cfg.ActiveMq.UrlActiveMQ)); // uma só conexão por processo
             string topico = "servidorbusnet.teste." + Guid.NewGuid().ToString("N");
             string texto = null;
             FuncaoTeste funcao = FuncaoTeste.Nenhuma;

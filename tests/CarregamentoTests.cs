@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using DataAcces.Entidades.Auxiliares;
 using DataAcces.Entidades.RegraNegocio;
 using ServidorBusNet.Compartilhados;
 using ServidorBusNet.Compartilhados.Metodos;
@@ -20,7 +21,7 @@ namespace ServidorBusNet.Tests
     {
         public const int Fcv = 900081, FcvRemovida = 900082;
         public const int FcvViagem = 900083, FcvPorta = 900084, FcvForaItinerario = 900085, FcvPrimeira = 900086, FcvSegunda = 900087, FcvServidor = 900088;
-        public const int FcvIda = 900089, FcvVolta = 900090, FcvReiniciada = 900091;
+        public const int FcvIda = 900089, FcvVolta = 900090, FcvReiniciada = 900091, FcvChegadaAnulada = 900092;
         public readonly DateTime Agora = DateTime.Now;
 
         /// <summary>Início das viagens dos testes de processamento: dez minutos antes de Agora, em segundos inteiros.</summary>
@@ -91,6 +92,8 @@ namespace ServidorBusNet.Tests
             InserirVeiculo(900057); // duas FCVs em sequência: A-B e, começando depois, B-A
             InserirFcv(FcvIda, 900057, agora.AddHours(-1), agora.AddMinutes(-20));
             InserirFcv(FcvVolta, 900057, agora.AddMinutes(-40), agora.AddMinutes(-5), 900012, 900011);
+            InserirVeiculo(900060); // chegada a A anulada antes de chegar a B
+            InserirFcv(FcvChegadaAnulada, 900060, agora.AddHours(-1), agora.AddMinutes(-20));
             InserirVeiculo(900058); // ativada e saída de A antes de o servidor reiniciar
             InserirFcv(FcvReiniciada, 900058, agora.AddHours(-1), agora.AddMinutes(-20));
             Banco.Executar("UPDATE linhas_tabelas SET data_hora_ativacao = now() - interval '15 minutes' WHERE codigo = " + FcvReiniciada
@@ -208,6 +211,65 @@ namespace ServidorBusNet.Tests
             Assert.Equal("2", Banco.Valor("SELECT status_remocao FROM linhas_tabelas WHERE codigo = " + CenarioCarregamento.FcvRemovida));
             Assert.Equal("Linha alterada", CenarioCarregamento.EmMemoria(CenarioCarregamento.Fcv).DESCRICAO_LINHA);
             Assert.Equal("F", Banco.Valor("SELECT atualizado FROM linhas_tabelas WHERE codigo = " + CenarioCarregamento.Fcv));
+        }
+
+        private void Invocar(string metodo, params object[] parametros)
+        {
+            typeof(Thread_Carregamento).GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cenario.Carregamento, parametros);
+        }
+
+        [Fact]
+        public void VeiculoOuDispositivoForaDoCadastroNaoDeixaAFcvSemEmpresaEDispositivo()
+        {
+            var semVeiculo = new LinhaTabela();
+            semVeiculo.LINHAS_TABELAS_VEICULOS.Add(new LinhaTabelaVeiculo { CODIGO_VEICULO = 900099 }); // fora de ListaVeiculos
+            var semDispositivo = new LinhaTabela();
+            semDispositivo.LINHAS_TABELAS_VEICULOS.Add(new LinhaTabelaVeiculo { CODIGO_VEICULO = 900098 });
+            var veiculo = new Veiculo { CODIGO = 900098, CODIGOEMPRESA = 900001, IDENTIFICADOR = "V900098" };
+            var vinculo = new VeiculoDispositivo { CODIGOVEICULO = 900098, CODIGODISPOSITIVO = 900097 }; // fora de ListaDispositivo
+            lock (Comp_LinhasTabelas.SecaoCriticaLinhaTabela)
+            {
+                Comp_ConfiguracoesPadroes.ListaVeiculos.Add(veiculo);
+                Comp_ConfiguracoesPadroes.ListaVeiculoDispositivo.Add(vinculo);
+                try
+                {
+                    Invocar("CarregarLinhaTabelaVeiculos", semVeiculo);
+                    Invocar("CarregarLinhaTabelaVeiculos", semDispositivo);
+                }
+                finally
+                {
+                    Comp_ConfiguracoesPadroes.ListaVeiculos.Remove(veiculo);
+                    Comp_ConfiguracoesPadroes.ListaVeiculoDispositivo.Remove(vinculo);
+                }
+            }
+            Assert.Equal(900099, semVeiculo.CodigoVeiculo);
+            Assert.Equal("", semVeiculo.NumeroSerie);
+            Assert.Equal(900001, semDispositivo.CodigoEmpresa);
+            Assert.Equal(0, semDispositivo.CodigoDispositivo);
+            Assert.Equal("", semDispositivo.NumeroSerie);
+        }
+
+        [Fact]
+        public void OperacaoDeVeiculoDeEmpresaSemConfiguracaoNaoInterrompeAsOperacoesDeDeslocamento()
+        {
+            const string apagar = "DELETE FROM veiculos WHERE codigo = 900059; DELETE FROM veiculos_operacao_realizada WHERE codigo_operacao = 900002";
+            ConfiguracoesPadroesEmpresa empresa = Comp_ConfiguracoesPadroes.ConfiguracoesPadroesEmpresa.Single(x => x.CODIGO == 900001);
+            int? operacaoAnterior = empresa.CODIGO_OPERACAO_DESLOCAMENTO;
+            Banco.Inserir("veiculos", new { codigo = 900059, codigoempresa = 900098, identificador = "V900059", apagado = "F" }); // empresa sem configuração
+            Banco.Executar("INSERT INTO veiculos_operacao_realizada (codigo_veiculo, codigo_operacao, data_hora_ini, apagado) VALUES "
+                + "(900051, 900002, now(), 'F'), (900059, 900002, now(), 'F'), (900051, 900002, now(), 'F')");
+            empresa.CODIGO_OPERACAO_DESLOCAMENTO = 900002;
+            try
+            {
+                Invocar("CarregarVeiculosDispositivosTodos");
+                Assert.Equal(2, Comp_ConfiguracoesPadroes.ListaVeiculosOperacaoRealizada.Count(x => x.CODIGO_OPERACAO == 900002));
+            }
+            finally
+            {
+                empresa.CODIGO_OPERACAO_DESLOCAMENTO = operacaoAnterior;
+                Banco.Executar(apagar);
+                Invocar("CarregarVeiculosDispositivosTodos");
+            }
         }
 
         [Fact]

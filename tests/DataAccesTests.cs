@@ -1,7 +1,11 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using DataAcces.DAO;
+using DataAcces.Entidades.Mapa;
 using DataAcces.Entidades.RegraNegocio;
+using DataAcces.Entidades.RegraNegocio.PercentualPrevisao;
 using Xunit;
 
 namespace ServidorBusNet.Tests
@@ -101,6 +105,37 @@ namespace ServidorBusNet.Tests
             finally
             {
                 Banco.Executar("DELETE FROM linhas_tabelas WHERE codigo = 900101");
+            }
+
+            // Pela entidade inteira: a linha é gravada com os valores alterados
+            var previsao = new LinhasFcvsPercentualPrevisao { ID_LINHA = "L900", CODIGO_ENLACE = 900041, APAGADO = "F", TEMPO_ULTIMO_UTILIZADO = 60 };
+            DAOProcessamento.InserirLinhasFcvsPercPrevisao(previsao);
+            previsao.TEMPO_ULTIMO_UTILIZADO = 90;
+            DAOProcessamento.AtualizaLinhasFcvsPercPrevisao(previsao, false);
+            Assert.Equal(90, Convert.ToInt32(Banco.Valor("SELECT tempo_ultimo_utilizado FROM linhas_fcvs_perc_previsao WHERE codigo = " + previsao.CODIGO)));
+            Banco.Executar("DELETE FROM linhas_fcvs_perc_previsao WHERE codigo_enlace = 900041");
+        }
+
+        [Fact]
+        public void GeometriaDoMapaMedeARetaEEscreveAsCoordenadasComPonto()
+        {
+            var rota = new GArrayLatLng();
+            Assert.Equal(0, rota.Add(new GLatLng { Lat = -25.4, Lng = -49.2 }));
+
+            // reta Lat = Lng + 24 e o ponto a 1/√2 grau dela
+            double km = Utils.DistanciaRetaPonto(new GLatLng { Lat = -25, Lng = -49 }, new GLatLng { Lat = -26, Lng = -50 }, new GLatLng { Lat = -25, Lng = -50 });
+            Assert.Equal(Math.Sqrt(0.5) * Math.PI / 180 * 6371.0, km, 6);
+
+            CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                Assert.Equal("-25.500000,-49.250000", Utils.GLatLngToString(new GLatLng { Lat = -25.5, Lng = -49.25 }));
+                Assert.Equal("new GLatLng(-25.500000,-49.250000)", Utils.GLatLngToJSON(-25.5, -49.25));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
             }
         }
     }

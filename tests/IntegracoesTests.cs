@@ -91,11 +91,12 @@ namespace ServidorBusNet.Tests
         public void ExportacaoEntregaAListaPorTcp()
         {
             var ouvinte = new TcpListener(IPAddress.Parse(Cfg.IP_Historico_Integracao), Cfg.Porta_Historico_Integracao);
-            ouvinte.Start();
             try
             {
                 Thread_Envia_Historico_Integracao.Instance.Iniciar();
                 Thread_Envia_Historico_Integracao.Instance.RecebeListaHistoricos(new List<HistoricoBusNet> { Ponto(new DateTime(2024, 1, 1, 8, 0, 0), -25400000, "V31") });
+                System.Threading.Thread.Sleep(1000); // a primeira tentativa encontra a porta fechada
+                ouvinte.Start();
 
                 var conexao = ouvinte.AcceptTcpClientAsync();
                 Assert.True(conexao.Wait(10000), "nada chegou ao ouvinte");

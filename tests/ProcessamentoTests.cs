@@ -100,6 +100,18 @@ namespace ServidorBusNet.Tests
         }
 
         [Fact]
+        public void ChegadaAnuladaEmAGravaASaidaNaUltimaParadaAoChegarEmB()
+        {
+            const int fcv = CenarioCarregamento.FcvChegadaAnulada, veiculo = 900060;
+            ParadoEmA(veiculo);
+            Receber(veiculo, Ponto(t.AddSeconds(300), DentroB_Lat, DentroB_Lng)); // de A direto para B
+            CenarioCarregamento.EmMemoria(fcv).LinhasTerminais[0].HORA_REALIZADA_CHEGADA = null; // chegada anulada
+            Receber(veiculo, Ponto(t.AddSeconds(360), DentroB_Lat, DentroB_Lng));
+
+            Assert.Equal(t.AddSeconds(60), Valor("hora_realizada_saida", "linhas_terminais", fcv * 10 + 1));
+        }
+
+        [Fact]
         public void AberturaDePortaNoPontoDeOnibusRegistraAParada()
         {
             const int fcv = CenarioCarregamento.FcvPorta, veiculo = 900053;

@@ -53,8 +53,10 @@ namespace ServidorBusNet.Tests
             cliente.CarregarEventos(); // descarta o que já estava acumulado
 
             ContainerEventos.AddHistoricoAtualizacao(new HistoricoBusNet { Latitude = -25400000, Longitude = -49200000 }, 42);
+            ContainerEventos.AddLinhaTabelaAtualizacao(new LinhaTabela { CODIGO = 43 }); // sem VIAGENS
             var eventos = cliente.CarregarEventos();
             Assert.Equal(42, eventos.ListaHistorico.Single().CodigoLinhaTabela);
+            Assert.Equal(0, eventos.listaLinhasTabelas.Single(l => l.Codigo == 43).Viagens);
             Assert.Equal(-25400000, eventos.ListaHistorico[0].Latitude);
 
             Assert.Empty(cliente.CarregarEventos().ListaHistorico);

@@ -22,7 +22,8 @@ namespace Dalnolia.Core.ConnectionMQ
         {
             lock (s_LockInstancia)
             {
-                s_ConnectionGuard = new ConnectionGuard(urlServerMQ);
+                if (s_ConnectionGuard == null)
+                    s_ConnectionGuard = new ConnectionGuard(urlServerMQ);
                 return s_ConnectionGuard;
             }
         }
@@ -48,15 +49,22 @@ namespace Dalnolia.Core.ConnectionMQ
 
         private void Configurar()
         {
-            connectionFactory = new ConnectionFactory(urlServer);
-            conn = connectionFactory.CreateConnection();
-            conn.ExceptionListener += new ExceptionListener(ExceptionStart);
-            conn.ConnectionInterruptedListener+= new ConnectionInterruptedListener(Conn_ConnectionInterruptedListener);
-            conn.ConnectionResumedListener+= new ConnectionResumedListener(Conn_ConnectionResumedListener);
-            conn.Start();
-            _onLine = true;
-            timerConectar.Dispose();
-            timerConectar = null;
+            try
+            {
+                connectionFactory = new ConnectionFactory(urlServer);
+                conn = connectionFactory.CreateConnection();
+                conn.ExceptionListener += new ExceptionListener(ExceptionStart);
+                conn.ConnectionInterruptedListener+= new ConnectionInterruptedListener(Conn_ConnectionInterruptedListener);
+                conn.ConnectionResumedListener+= new ConnectionResumedListener(Conn_ConnectionResumedListener);
+                conn.Start();
+                _onLine = true;
+            }
+            catch (Exception ex)
+            {
+                ExceptionStart(ex);
+            }
+            System.Threading.Timer timer = Interlocked.Exchange(ref timerConectar, null);
+            if (timer != null) timer.Dispose();
         }
 
         private void Conn_ConnectionResumedListener()
@@ -71,9 +79,10 @@ namespace Dalnolia.Core.ConnectionMQ
 
         private void TimeExceeded(object state)
         {
+            System.Threading.Timer timer = Interlocked.Exchange(ref timerConectar, null);
+            if (timer == null) return;
             ThConectar.Abort();
-            timerConectar.Dispose();
-            timerConectar = null;
+            timer.Dispose();
         }
         private void ExceptionStart(Exception exception)
         {
@@ -93,7 +102,7 @@ namespace Dalnolia.Core.ConnectionMQ
 
         private ConsumidorMQ newConsumerMQ(MQMessageListener action, String destino, DestinationType tipo)
         {
-            if (!conn.IsStarted)
+            if (conn == null || !conn.IsStarted)
                 return null;
 
             listener = new MQListener(action);
@@ -102,7 +111,7 @@ namespace Dalnolia.Core.ConnectionMQ
             MessageListener me = new MessageListener(listener.Action);
             consumer.Listener += me;
 
-            return new ConsumidorMQ() { Consumidor = consumer };
+            return new ConsumidorMQ() { Consumidor = consumer, Sessao = session };
         }
 
         public MQProducer newProducerMQTopic(String destino)
@@ -122,15 +131,13 @@ namespace Dalnolia.Core.ConnectionMQ
 
         public void SendMessage(string destino, string message)
         {
-            MQProducer prod = newProducer(destino, DestinationType.Topic);
-            prod.SendMessage(message);
-            prod.Dispose();
+            using (MQProducer prod = newProducer(destino, DestinationType.Topic))
+                prod.SendMessage(message);
         }
         public void SendMessage<T>(string destino, T message)
         {
-            MQProducer prod = newProducer(destino, DestinationType.Topic);
-            prod.SendMessage(message);
-            prod.Dispose();
+            using (MQProducer prod = newProducer(destino, DestinationType.Topic))
+                prod.SendMessage(message);
         }
 
     }

@@ -82,9 +82,13 @@ namespace LogBusNet.log
             {
                 if (File.Exists(caminho)) {
                     caminho = caminho.Replace(".txt", "_1.txt");
-                    stream = File.AppendText(caminho);
-                    stream.AutoFlush = true;
-                    return true;
+                    try
+                    {
+                        stream = File.AppendText(caminho);
+                        stream.AutoFlush = true;
+                        return true;
+                    }
+                    catch (IOException) { }
                 }
                 return false;
             }
@@ -111,7 +115,7 @@ namespace LogBusNet.log
         /// <summary>
         /// Fecha o objeto de gravação no arquivo
         /// </summary>
-        public void Dispose() { stream.Close(); }
+        public void Dispose() { if (stream != null) stream.Close(); }
 
         /// <summary>
         /// Escreve um valor no arquivo de log

@@ -911,7 +911,7 @@ namespace TempoRealEventos
 
                 bool commited = tran.ExecuteTransaction();
                 _log.Log("<-- add redis fvc codigo = " + fcvInt.Codigo);
-                return true;
+                return commited;
             }
             catch (Exception ex)
             {

@@ -629,6 +629,7 @@ namespace DataAcces.DAO
             using (EntityContext db = new EntityContext())
             {
                 db.dbsLinhasFcvsPercentualPrevisao.Attach(Update);
+                db.Entry(Update).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
             }
 

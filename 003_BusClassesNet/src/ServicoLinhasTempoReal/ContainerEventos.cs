@@ -162,7 +162,7 @@ namespace ServicoLinhasTempoReal
                 LinhaAtualizacao.PainelInfoDentroTerminal = Linha.PainelInfoDentroTerminal;
                 LinhaAtualizacao.PainelInfoDentroTerminalCodigo = Linha.PainelInfoDentroTerminalCodigoGrupoEntidade;
                 LinhaAtualizacao.LinhasTerminaisAtualizacao = carregarLinhasTerminaisAtua(Linha.LinhasTerminais);
-                LinhaAtualizacao.Viagens = Linha.VIAGENS.Value;
+                LinhaAtualizacao.Viagens = Linha.VIAGENS.GetValueOrDefault();
                 LinhaAtualizacao.LinhaAtivaQuadroSinotico = Linha.LinhaAtivaQuadroSinotico;
                 LinhaAtualizacao.CodigoOperacao = Linha.CODIGO_OPERACAO;
                 LinhaAtualizacao.StatusIntegracao = Linha.STATUS_INTEGRACAO;

@@ -30,8 +30,8 @@ namespace ServidorBusNet.Config
             get
             {
                 int empresaDefault = 3;
-                int.TryParse(ConfigurationManager.AppSettings["Empresa"], out empresaDefault);
-                return empresaDefault;
+                int empresa;
+                return int.TryParse(ConfigurationManager.AppSettings["Empresa"], out empresa) ? empresa : empresaDefault;
 
             }
         }
@@ -354,8 +354,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                String resposta = ConfigurationManager.AppSettings["OperacaoProcessaRetroativo"];
-                return string.IsNullOrEmpty(resposta) ? false : true;
+                bool resposta;
+                return bool.TryParse(ConfigurationManager.AppSettings["OperacaoProcessaRetroativo"], out resposta) ? resposta : false;
             }
         }
 
@@ -470,8 +470,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                String resposta = ConfigurationManager.AppSettings["EnviaPledsPorVelocidadeMedia"];
-                return String.IsNullOrEmpty(resposta) ? true : false;
+                bool resposta;
+                return bool.TryParse(ConfigurationManager.AppSettings["EnviaPledsPorVelocidadeMedia"], out resposta) ? resposta : true;
             }
         }
 

@@ -287,7 +287,7 @@ namespace ServidorBusNet.Threads
                                 using (FileStream originalFileStream = fi.OpenRead())
                                 {
                                     FileAttributes fileAttribs = File.GetAttributes(fi.FullName);
-                                    if (fileAttribs != FileAttributes.Hidden && fi.Extension == ".txt")
+                                    if ((fileAttribs & FileAttributes.Hidden) != FileAttributes.Hidden && fi.Extension == ".txt")
                                     {
                                         using (FileStream compressedFileStream = File.Create(fi.FullName + ".gz"))
                                         {

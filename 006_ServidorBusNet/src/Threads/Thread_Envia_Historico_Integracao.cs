@@ -13,7 +13,8 @@ namespace ServidorBusNet.Threads
 {
     /// <summary>
     /// Exportação dos históricos processados: cada lista recebida entra numa fila e é enviada como JSON (uma linha)
-    /// por TCP para Cfg.IP_Historico_Integracao:Cfg.Porta_Historico_Integracao.
+    /// por TCP para Cfg.IP_Historico_Integracao:Cfg.Porta_Historico_Integracao. Lista que não foi entregue é
+    /// enviada de novo a cada TempoReenvioMs, antes das seguintes.
     /// </summary>
     public class Thread_Envia_Historico_Integracao
     {
@@ -37,6 +38,7 @@ namespace ServidorBusNet.Threads
         private volatile bool parar = false;
         private bool Iniciado = false;
         private readonly Queue<List<HistoricoBusNet>> FilaHistoricos = new Queue<List<HistoricoBusNet>>();
+        private const int TempoReenvioMs = 5000;
 
         private Thread_Envia_Historico_Integracao()
         {
@@ -84,11 +86,12 @@ namespace ServidorBusNet.Threads
                     if (parar) return;
                     historicos = FilaHistoricos.Dequeue();
                 }
-                Enviar(historicos);
+                while (!Enviar(historicos) && !parar)
+                    Thread.Sleep(TempoReenvioMs);
             }
         }
 
-        private void Enviar(List<HistoricoBusNet> historicos)
+        private bool Enviar(List<HistoricoBusNet> historicos)
         {
             try
             {
@@ -96,10 +99,12 @@ namespace ServidorBusNet.Threads
                 using (var cliente = new TcpClient(Cfg.IP_Historico_Integracao, Cfg.Porta_Historico_Integracao))
                     cliente.GetStream().Write(dados, 0, dados.Length);
                 LogEnviaHistorico.Log("Enviados " + historicos.Count + " históricos para " + Cfg.IP_Historico_Integracao + ":" + Cfg.Porta_Historico_Integracao);
+                return true;
             }
             catch (Exception ex)
             {
                 LogEnviaHistorico.Error(ex, "Envio de " + historicos.Count + " históricos");
+                return false;
             }
         }
     }

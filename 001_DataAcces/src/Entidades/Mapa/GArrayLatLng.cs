@@ -33,6 +33,8 @@ namespace DataAcces.Entidades.Mapa
     
         public GArrayLatLng()
         {
+            fBounds = new GBounds();
+            fLista = new List<GLatLng>();
         }
 
         public GArrayLatLng( List<FormaCoordenadas> Pontos )

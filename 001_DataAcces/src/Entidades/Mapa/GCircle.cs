@@ -50,6 +50,7 @@ namespace DataAcces.Entidades.Mapa
             set
             {
                 fRaio = value;
+                setCentro(fCentro);
             }
         }
 

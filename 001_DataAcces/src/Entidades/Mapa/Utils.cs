@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 namespace DataAcces.Entidades.Mapa
@@ -37,7 +38,7 @@ namespace DataAcces.Entidades.Mapa
 
         public static string GLatLngToString(GLatLng Pt)
         {
-            string R = Convert.ToDouble(Pt.Lat).ToString("0.000000") + "," + Convert.ToDouble(Pt.Lng).ToString("0.000000");
+            string R = Convert.ToDouble(Pt.Lat).ToString("0.000000", CultureInfo.InvariantCulture) + "," + Convert.ToDouble(Pt.Lng).ToString("0.000000", CultureInfo.InvariantCulture);
             return R;
         }
 
@@ -50,7 +51,7 @@ namespace DataAcces.Entidades.Mapa
 
         public static string GLatLngToJSON(double Lat, double Lng)
         {
-            string R = "new GLatLng(" + Convert.ToDouble(Lat).ToString("0.000000") + "," + Convert.ToDouble(Lng).ToString("0.000000") + ")";
+            string R = "new GLatLng(" + Convert.ToDouble(Lat).ToString("0.000000", CultureInfo.InvariantCulture) + "," + Convert.ToDouble(Lng).ToString("0.000000", CultureInfo.InvariantCulture) + ")";
             return R;
         }
 
@@ -104,7 +105,7 @@ namespace DataAcces.Entidades.Mapa
             y = (a * a);
             x = 1;
             var d = y + x;
-            var n = Math.Pow((double)d, 2);
+            var n = Math.Sqrt((double)d);
 
             a = ct;
             d = n;

@@ -289,8 +289,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                var retroativo = ConfigurationManager.AppSettings["OperacaoProcessaRetroativo"];
-                return string.IsNullOrEmpty(retroativo) ? false : true;
+                bool retroativo;
+                return bool.TryParse(ConfigurationManager.AppSettings["OperacaoProcessaRetroativo"], out retroativo) ? retroativo : false;
             }
         }
 
@@ -505,8 +505,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    var envia = System.Configuration.ConfigurationManager.AppSettings["EnviaPledsPorVelocidadeMedia"];
-                    return string.IsNullOrEmpty(envia) ? true : false;
+                    bool envia;
+                    return bool.TryParse(System.Configuration.ConfigurationManager.AppSettings["EnviaPledsPorVelocidadeMedia"], out envia) ? envia : true;
                 }
             }
 

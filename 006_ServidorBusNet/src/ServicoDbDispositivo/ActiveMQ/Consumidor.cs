@@ -17,6 +17,7 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
         MQConsumerListener OnConnectionSucced = null;
         TipoMQ tipo = TipoMQ.TempoRealdbDispBusNet;
         Thread t = null;
+        readonly object travaSessao = new object();
         #endregion
 
         public static Consumidor CreateInstance(TipoMQ tipo)
@@ -34,16 +35,31 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
 
         void Configurar()
         {
-            connectionFactory = new Apache.NMS.ActiveMQ.ConnectionFactory(Configuracao.UrlActiveMQ);
-            conn = connectionFactory.CreateConnection();
-            conn.Start();
-            sessao = conn.CreateSession(AcknowledgementMode.AutoAcknowledge);
-            OnConnectionSucced();
+            try
+            {
+                connectionFactory = new Apache.NMS.ActiveMQ.ConnectionFactory(Configuracao.UrlActiveMQ);
+                conn = connectionFactory.CreateConnection();
+                conn.Start();
+                lock (travaSessao)
+                {
+                    sessao = conn.CreateSession(AcknowledgementMode.AutoAcknowledge);
+                    if (OnConnectionSucced != null) OnConnectionSucced();
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
 
         public void RegistrarOnConnectionSucced(MQConsumerListener listener)
         {
-            this.OnConnectionSucced = listener;
+            lock (travaSessao)
+            {
+                this.OnConnectionSucced = listener;
+                // a sessão já abriu antes do registro: o aviso é dado agora
+                if (sessao != null) listener();
+            }
         }
 
         public ConsumidorMQ StartConsumerFromTopic(MessageListener action)
@@ -60,10 +76,13 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
 
         public void Dispose()
         {
-            sessao.Close();
-            sessao.Dispose();
+            if (sessao != null)
+            {
+                sessao.Close();
+                sessao.Dispose();
+            }
             t = null;
-            conn.Dispose();
+            if (conn != null) conn.Dispose();
             connectionFactory = null;
         }
     }

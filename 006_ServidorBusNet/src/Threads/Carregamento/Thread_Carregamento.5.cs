@@ -29,15 +29,15 @@ namespace ServidorBusNet.Threads.Carregamento
 
                         linhaTabelaVeiculo.DISPOSITIVO = new Dispositivo() { CODIGO = 0, NUMERO_SERIE = "" };
                         if (tempVeiculoDispositivo != null)
-                            linhaTabelaVeiculo.DISPOSITIVO = Comp_ConfiguracoesPadroes.ListaDispositivo.Where(l => l.CODIGO == tempVeiculoDispositivo.CODIGODISPOSITIVO).FirstOrDefault();
+                            linhaTabelaVeiculo.DISPOSITIVO = Comp_ConfiguracoesPadroes.ListaDispositivo.Where(l => l.CODIGO == tempVeiculoDispositivo.CODIGODISPOSITIVO).FirstOrDefault() ?? linhaTabelaVeiculo.DISPOSITIVO;
                     }
 
                     if (fLinhaTabela.LINHAS_TABELAS_VEICULOS.Count > 0)
                     {
                         fLinhaTabela.CodigoVeiculo = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].CODIGO_VEICULO;
-                        fLinhaTabela.IdentificadorVeiculo = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].VEICULO.IDENTIFICADOR;
-                        fLinhaTabela.CodigoEmpresa = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].VEICULO.CODIGOEMPRESA.GetValueOrDefault();
-                        fLinhaTabela.Envia_Comando_Pleds = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].VEICULO.BUS_ENVIA_COMANDO_PLEDS == "T" ? true : false;
+                        fLinhaTabela.IdentificadorVeiculo = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].VEICULO?.IDENTIFICADOR;
+                        fLinhaTabela.CodigoEmpresa = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].VEICULO?.CODIGOEMPRESA ?? 0;
+                        fLinhaTabela.Envia_Comando_Pleds = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].VEICULO?.BUS_ENVIA_COMANDO_PLEDS == "T" ? true : false;
                         fLinhaTabela.CodigoDispositivo = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].DISPOSITIVO.CODIGO;
                         fLinhaTabela.NumeroSerie = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].DISPOSITIVO.NUMERO_SERIE;
                         fLinhaTabela.Imei = fLinhaTabela.LINHAS_TABELAS_VEICULOS[0].DISPOSITIVO.IMEI;
@@ -202,10 +202,13 @@ namespace ServidorBusNet.Threads.Carregamento
                 if (retorno == null && Config.Cfg.ReprocessarEntidadesApagadas)
                 {
                     retorno = daoCarregamento.GetEntidadeApagada(CodigoGrupoEntidade);
-                    if (carregarFormas)
-                        retorno.EntidadesFormas = CarregarEntidadesFormas(retorno.CODIGO_GRUPO);
+                    if (retorno != null)
+                    {
+                        if (carregarFormas)
+                            retorno.EntidadesFormas = CarregarEntidadesFormas(retorno.CODIGO_GRUPO);
 
-                    retorno.ValoresEntidades = carregarEntidadesValores(retorno.CODIGO_GRUPO);
+                        retorno.ValoresEntidades = carregarEntidadesValores(retorno.CODIGO_GRUPO);
+                    }
                 }
             }
             catch (Exception e)

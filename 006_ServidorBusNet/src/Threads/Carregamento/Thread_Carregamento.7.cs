@@ -180,7 +180,7 @@ namespace ServidorBusNet.Threads.Carregamento
                         foreach (var op in listaVeiculosOperacaoRealizada)
                         {
                             var vei = listaVeiculos.FirstOrDefault(x => x.CODIGO == op.CODIGO_VEICULO);
-                            if (vei != null && vei.Empresa.CODIGO_OPERACAO_DESLOCAMENTO == op.CODIGO_OPERACAO)
+                            if (vei != null && vei.Empresa != null && vei.Empresa.CODIGO_OPERACAO_DESLOCAMENTO == op.CODIGO_OPERACAO)
                                 ServidorBusNet.Compartilhados.Comp_ConfiguracoesPadroes.ListaVeiculosOperacaoRealizada.Add(op);
                         }
                     }

@@ -75,8 +75,8 @@ namespace ServidorBusNet.Threads.Processamento
                                 GArrayLatLng GArrayLatLngItinerario = new GArrayLatLng(LstItinerario);
                                 GLatLng PontoOnibusGLatLng = new GLatLng
                                 {
-                                    Lat = entiPontoOnibus.EntidadesFormas[0].Forma.CENTRO_LATITUDE.Value / 1000000,
-                                    Lng = entiPontoOnibus.EntidadesFormas[0].Forma.CENTRO_LONGITUDE.Value / 1000000
+                                    Lat = entiPontoOnibus.EntidadesFormas[0].Forma.CENTRO_LATITUDE.Value / 1000000.0,
+                                    Lng = entiPontoOnibus.EntidadesFormas[0].Forma.CENTRO_LONGITUDE.Value / 1000000.0
                                 };
                                 int Local = 0;
                                 var DistanciaForaIti = new TDistanciaItinerario();
@@ -93,13 +93,13 @@ namespace ServidorBusNet.Threads.Processamento
                                 {
                                     double DistPontoIni = Utils.DistanciaLatLng(
                                         DistanciaForaIti.PontoIntersecao.Lat, DistanciaForaIti.PontoIntersecao.Lng,
-                                        LstItinerario[DistanciaForaIti.PosicaoIni].LATITUDE / 1000000, LstItinerario[DistanciaForaIti.PosicaoIni].LONGITUDE / 1000000
+                                        LstItinerario[DistanciaForaIti.PosicaoIni].LATITUDE / 1000000.0, LstItinerario[DistanciaForaIti.PosicaoIni].LONGITUDE / 1000000.0
                                         );
                                     LogProcessamento.Log("DistanciaPontoIni = " + DistPontoIni);
                                     double DistPontoFim =
                                         Utils.DistanciaLatLng(
                                         DistanciaForaIti.PontoIntersecao.Lat, DistanciaForaIti.PontoIntersecao.Lng,
-                                        LstItinerario[DistanciaForaIti.PosicaoFim].LATITUDE / 1000000, LstItinerario[DistanciaForaIti.PosicaoFim].LONGITUDE / 1000000
+                                        LstItinerario[DistanciaForaIti.PosicaoFim].LATITUDE / 1000000.0, LstItinerario[DistanciaForaIti.PosicaoFim].LONGITUDE / 1000000.0
                                         );
                                     LogProcessamento.Log("DistanciaPontoFim = " + DistPontoFim);
                                     double DistRetaIti = Utils.DistanciaLatLng_Int(LstItinerario[DistanciaForaIti.PosicaoIni].LATITUDE, LstItinerario[DistanciaForaIti.PosicaoIni].LONGITUDE,

@@ -80,9 +80,9 @@ namespace ServidorBusNet.Threads.Processamento
                         if ((Ponto.IndiceRegistroTerminal - pLinhaTabela.ControladorLinha.IndiceTerminalVigente) == 1)
                         {
                             if (!(
-                                    (pLinhaTabela.LinhasTerminais[Ponto.IndiceRegistroTerminal].ChegadaQuebraPlanejamento &&
+                                    (pLinhaTabela.LinhasTerminais[Ponto.IndiceRegistroTerminal].ChegadaQuebraPlanejamento ||
                                     pLinhaTabela.LinhasTerminais[Ponto.IndiceRegistroTerminal].ChegadaSuprimida)
-                                    && pLinhaTabela.LinhasTerminais[Ponto.IndiceRegistroTerminal].ChegadaAnulada))
+                                    || pLinhaTabela.LinhasTerminais[Ponto.IndiceRegistroTerminal].ChegadaAnulada))
                             {
                                 if (pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].LinhasEnlaceItinerarios != null && pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].LinhasEnlaceItinerarios.CODIGO > 0)
                                 {

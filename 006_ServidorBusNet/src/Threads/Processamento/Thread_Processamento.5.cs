@@ -149,7 +149,7 @@ namespace ServidorBusNet.Threads.Processamento
                                 DateTime dfs = pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora;
                                 DateTime? deferenciaData = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
 
-                               DateTime? logcComObjPlaneajado = (dfs > deferenciaData) ?    pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora : pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
+                               DateTime? logcComObjPlaneajado = (dfs > deferenciaData.GetValueOrDefault()) ?    pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora : pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
                                pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_SAIDA = logcComObjPlaneajado;
 
                                 DAOProcessamento.AtualizarLinhaTabelaTerminais(

@@ -282,6 +282,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                 if (x > 0)
                                                     terminalRealizado = pLinhaTabela.LinhasTerminais[x - 1].CODIGO;
                                             }
+                                            else break;
                                         }
 
                                         #endregion
@@ -377,7 +378,7 @@ namespace ServidorBusNet.Threads.Processamento
 
                     // Busca na forma cadastrada no grupo de entidade
                     if (entidade != null && entidade.Formas != null && entidade.Formas.Count > 0)
-                        resultado = resultado + (i == 0 ? entidade.Formas[0].Codigo.ToString() : ";" + entidade.Formas[0].Codigo.ToString());
+                        resultado = resultado + (resultado == string.Empty ? entidade.Formas[0].Codigo.ToString() : ";" + entidade.Formas[0].Codigo.ToString());
                 }
 
             }
