@@ -138,7 +138,13 @@ namespace ServidorBusNet.Tests
         /// <summary>Um ciclo de recarga da thread.</summary>
         public void Recarregar()
         {
-            typeof(Thread_Carregamento).GetMethod("GetLinhasTabelas", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Carregamento, null);
+            Invocar("GetLinhasTabelas");
+        }
+
+        /// <summary>Um método privado da thread de carregamento.</summary>
+        public void Invocar(string metodo, params object[] parametros)
+        {
+            typeof(Thread_Carregamento).GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Carregamento, parametros);
         }
 
         public static LinhaTabela EmMemoria(int codigo)
@@ -213,11 +219,6 @@ namespace ServidorBusNet.Tests
             Assert.Equal("F", Banco.Valor("SELECT atualizado FROM linhas_tabelas WHERE codigo = " + CenarioCarregamento.Fcv));
         }
 
-        private void Invocar(string metodo, params object[] parametros)
-        {
-            typeof(Thread_Carregamento).GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cenario.Carregamento, parametros);
-        }
-
         [Fact]
         public void VeiculoOuDispositivoForaDoCadastroNaoDeixaAFcvSemEmpresaEDispositivo()
         {
@@ -233,8 +234,8 @@ namespace ServidorBusNet.Tests
                 Comp_ConfiguracoesPadroes.ListaVeiculoDispositivo.Add(vinculo);
                 try
                 {
-                    Invocar("CarregarLinhaTabelaVeiculos", semVeiculo);
-                    Invocar("CarregarLinhaTabelaVeiculos", semDispositivo);
+                    cenario.Invocar("CarregarLinhaTabelaVeiculos", semVeiculo);
+                    cenario.Invocar("CarregarLinhaTabelaVeiculos", semDispositivo);
                 }
                 finally
                 {
@@ -261,14 +262,14 @@ namespace ServidorBusNet.Tests
             empresa.CODIGO_OPERACAO_DESLOCAMENTO = 900002;
             try
             {
-                Invocar("CarregarVeiculosDispositivosTodos");
+                cenario.Invocar("CarregarVeiculosDispositivosTodos");
                 Assert.Equal(2, Comp_ConfiguracoesPadroes.ListaVeiculosOperacaoRealizada.Count(x => x.CODIGO_OPERACAO == 900002));
             }
             finally
             {
                 empresa.CODIGO_OPERACAO_DESLOCAMENTO = operacaoAnterior;
                 Banco.Executar(apagar);
-                Invocar("CarregarVeiculosDispositivosTodos");
+                cenario.Invocar("CarregarVeiculosDispositivosTodos");
             }
         }
 
