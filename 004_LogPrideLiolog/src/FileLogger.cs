@@ -58,7 +58,7 @@ namespace LogBusNet.log
                 dirArquivo = Path.Combine(dirArquivo, "Logs");
                 dirArquivo = Path.Combine(dirArquivo, "ServidorBusNet");
             }
-            DirectoryInfo Dir = Directory.CreateDirectory(dirArquivo);
+            Directory.CreateDirectory(dirArquivo);
 
             String nameArquivoNovo = this.getDecimal(this.DataArquivo.Year)
                         + getDecimal(this.DataArquivo.Month)

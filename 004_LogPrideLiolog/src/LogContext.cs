@@ -26,7 +26,7 @@ namespace LogBusNet.log
         /// Mantém a pilha de operações que estão sendo
         /// executadas no sistema no momento
         /// </summary>
-        protected System.Collections.Generic.Stack<String> methodStack =
+        protected Stack<String> methodStack =
             new Stack<string>();
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace LogBusNet.log {
                     if (String.IsNullOrEmpty(level)) return LogLevel.Error;
                     else {
                         if (level != this.currentString) {
-                            this.currentLevel =  (LogLevel) LogLevel.Parse(typeof(LogLevel), level);
+                            this.currentLevel =  (LogLevel) Enum.Parse(typeof(LogLevel), level);
                             this.currentString = level;
                         } return currentLevel;
                     }
