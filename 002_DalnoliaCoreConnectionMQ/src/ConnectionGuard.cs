@@ -32,8 +32,7 @@ namespace Dalnolia.Core.ConnectionMQ
 
             urlServer = urlServerMQ;
 
-            System.Threading.TimerCallback timeafter = new System.Threading.TimerCallback(TimeExceeded);
-            timerConectar = new System.Threading.Timer(timeafter, "tempo para conectar excedido", 5000, 5000);
+            timerConectar = new System.Threading.Timer(TimeExceeded, "tempo para conectar excedido", 5000, 5000);
             ThConectar = new System.Threading.Thread(Configurar);
             ThConectar.Name = "Conecta mq";
             ThConectar.Start();
@@ -108,8 +107,7 @@ namespace Dalnolia.Core.ConnectionMQ
             listener = new MQListener(action);
             ISession session = conn.CreateSession(AcknowledgementMode.AutoAcknowledge);
             IMessageConsumer consumer = session.CreateConsumer(SessionUtil.GetDestination(session, destino, tipo));
-            MessageListener me = new MessageListener(listener.Action);
-            consumer.Listener += me;
+            consumer.Listener += listener.Action;
 
             return new ConsumidorMQ() { Consumidor = consumer, Sessao = session };
         }

@@ -14,8 +14,7 @@ namespace Dalnolia.Core.ConnectionMQ
             ITextMessage message = receivedMsg as ITextMessage;
             if (message != null)
             {
-                var teste = message.Text;
-                processarMensagemRecebida(new MensagemMQ(receivedMsg as ITextMessage));
+                processarMensagemRecebida(new MensagemMQ(message));
             }
         }
         public MessageListener Action

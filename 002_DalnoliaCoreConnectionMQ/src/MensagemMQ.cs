@@ -18,8 +18,7 @@ namespace Dalnolia.Core.ConnectionMQ
 
         public TObject GetConteudoNormal<TObject>() where TObject : class
         {
-            Pacote<TObject> pacote = null;
-            pacote = JsonConvert.DeserializeObject<Pacote<TObject>>(mensagem.Text);
+            Pacote<TObject> pacote = JsonConvert.DeserializeObject<Pacote<TObject>>(mensagem.Text);
             return pacote.Mensagem;
         }
         public TObject GetConteudo<TObject>() where TObject : class
