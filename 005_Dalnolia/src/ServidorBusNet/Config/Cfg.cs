@@ -158,8 +158,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                int tempo;
-                var retorno = int.TryParse(ConfigurationManager.AppSettings["LimitePontosForaAcumular"], out tempo) ? tempo : 6;
+                int limite;
+                var retorno = int.TryParse(ConfigurationManager.AppSettings["LimitePontosForaAcumular"], out limite) ? limite : 6;
                 return retorno == 0 ? 1 : retorno;
             }
         }
@@ -308,8 +308,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                bool tempo;
-                return bool.TryParse(ConfigurationManager.AppSettings["UtilizaExportacaoBrabeLix"], out tempo) ? tempo : false;
+                bool utiliza;
+                return bool.TryParse(ConfigurationManager.AppSettings["UtilizaExportacaoBrabeLix"], out utiliza) ? utiliza : false;
             }
         }
 
@@ -317,8 +317,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                bool tempo;
-                return bool.TryParse(ConfigurationManager.AppSettings["UtilizaIntegracaoMoovit"], out tempo) ? tempo : false;
+                bool utiliza;
+                return bool.TryParse(ConfigurationManager.AppSettings["UtilizaIntegracaoMoovit"], out utiliza) ? utiliza : false;
             }
         }
 
@@ -326,8 +326,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                bool tempo;
-                return bool.TryParse(ConfigurationManager.AppSettings["UtilizaIntegracaoBrabeLix"], out tempo) ? tempo : false;
+                bool utiliza;
+                return bool.TryParse(ConfigurationManager.AppSettings["UtilizaIntegracaoBrabeLix"], out utiliza) ? utiliza : false;
             }
         }
 
@@ -471,8 +471,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int tempo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_NumeroThreads_Processar"], out tempo) ? tempo : 2;
+                    int numero;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_NumeroThreads_Processar"], out numero) ? numero : 2;
                     return retorno;
                 }
             }
@@ -491,8 +491,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int tempo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_NumeroDiasProcessar"], out tempo) ? tempo : 7;
+                    int numero;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_NumeroDiasProcessar"], out numero) ? numero : 7;
                     return retorno < 7 ? 7 : retorno;
                 }
             }
@@ -609,8 +609,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int tempo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_NumeroDiasAcumulaAberturaPorta"], out tempo) ? tempo : 5;
+                    int numero;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_NumeroDiasAcumulaAberturaPorta"], out numero) ? numero : 5;
                     return retorno;
                 }
             }
@@ -619,8 +619,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int tempo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_QantidadeAberturaPorta"], out tempo) ? tempo : 15;
+                    int quantidade;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_QantidadeAberturaPorta"], out quantidade) ? quantidade : 15;
                     return retorno;
                 }
             }
@@ -629,8 +629,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int tempo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_DistanciaMinimaProximoPonto"], out tempo) ? tempo : 100;
+                    int distancia;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_DistanciaMinimaProximoPonto"], out distancia) ? distancia : 100;
                     return retorno;
                 }
             }
@@ -639,9 +639,9 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    string veiculos = "";
+                    string vinculacoes = "";
                     string valor = System.Configuration.ConfigurationManager.AppSettings["CriaPontoOnibus_VinculacaoListaExclusao"];
-                    return string.IsNullOrEmpty(valor) ? veiculos : valor;
+                    return string.IsNullOrEmpty(valor) ? vinculacoes : valor;
                 }
             }
 
@@ -679,8 +679,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int codigo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_PercentualSentidoPredominante"], out codigo) ? codigo : 70;
+                    int percentual;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_PercentualSentidoPredominante"], out percentual) ? percentual : 70;
                     return retorno;
                 }
             }
@@ -699,8 +699,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int tempo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_RaioPadrao_Metros"], out tempo) ? tempo : 20;
+                    int raio;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_RaioPadrao_Metros"], out raio) ? raio : 20;
                     return retorno;
                 }
             }
@@ -750,8 +750,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    bool compactar;
-                    return bool.TryParse(ConfigurationManager.AppSettings["UtilizaMq"], out compactar) ? compactar : false;
+                    bool utiliza;
+                    return bool.TryParse(ConfigurationManager.AppSettings["UtilizaMq"], out utiliza) ? utiliza : false;
                 }
             }
 
@@ -848,8 +848,8 @@ namespace ServidorBusNet.Config
             {
                 get
                 {
-                    int tempo;
-                    var retorno = int.TryParse(ConfigurationManager.AppSettings["TempoDiasRemoverVeiculoIntegracaoBrabeLix"], out tempo) ? tempo : 7;
+                    int dias;
+                    var retorno = int.TryParse(ConfigurationManager.AppSettings["TempoDiasRemoverVeiculoIntegracaoBrabeLix"], out dias) ? dias : 7;
                     return retorno;
                 }
             }

@@ -4,12 +4,12 @@ namespace Dalnolia.Core.Utils.Extensions
     {
         public static string ToBString(this bool valor)
         {
-            return valor == true ? "T" : "F";
+            return valor ? "T" : "F";
         }
 
         public static bool ToSBool(this string valor)
         {
-            return (valor == "T") ? true : false;
+            return valor == "T";
         }
 
         public static double ToLatLng(this int latLng)
