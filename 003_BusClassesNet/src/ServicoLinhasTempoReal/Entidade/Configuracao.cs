@@ -9,8 +9,8 @@ namespace ServicoLinhasTempoReal.Entidade
 		{
 			get
 			{ 
-				string ipSevicoLinhas = ConfigurationManager.AppSettings["IPServicoLinhas"];
-				return (ipSevicoLinhas != null) ? ipSevicoLinhas.Trim().ToLower() : "auto";
+				string ipServicoLinhas = ConfigurationManager.AppSettings["IPServicoLinhas"];
+				return (ipServicoLinhas != null) ? ipServicoLinhas.Trim().ToLower() : "auto";
 			}
 		}
 
@@ -18,8 +18,8 @@ namespace ServicoLinhasTempoReal.Entidade
 		{
 			get
 			{ 
-				string ipSevicoLinhasTCP = ConfigurationManager.AppSettings["PortaServicoLinhasTCP"];
-				return (ipSevicoLinhasTCP != null) ? ipSevicoLinhasTCP.Trim().ToLower() : "10201";
+				string portaServicoLinhasTCP = ConfigurationManager.AppSettings["PortaServicoLinhasTCP"];
+				return (portaServicoLinhasTCP != null) ? portaServicoLinhasTCP.Trim().ToLower() : "10201";
 			}
 		}
 
@@ -27,8 +27,8 @@ namespace ServicoLinhasTempoReal.Entidade
 		{
 			get
 			{ 
-				string ipSevicoLinhasHTTP = ConfigurationManager.AppSettings["PortaServicoLinhasHTTP"];
-				return (ipSevicoLinhasHTTP != null) ? ipSevicoLinhasHTTP.Trim().ToLower() : "10202";
+				string portaServicoLinhasHTTP = ConfigurationManager.AppSettings["PortaServicoLinhasHTTP"];
+				return (portaServicoLinhasHTTP != null) ? portaServicoLinhasHTTP.Trim().ToLower() : "10202";
 			}
 		}
 
@@ -36,8 +36,8 @@ namespace ServicoLinhasTempoReal.Entidade
 		{
 			get
 			{ 
-				string ipSevicoLinhasWSDL = ConfigurationManager.AppSettings["PortaServicoLinhasWSDL"];
-				return (ipSevicoLinhasWSDL != null) ? ipSevicoLinhasWSDL.Trim().ToLower() : "10203";
+				string portaServicoLinhasWSDL = ConfigurationManager.AppSettings["PortaServicoLinhasWSDL"];
+				return (portaServicoLinhasWSDL != null) ? portaServicoLinhasWSDL.Trim().ToLower() : "10203";
 			}
 		}
 	}

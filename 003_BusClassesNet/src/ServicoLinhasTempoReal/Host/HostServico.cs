@@ -200,8 +200,7 @@ namespace ServicoLinhasTempoReal.Host
 			{
 				foreach (System.ServiceModel.Description.OperationDescription operation in endpoint.Contract.Operations)
 				{
-					System.ServiceModel.Description.DataContractSerializerOperationBehavior dataContractBehavior = operation.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>()
-						as System.ServiceModel.Description.DataContractSerializerOperationBehavior;
+					System.ServiceModel.Description.DataContractSerializerOperationBehavior dataContractBehavior = operation.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>();
 					if (dataContractBehavior != null)
 					{
 						dataContractBehavior.MaxItemsInObjectGraph = Int32.MaxValue;

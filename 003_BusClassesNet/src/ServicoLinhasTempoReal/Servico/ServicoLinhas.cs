@@ -67,9 +67,9 @@ namespace ServicoLinhasTempoReal.Servico
             foreach (var carga in dados)
                 cargas.Add((VeiculosOpRealizadasCarga)carga);
 
-            var dados2 = HostLinhas.CarregarVeiOpRealizadasLinha(TransformaVeiOpRealizadaDesloc);
+            var dadosLinha = HostLinhas.CarregarVeiOpRealizadasLinha(TransformaVeiOpRealizadaDesloc);
 
-            foreach (var carga in dados2)
+            foreach (var carga in dadosLinha)
                 cargas.Add((VeiculosOpRealizadasCarga)carga);
 
             return cargas;
