@@ -334,8 +334,8 @@ namespace TempoRealEventos
             List<LinhasMotoristaTR> lst = new List<LinhasMotoristaTR>();
             linhaMotorista.ForEach(x =>
             {
-                LinhasMotoristaTR veiculo = MapEntities.ConverterMotorista(x);
-                lst.Add(veiculo);
+                LinhasMotoristaTR motorista = MapEntities.ConverterMotorista(x);
+                lst.Add(motorista);
             });
             return lst;
         }
@@ -345,8 +345,8 @@ namespace TempoRealEventos
             List<LinhasCobradoresTR> lst = new List<LinhasCobradoresTR>();
             linhaCobrador.ForEach(x =>
             {
-                LinhasCobradoresTR veiculo = MapEntities.ConverterCobradores(x);
-                lst.Add(veiculo);
+                LinhasCobradoresTR cobrador = MapEntities.ConverterCobradores(x);
+                lst.Add(cobrador);
             });
             return lst;
         }
@@ -500,7 +500,7 @@ namespace TempoRealEventos
             FcvAtuSaiuTermExt();
             InconformidadesExt();
             FcvsPksCarregamentoExt();
-            FCvsRemoer();
+            FcvsRemoverExt();
             LogarListasEFilas();
             FcvsMemoriaQtde();
         }
@@ -536,7 +536,7 @@ namespace TempoRealEventos
             _log.Log("_filaFCvsRemover.Count = " + _filaFCvsRemover.Count);
         }
 
-        private void FCvsRemoer()
+        private void FcvsRemoverExt()
         {
             _listaFCvsRemover.ForEach(x =>
             {
