@@ -46,13 +46,12 @@ namespace DataAcces.DAO
             Retorno = Retorno.Where(l => l.LINHAS_TABELAS_VEICULOS.Count > 0).ToList();//Desconsidera aqui se nao houver veículo na fcv.
 
             string fcvsString = string.Empty;
-            string appSettinsPar001 = ConfigurationManager.AppSettings["FcvsCarregar"];
-            string fcvs = string.IsNullOrEmpty(appSettinsPar001) ? fcvsString : appSettinsPar001;
+            string fcvsCarregar = ConfigurationManager.AppSettings["FcvsCarregar"];
+            string fcvs = string.IsNullOrEmpty(fcvsCarregar) ? fcvsString : fcvsCarregar;
 
             if (fcvs != String.Empty)
             {
-                List<string> listaFcvs = new List<string>();
-                listaFcvs = fcvs.Split(';').ToList();
+                List<string> listaFcvs = fcvs.Split(';').ToList();
                 List<int> fcvVal = new List<int>();
                 listaFcvs.ForEach(p => fcvVal.Add(Convert.ToInt32(p)));
                 Retorno = Retorno.Where(l => fcvVal.Contains(l.CODIGO)).ToList();
@@ -177,12 +176,12 @@ namespace DataAcces.DAO
 
         public List<ConfiguracoesPadroesEmpresa> ConfiguracoesGetAll()
         {
-            List<ConfiguracoesPadroesEmpresa> dbsUsuarios = null;
+            List<ConfiguracoesPadroesEmpresa> dbsConfiguracoes = null;
             using (EntityContext controle = new EntityContext())
             {
-                dbsUsuarios = controle.dbsConfiguracoesPadroes.Where(dbscp => dbscp.APAGADO.Equals("F")).OrderBy(x => x.CODIGO).ToList();
+                dbsConfiguracoes = controle.dbsConfiguracoesPadroes.Where(dbscp => dbscp.APAGADO.Equals("F")).OrderBy(x => x.CODIGO).ToList();
             }
-            return dbsUsuarios;
+            return dbsConfiguracoes;
         }
 
         public ConfiguracoesPadroesEmpresa GetConfigEmpresa(int codigo)
@@ -388,7 +387,6 @@ namespace DataAcces.DAO
             List<EntidadeForma> dbsEntidadesFormas = null;
             using (EntityContext controle = new EntityContext())
             {
-                EntidadeForma lista = controle.dbsEntidadeForma.Where(lt => lt.CODIGO_GRUPO == CodigoGrupo).OrderByDescending(lt => lt.CODIGO).FirstOrDefault();
                 dbsEntidadesFormas = controle.dbsEntidadeForma.Where(lt => lt.CODIGO_GRUPO == CodigoGrupo).OrderByDescending(lt => lt.CODIGO).ToList();
             }
             return dbsEntidadesFormas;
@@ -427,42 +425,42 @@ namespace DataAcces.DAO
 
         public List<LinhasFcvsPercentualPrevisao> GetLinhasFcvsPercentualPrevisao()
         {
-            List<LinhasFcvsPercentualPrevisao> dbsProjetos = new List<LinhasFcvsPercentualPrevisao>();
+            List<LinhasFcvsPercentualPrevisao> dbsLinhasFcvsPercentualPrevisao = new List<LinhasFcvsPercentualPrevisao>();
             using (EntityContext controle = new EntityContext())
             {
-                dbsProjetos = controle.dbsLinhasFcvsPercentualPrevisao.Include("ListaFcvsPercPrevIti")
+                dbsLinhasFcvsPercentualPrevisao = controle.dbsLinhasFcvsPercentualPrevisao.Include("ListaFcvsPercPrevIti")
                                                   .Where(lt => lt.APAGADO == "F").ToList();
             }
-            return dbsProjetos;
+            return dbsLinhasFcvsPercentualPrevisao;
         }
 
         public List<LinhasFcvsPercentualPrevisao> GetLinhasFcvsPercentualPrevisao(string idLinha, string idTabela, string idJornada, int diaSemana, int codigoEnlace)
         {
-            List<LinhasFcvsPercentualPrevisao> dbsProjetos = new List<LinhasFcvsPercentualPrevisao>();
+            List<LinhasFcvsPercentualPrevisao> dbsLinhasFcvsPercentualPrevisao = new List<LinhasFcvsPercentualPrevisao>();
             using (EntityContext controle = new EntityContext())
             {
-                dbsProjetos = controle.dbsLinhasFcvsPercentualPrevisao.Include("ListaFcvsPercPrevIti")
+                dbsLinhasFcvsPercentualPrevisao = controle.dbsLinhasFcvsPercentualPrevisao.Include("ListaFcvsPercPrevIti")
                                                   .Where( lt => lt.APAGADO == "F" && lt.VALIDO_ATE == null &&
                                                          lt.ID_LINHA == idLinha && lt.ID_TABELA == idTabela && lt.ID_JORNADA == idJornada &&
                                                          lt.DIA_SEMANA == diaSemana && lt.CODIGO_ENLACE == codigoEnlace).ToList();
             }
-            return dbsProjetos;
+            return dbsLinhasFcvsPercentualPrevisao;
         }
 
 
         public List<LinhasFcvsPercentualPrevisao> GetLinhasFcvsPercentualPrevisaoEnlace(int diaSemana, int codigoEnlace)
         {
-            List<LinhasFcvsPercentualPrevisao> dbsProjetos = new List<LinhasFcvsPercentualPrevisao>();
+            List<LinhasFcvsPercentualPrevisao> dbsLinhasFcvsPercentualPrevisao = new List<LinhasFcvsPercentualPrevisao>();
             using (EntityContext controle = new EntityContext())
             {
-                dbsProjetos = controle.dbsLinhasFcvsPercentualPrevisao.Include("ListaFcvsPercPrevIti")
+                dbsLinhasFcvsPercentualPrevisao = controle.dbsLinhasFcvsPercentualPrevisao.Include("ListaFcvsPercPrevIti")
                                                   .Where(lt => lt.APAGADO == "F" && lt.VALIDO_ATE == null &&
                                                          lt.DIA_SEMANA == diaSemana && lt.CODIGO_ENLACE == codigoEnlace).ToList();
             }
 
-            dbsProjetos.ForEach(x => x.ListaFcvsPercPrevIti = x.ListaFcvsPercPrevIti.OrderByDescending(y=> y.DISTANCIA_PERCENTUAL).ToList());
+            dbsLinhasFcvsPercentualPrevisao.ForEach(x => x.ListaFcvsPercPrevIti = x.ListaFcvsPercPrevIti.OrderByDescending(y=> y.DISTANCIA_PERCENTUAL).ToList());
 
-            return dbsProjetos;
+            return dbsLinhasFcvsPercentualPrevisao;
         }
 
         public List<ProjetosEnlaces> GetProjetosEnlaces(int CodigoProjetoLinha, int CodigoGrupoInicial, int CodigoGrupoFinal, string IdentificadorEnlace)
@@ -911,21 +909,21 @@ namespace DataAcces.DAO
         }
         public DispositivosComandos GetConfComandoPleds(string Identificador)
         {
-            DispositivosComandos apglConfigCMD = null;
+            DispositivosComandos configComandoPleds = null;
             using (EntityContext controle = new EntityContext())
             {
-                apglConfigCMD = controle.dbsDispositivosComandos.Include("DISPOSITIVOS_COMANDOS_PARAM").Where(lt => lt.APAGADO == "F" && lt.IDENTIFICADOR == Identificador).FirstOrDefault();
+                configComandoPleds = controle.dbsDispositivosComandos.Include("DISPOSITIVOS_COMANDOS_PARAM").Where(lt => lt.APAGADO == "F" && lt.IDENTIFICADOR == Identificador).FirstOrDefault();
             }
 
-            if (apglConfigCMD != null)
+            if (configComandoPleds != null)
             {
-                if (apglConfigCMD.DISPOSITIVOS_COMANDOS_PARAM.Count > 0)
+                if (configComandoPleds.DISPOSITIVOS_COMANDOS_PARAM.Count > 0)
                 {
-                    apglConfigCMD.DISPOSITIVOS_COMANDOS_PARAM = apglConfigCMD.DISPOSITIVOS_COMANDOS_PARAM.OrderBy(dcp => dcp.POSICAO).ToList();
+                    configComandoPleds.DISPOSITIVOS_COMANDOS_PARAM = configComandoPleds.DISPOSITIVOS_COMANDOS_PARAM.OrderBy(dcp => dcp.POSICAO).ToList();
                 }
             }
 
-            return apglConfigCMD;
+            return configComandoPleds;
         }
 
         public ComandosDispositivosPk GetProximoPkComandosDispositivos()

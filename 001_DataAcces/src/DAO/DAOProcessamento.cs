@@ -25,16 +25,16 @@ namespace DataAcces.DAO
         private static string LogarAtualizacao(object obj)
         {
 			string retorno = string.Empty;
-			PropertyInfo[] propert = obj.GetType().GetProperties();
-			for (int i = 0; i < propert.Length; i++)
+			PropertyInfo[] propriedades = obj.GetType().GetProperties();
+			for (int i = 0; i < propriedades.Length; i++)
 			{
-				var propriedade = propert[i].Name.ToUpper();
+				var propriedade = propriedades[i].Name.ToUpper();
 
 				retorno += propriedade + " = ";
 
-				var val = propert[i].GetValue(obj, null);
+				var val = propriedades[i].GetValue(obj, null);
 
-				if (i == propert.Length - 1)
+				if (i == propriedades.Length - 1)
 					retorno += val != null ? val.ToString() : null;
 				else
 					retorno += (val != null ? val.ToString() : null) + " - ";

@@ -134,16 +134,12 @@ namespace DataAcces.Entidades.Mapa
 
         public bool Contem( GLatLng Point )
         {
-            bool r;
-            r = Point.Lat <= North() && Point.Lng <= East() && Point.Lat >= South() && Point.Lng >= West();
-            return r;
+            return Point.Lat <= North() && Point.Lng <= East() && Point.Lat >= South() && Point.Lng >= West();
         }
 
         public bool ContemBounds( GBounds Bounds )
         {
-            bool r;
-            r = Contem( Bounds.NorthEast ) && Contem( Bounds.NorthWest() ) && Contem( Bounds.SouthWest ) && Contem( Bounds.SouthEast() );
-            return r;
+            return Contem( Bounds.NorthEast ) && Contem( Bounds.NorthWest() ) && Contem( Bounds.SouthWest ) && Contem( Bounds.SouthEast() );
         }
 
         public bool Intersects( GBounds Bounds )
@@ -181,44 +177,27 @@ namespace DataAcces.Entidades.Mapa
 
         public double North()
         {
-            double r = 0;
-
-            r= fNorthEast.Lat;
-
-
-            return r;
+            return fNorthEast.Lat;
         }
 
         public double South()
         {
-            double r = 0;
-            r = fSouthWest.Lat;
-
-            return r;
+            return fSouthWest.Lat;
         }
 
         public double East()
         {
-            double r = 0;
-            r = fNorthEast.Lng;
-
-            return r;
+            return fNorthEast.Lng;
         }
 
         public double West()
         {
-            double r = 0;
-
-            r = fSouthWest.Lng;
-
-            return r;
+            return fSouthWest.Lng;
         }
 
         public bool IsEmpty()
         {
-            bool r;
-            r = Utils.GLatLngIsNull( fNorthEast ) && Utils.GLatLngIsNull( fSouthWest );
-            return r;
+            return Utils.GLatLngIsNull( fNorthEast ) && Utils.GLatLngIsNull( fSouthWest );
         }
     }
 }

@@ -91,10 +91,10 @@ namespace DataAcces.Entidades.Mapa
             GLatLng n = new GLatLng();
             GLatLng s = new GLatLng();
             fCentro = Ponto;
-            n.Lat = fCentro.Lat + fRaio / ( Double )110952;
-            n.Lng = fCentro.Lng + fRaio / ( Double )110952;
-            s.Lat = fCentro.Lat - fRaio / ( Double )110952;
-            s.Lng = fCentro.Lng - fRaio / ( Double )110952;
+            n.Lat = fCentro.Lat + fRaio / 110952d;
+            n.Lng = fCentro.Lng + fRaio / 110952d;
+            s.Lat = fCentro.Lat - fRaio / 110952d;
+            s.Lng = fCentro.Lng - fRaio / 110952d;
             fBounds = new GBounds();
             fBounds.Extend( fCentro );
             fBounds.Extend( n );
@@ -125,18 +125,14 @@ namespace DataAcces.Entidades.Mapa
 
         public bool Contem( GLatLng Point )
         {
-            bool p = false;
             double dbl = Utils.DistanciaLatLng( fCentro, Point );
-            p = ( dbl <= fRaio );
-            return p;
+            return dbl <= fRaio;
         }
 
         public bool Contem( GLatLng Point, int Raio )
         {
-            bool p = false;
             double dbl = Utils.DistanciaLatLng( fCentro, Point );
-            p = ( dbl <= Raio );
-            return p;
+            return dbl <= Raio;
         }
     }
 }

@@ -59,7 +59,6 @@ namespace DataAcces.Entidades.Mapa
 
         public bool Contem(GLatLng Point)
         {
-            bool r;
             bool temp = false;
 
             if (fTipo == 1)
@@ -75,13 +74,11 @@ namespace DataAcces.Entidades.Mapa
                 temp = fCirculo.Contem(Point);
             }
 
-            r = temp;
-            return r;
+            return temp;
         }
 
         public bool Contem(GLatLng Point, int RaioCirculo)
         {
-            bool r;
             bool temp = false;
 
             if (fTipo == 1)
@@ -97,8 +94,7 @@ namespace DataAcces.Entidades.Mapa
                 temp = fCirculo.Contem(Point, RaioCirculo);
             }
 
-            r = temp;
-            return r;
+            return temp;
         }
 
         public int Codigo

@@ -38,20 +38,20 @@ namespace DataAcces.Entidades.Mapa
 
         public static string GLatLngToString(GLatLng Pt)
         {
-            string R = Convert.ToDouble(Pt.Lat).ToString("0.000000", CultureInfo.InvariantCulture) + "," + Convert.ToDouble(Pt.Lng).ToString("0.000000", CultureInfo.InvariantCulture);
+            string R = Pt.Lat.ToString("0.000000", CultureInfo.InvariantCulture) + "," + Pt.Lng.ToString("0.000000", CultureInfo.InvariantCulture);
             return R;
         }
 
         public static string GLatLngToJSON(GLatLng Pt)
         {
-            string R = GLatLngToJSON((double)Pt.Lat, (double)Pt.Lng);
+            string R = GLatLngToJSON(Pt.Lat, Pt.Lng);
 
             return R;
         }
 
         public static string GLatLngToJSON(double Lat, double Lng)
         {
-            string R = "new GLatLng(" + Convert.ToDouble(Lat).ToString("0.000000", CultureInfo.InvariantCulture) + "," + Convert.ToDouble(Lng).ToString("0.000000", CultureInfo.InvariantCulture) + ")";
+            string R = "new GLatLng(" + Lat.ToString("0.000000", CultureInfo.InvariantCulture) + "," + Lng.ToString("0.000000", CultureInfo.InvariantCulture) + ")";
             return R;
         }
 
@@ -66,7 +66,7 @@ namespace DataAcces.Entidades.Mapa
 
         public static double DistanciaLatLng(GLatLng P1, GLatLng P2)
         {
-            double Result = DistanciaGPS.DistanciaPontosGPS((double)P1.Lng, (double)P1.Lat, (double)P2.Lng, (double)P2.Lat);
+            double Result = DistanciaGPS.DistanciaPontosGPS(P1.Lng, P1.Lat, P2.Lng, P2.Lat);
             return Result;
         }
 
@@ -134,8 +134,8 @@ namespace DataAcces.Entidades.Mapa
             }
             else if (Result.PontoProximoITI == ETipoPontoProximoITI.Intersec)
             {
-                double vI = DistanciaGPS.DistanciaPontosGPS((double)ptr1.Lng, (double)ptr1.Lat, (double)Result.PontoIntersecao.Lng, (double)Result.PontoIntersecao.Lat);
-                double fI = DistanciaGPS.DistanciaPontosGPS((double)ptr2.Lng, (double)ptr2.Lat, (double)Result.PontoIntersecao.Lng, (double)Result.PontoIntersecao.Lat);
+                double vI = DistanciaGPS.DistanciaPontosGPS(ptr1.Lng, ptr1.Lat, Result.PontoIntersecao.Lng, Result.PontoIntersecao.Lat);
+                double fI = DistanciaGPS.DistanciaPontosGPS(ptr2.Lng, ptr2.Lat, Result.PontoIntersecao.Lng, Result.PontoIntersecao.Lat);
                 Result.PosicaoPerto = (vI < fI ? i : j);
             }
             return Result;
@@ -153,19 +153,19 @@ namespace DataAcces.Entidades.Mapa
             U = (xDelta * xDelta + yDelta * yDelta) > 0.0 ? U / (xDelta * xDelta + yDelta * yDelta) : -1.0;
             if (U < 0.0)
             {
-                Result.Distancia = DistanciaGPS.DistanciaPontosGPS((double)ptr1.Lng, (double)ptr1.Lat, (double)Point.Lng, (double)Point.Lat);
+                Result.Distancia = DistanciaGPS.DistanciaPontosGPS(ptr1.Lng, ptr1.Lat, Point.Lng, Point.Lat);
                 Result.PontoProximoITI = ETipoPontoProximoITI.PontoIni; //inicio do trecho
             }
             else if (U > 1.0)
             {
-                Result.Distancia = DistanciaGPS.DistanciaPontosGPS((double)ptr2.Lng, (double)ptr2.Lat, (double)Point.Lng, (double)Point.Lat);
+                Result.Distancia = DistanciaGPS.DistanciaPontosGPS(ptr2.Lng, ptr2.Lat, Point.Lng, Point.Lat);
                 Result.PontoProximoITI = ETipoPontoProximoITI.PontoFim; //fim do trecho
             }
             else
            {
                 pIntersec.Lng = ptr1.Lng + U * xDelta;
                 pIntersec.Lat = ptr1.Lat + U * yDelta;
-                Result.Distancia = DistanciaGPS.DistanciaPontosGPS((double)pIntersec.Lng, (double)pIntersec.Lat, (double)Point.Lng, (double)Point.Lat);
+                Result.Distancia = DistanciaGPS.DistanciaPontosGPS(pIntersec.Lng, pIntersec.Lat, Point.Lng, Point.Lat);
                 Result.PontoIntersecao = pIntersec;
                 Result.PontoProximoITI = ETipoPontoProximoITI.Intersec; //intersecao
             }
@@ -185,17 +185,17 @@ namespace DataAcces.Entidades.Mapa
             U = (xDelta * xDelta + yDelta * yDelta) > 0.0 ? U / (xDelta * xDelta + yDelta * yDelta) : -1.0;
             if (U < 0.0)
             {
-                Result = DistanciaGPS.DistanciaPontosGPS((double)ptr1.Lng, (double)ptr1.Lat, (double)Point.Lng, (double)Point.Lat);
+                Result = DistanciaGPS.DistanciaPontosGPS(ptr1.Lng, ptr1.Lat, Point.Lng, Point.Lat);
             }
             else if (U > 1.0)
             {
-                Result = DistanciaGPS.DistanciaPontosGPS((double)ptr2.Lng, (double)ptr2.Lat, (double)Point.Lng, (double)Point.Lat);
+                Result = DistanciaGPS.DistanciaPontosGPS(ptr2.Lng, ptr2.Lat, Point.Lng, Point.Lat);
             }
             else
             {
                 pIntersec.Lng = ptr1.Lng + U * xDelta;
                 pIntersec.Lat = ptr1.Lat + U * yDelta;
-                Result = DistanciaGPS.DistanciaPontosGPS((double)pIntersec.Lng, (double)pIntersec.Lat, (double)Point.Lng, (double)Point.Lat);
+                Result = DistanciaGPS.DistanciaPontosGPS(pIntersec.Lng, pIntersec.Lat, Point.Lng, Point.Lat);
             }
 
             return Result;

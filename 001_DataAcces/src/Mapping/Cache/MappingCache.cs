@@ -36,15 +36,15 @@ namespace DataAcces.Mapping.Cache
             m_DestProps = new List<PropertyInfo>();
             m_Names = new List<string>();
 
-            PropertyInfo[] completa = from.GetProperties();
-            PropertyInfo[] completb = dest.GetProperties();
+            PropertyInfo[] propriedadesOrigem = from.GetProperties();
+            PropertyInfo[] propriedadesDestino = dest.GetProperties();
             //Linka propriedades de origem com as de destino       
-            foreach (PropertyInfo p in completa)
+            foreach (PropertyInfo p in propriedadesOrigem)
             {
                 string name = p.Name.ToUpper();
                 bool found = false;
 
-                foreach (PropertyInfo pr in completb)
+                foreach (PropertyInfo pr in propriedadesDestino)
                 {
                     if (pr.Name.ToUpper() == name)
                     {
