@@ -65,7 +65,6 @@ namespace DataAcces.Entidades.Mapa
             double cosSigma;
             if ((Lon1 == Lon2) && (Lat1 == Lat2))
             {
-                result = 0.0;
                 return 0;
             } // fim do if
             // Conversões de graus para radianos

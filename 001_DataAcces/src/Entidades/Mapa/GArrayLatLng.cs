@@ -177,9 +177,8 @@ namespace DataAcces.Entidades.Mapa
         {
             var ListaPontos = new List <TPontoIti>();
             int next = 0;
-            TDistanciaItinerario D = new TDistanciaItinerario();
+            TDistanciaItinerario D;
             TDistanciaItinerario DD = new TDistanciaItinerario();
-            next = 0;
             for (int i=0;i<=fLista.Count-2;i++)
             {
                 next++;
@@ -247,11 +246,10 @@ namespace DataAcces.Entidades.Mapa
         {
             var b = false;
             int next = 0;
-            TDistanciaItinerario D = new TDistanciaItinerario();
+            TDistanciaItinerario D;
             var ListaPontos = new List <TPontoIti>();
             posicao = -1;
             TDistanciaItinerario DD = new TDistanciaItinerario();
-            next = 0;
             for (int i=0;i<=fLista.Count-2;i++)
             {
                 next++;

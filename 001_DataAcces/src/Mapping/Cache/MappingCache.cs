@@ -97,7 +97,7 @@ namespace DataAcces.Mapping.Cache
             Type from = source;
             Type to = dest;
             string key = from.FullName + "$" + to.FullName;
-            MappingCache m = null;
+            MappingCache m;
 
             if (!Cache.TryGetValue(key, out m))
             {

@@ -40,9 +40,8 @@ namespace DataAcces.Mapping.Extenders
         public static T Clone<T>(this T src)
             where T: class
         {
-            object clone = null;
             Type t = typeof(T);
-            clone = t.GetConstructor(Type.EmptyTypes).Invoke(null);
+            object clone = t.GetConstructor(Type.EmptyTypes).Invoke(null);
             foreach (PropertyInfo field in t.GetProperties())
             {
                 field.SetValue(clone, field.GetValue(src, null), null);
