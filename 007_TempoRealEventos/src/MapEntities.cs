@@ -183,7 +183,7 @@ namespace TempoRealEventos
                 Codigo = pto.CODIGO,
                 CodigoEnlace = pto.CODIGOENLACE,
                 CodigoGrupoEntidade = pto.CODIGOGRUPOENTIDADE,
-                Descricao = ((TabVertRepositorio)pto.entidade).VALOR_STRING,
+                Descricao = pto.entidade.VALOR_STRING,
                 Distancia = pto.DISTANCIA.GetValueOrDefault(),
                 DistanciaPercentual = System.Math.Round(pto.DISTANCIA_PERCENTUAL.GetValueOrDefault(), 3),
                 Sequencia = pto.SEQUENCIA.GetValueOrDefault()
