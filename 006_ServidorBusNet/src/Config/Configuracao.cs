@@ -119,8 +119,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                int microsegundos;
-                int tempo = (Int32.TryParse(ConfigurationManager.AppSettings["IntervaloReprocessamentoPorFcvMiliSegundos"], out microsegundos)) ? microsegundos : 2000;
+                int milisegundos;
+                int tempo = (Int32.TryParse(ConfigurationManager.AppSettings["IntervaloReprocessamentoPorFcvMiliSegundos"], out milisegundos)) ? milisegundos : 2000;
                 return tempo;
             }
         }
@@ -374,8 +374,8 @@ namespace ServidorBusNet.Config
             get
             {
                 bool resposta;
-                bool tempo = (Boolean.TryParse(ConfigurationManager.AppSettings["UtilizaExportacaoBrabeLix"], out resposta)) ? resposta : false;
-                return tempo;
+                bool utiliza = (Boolean.TryParse(ConfigurationManager.AppSettings["UtilizaExportacaoBrabeLix"], out resposta)) ? resposta : false;
+                return utiliza;
             }
         }
 
@@ -394,8 +394,8 @@ namespace ServidorBusNet.Config
             get
             {
                 bool resposta;
-                bool mq = (Boolean.TryParse(ConfigurationManager.AppSettings["UtilizaIntegracaoMoovit"], out resposta)) ? resposta : false;
-                return mq;
+                bool utiliza = (Boolean.TryParse(ConfigurationManager.AppSettings["UtilizaIntegracaoMoovit"], out resposta)) ? resposta : false;
+                return utiliza;
             }
         }
 
@@ -413,8 +413,8 @@ namespace ServidorBusNet.Config
             get
             {
                 int resposta;
-                int mq = (Int32.TryParse(ConfigurationManager.AppSettings["Porta_BrabeLix"], out resposta)) ? resposta : 0;
-                return mq;
+                int porta = (Int32.TryParse(ConfigurationManager.AppSettings["Porta_BrabeLix"], out resposta)) ? resposta : 0;
+                return porta;
             }
         }
 
@@ -431,8 +431,8 @@ namespace ServidorBusNet.Config
             get
             {
                 int resposta;
-                int distanciaMax = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_RaioPadrao_Metros"], out resposta)) ? resposta : 20;
-                return distanciaMax;
+                int raio = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_RaioPadrao_Metros"], out resposta)) ? resposta : 20;
+                return raio;
             }
         }
 
@@ -440,9 +440,9 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                int percent;
-                int percentual = (Int32.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_TempoCarregamento_Min"], out percent)) ? percent : 30;
-                return percentual;
+                int minutos;
+                int tempo = (Int32.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_TempoCarregamento_Min"], out minutos)) ? minutos : 30;
+                return tempo;
             }
         }
 
@@ -450,9 +450,9 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                int percent;
-                int percentual = (Int32.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_NumeroThreads_Processar"], out percent)) ? percent : 2;
-                return percentual;
+                int numero;
+                int threads = (Int32.TryParse(ConfigurationManager.AppSettings["PercentualPrecisao_NumeroThreads_Processar"], out numero)) ? numero : 2;
+                return threads;
             }
         }
 
@@ -505,9 +505,9 @@ namespace ServidorBusNet.Config
 
         public static int CriaPontoOnibus_NumeroDiasAcumulaAberturaPorta {
             get {
-                int metros;
-                int distancia = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_NumeroDiasAcumulaAberturaPorta"], out metros)) ? metros : 5;
-                return distancia;
+                int numero;
+                int dias = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_NumeroDiasAcumulaAberturaPorta"], out numero)) ? numero : 5;
+                return dias;
             }
         }
 
@@ -540,40 +540,40 @@ namespace ServidorBusNet.Config
         public static int CriaPontoOnibus_ImportacaoCodigoTabela {
             get {
                 int codigoTabela;
-                int ponto = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_ImportacaoCodigoTabela"], out codigoTabela)) ? codigoTabela : 0;
-                return ponto;
+                int resposta = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_ImportacaoCodigoTabela"], out codigoTabela)) ? codigoTabela : 0;
+                return resposta;
             }
         }
 
         public static int CriaPontoOnibus_ImportacaoCodigoCampoDesc {
             get {
                 int codigoCampo;
-                int ponto = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_ImportacaoCodigoCampoDesc"], out codigoCampo)) ? codigoCampo : 0;
-                return ponto;
+                int resposta = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_ImportacaoCodigoCampoDesc"], out codigoCampo)) ? codigoCampo : 0;
+                return resposta;
             }
         }
 
         public static int CriaPontoOnibus_ImportacaoCodigoCampoIdentificador {
             get {
                 int codigoCampo;
-                int ponto = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_ImportacaoCodigoCampoIdentificador"], out codigoCampo)) ? codigoCampo : 0;
-                return ponto;
+                int resposta = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_ImportacaoCodigoCampoIdentificador"], out codigoCampo)) ? codigoCampo : 0;
+                return resposta;
             }
         }
 
         public static int CriaPontoOnibus_PercentualSentidoPredominante {
             get {
                 int percentual;
-                int ponto = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_PercentualSentidoPredominante"], out percentual)) ? percentual : 70;
-                return ponto;
+                int resposta = (Int32.TryParse(ConfigurationManager.AppSettings["CriaPontoOnibus_PercentualSentidoPredominante"], out percentual)) ? percentual : 70;
+                return resposta;
             }
         }
 
         public static int CriaItiPtoOnibus_IntervaloThread_Min {
             get {
                 int minuto;
-                int ponto = (Int32.TryParse(ConfigurationManager.AppSettings["CriaItiPtoOnibus_IntervaloThread_Min"], out minuto)) ? minuto : 5;
-                return ponto;
+                int resposta = (Int32.TryParse(ConfigurationManager.AppSettings["CriaItiPtoOnibus_IntervaloThread_Min"], out minuto)) ? minuto : 5;
+                return resposta;
             }
         }
 
@@ -581,8 +581,8 @@ namespace ServidorBusNet.Config
         {
             get
             {
-                int microsegundos;
-                int tempo = (Int32.TryParse(ConfigurationManager.AppSettings["IntervaloCarregamentoPorFcvMiliSegundos"], out microsegundos)) ? microsegundos : 50;
+                int milisegundos;
+                int tempo = (Int32.TryParse(ConfigurationManager.AppSettings["IntervaloCarregamentoPorFcvMiliSegundos"], out milisegundos)) ? milisegundos : 50;
                 return tempo;
             }
         }
