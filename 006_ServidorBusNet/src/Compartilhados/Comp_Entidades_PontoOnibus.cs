@@ -109,8 +109,8 @@ namespace ServidorBusNet.Compartilhados
             DataAcces.Entidades.Mapa.GArrayLatLng GArrayLatLng = new DataAcces.Entidades.Mapa.GArrayLatLng(ListaIti);
             DataAcces.Entidades.Mapa.GLatLng PontoOnibusGLatLng = new DataAcces.Entidades.Mapa.GLatLng()
             {
-                Lat = ((double)Latitude_EntidadePtoOnibus / 1000000.0),
-                Lng = ((double)Longitude_EntidadePtoOnibus / 1000000.0)
+                Lat = (Latitude_EntidadePtoOnibus / 1000000.0),
+                Lng = (Longitude_EntidadePtoOnibus / 1000000.0)
             };
             int PosicaoProxItinerario = 0;
             DataAcces.Entidades.Mapa.TDistanciaItinerario DistanciaIT = new DataAcces.Entidades.Mapa.TDistanciaItinerario();
@@ -141,7 +141,7 @@ namespace ServidorBusNet.Compartilhados
                 Log.Log("ListaIti[DistanciaIT.PosicaoFim].DISTANCIAPERCENTUAL = " + ListaIti[DistanciaIT.PosicaoFim].DISTANCIAPERCENTUAL.ToString());
                 Log.Log("DifPercentualIti = " + DifPercentualIti.ToString());
 
-                DistanciaPercentual = (float)((float)ListaIti[DistanciaIT.PosicaoIni].DISTANCIAPERCENTUAL - (float)((DifPercentualIti * PercentualPontoIni) / 100));
+                DistanciaPercentual = ListaIti[DistanciaIT.PosicaoIni].DISTANCIAPERCENTUAL - (float)((DifPercentualIti * PercentualPontoIni) / 100);
                 Log.Log("DistanciaPercentual = " + DistanciaPercentual.ToString());
 
                 double DifKmIti = Math.Abs(ListaIti[DistanciaIT.PosicaoIni].DISTANCIA - ListaIti[DistanciaIT.PosicaoFim].DISTANCIA);

@@ -52,9 +52,9 @@ namespace ServidorBusNet.ServicoDbDispositivo
             veiRef.Imei = Comp_Metodos.GetImei(veiRef.Codigo, Log);
 
             //verifica se o dado recebido é histórico
-            if ((int)vei.HistoricoPeriodico == 0 || vei.HistoricoPeriodico == EHistoricoPeriodicoNet_dbDisp.PeriodicoNet)
+            if (vei.HistoricoPeriodico == EHistoricoPeriodicoNet_dbDisp.HistoricoNet || vei.HistoricoPeriodico == EHistoricoPeriodicoNet_dbDisp.PeriodicoNet)
             {
-                veiRef.HistoricoPeriodico = ((int)vei.HistoricoPeriodico == 0) ? EHistoricoPeriodicoNet.HistoricoNet : EHistoricoPeriodicoNet.PeriodicoNet;
+                veiRef.HistoricoPeriodico = (vei.HistoricoPeriodico == EHistoricoPeriodicoNet_dbDisp.HistoricoNet) ? EHistoricoPeriodicoNet.HistoricoNet : EHistoricoPeriodicoNet.PeriodicoNet;
 
                 for (Int32 i = 0; i < vei.ListaHistoricosBus.Count; i++)
                 {

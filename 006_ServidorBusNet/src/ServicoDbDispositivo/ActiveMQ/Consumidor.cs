@@ -66,8 +66,7 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
         {
             if (sessao == null) return null;
             var consumer = sessao.CreateConsumer(SessionUtil.GetDestination(sessao, this.tipo.Descricao(), DestinationType.Topic));
-            MessageListener listener = new MessageListener(action);
-            consumer.Listener += listener;
+            consumer.Listener += action;
             return new ConsumidorMQ
             {
                 Consumidor = consumer

@@ -18,7 +18,7 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
             TipoMQ tipo)
         {
             this.tipo = tipo;
-            this.listener = new MQListener(ProcessarMensagemRecebida.Invoke);
+            this.listener = new MQListener(ProcessarMensagemRecebida);
             this.instanciaConsumidor = Consumidor.CreateInstance(tipo);
             instanciaConsumidor.RegistrarOnConnectionSucced(SessaoIniciada);
         }

@@ -17,9 +17,7 @@ namespace ServidorBusNet.ServicoDbDispositivo.ActiveMQ
             var textMessage = receivedMsg as ITextMessage;
             if (textMessage != null)
             {
-                string response = textMessage.Text;
-
-                processarMensagemRecebida(new MensagemMQ(receivedMsg as ITextMessage));
+                processarMensagemRecebida(new MensagemMQ(textMessage));
             }
         }
 

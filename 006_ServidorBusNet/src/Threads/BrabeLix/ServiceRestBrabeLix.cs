@@ -29,9 +29,7 @@ namespace ServidorBusNet.Threads.BrabeLix
     {
         public Stream BrabeLixTempoReal()
         {
-            List<VeiculoHistoricoBrabeLixPersist> ListaHistoricoBusNet = new List<VeiculoHistoricoBrabeLixPersist>();
-
-            ListaHistoricoBusNet = Comp_ListaHistoricoBrabeLix.DicHistoricoBrabeLix.Values.ToList();
+            List<VeiculoHistoricoBrabeLixPersist> ListaHistoricoBusNet = Comp_ListaHistoricoBrabeLix.DicHistoricoBrabeLix.Values.ToList();
 
             Comp_ListaHistoricoBrabeLix.Log_GetBrabeLixTempoReal.Log("ListaHistoricoBusNet.Count = " + ListaHistoricoBusNet.Count.ToString());
 

@@ -135,27 +135,26 @@ namespace ServidorBusNet.Threads.Processamento
                             {
 
 
-                                int fd = 0;
-                                fd = pLinhaTabela.VeiculoProc.ListaHistoricosBus.Select(x => x.ListaEntidadesPontoDentro.Count).FirstOrDefault();
+                                int qtdEntidadesPontoDentro = pLinhaTabela.VeiculoProc.ListaHistoricosBus.Select(x => x.ListaEntidadesPontoDentro.Count).FirstOrDefault();
 
-                                if (fd >= 2)
+                                if (qtdEntidadesPontoDentro >= 2)
                                 {
-                                    List<int> sdf = pLinhaTabela.VeiculoProc.ListaHistoricosBus.Select(x => x.ListaEntidadesPontoDentro).FirstOrDefault();
-                                    pLinhaTabela.ControladorLinha.ListaEntidadesPontoDentro = sdf;
+                                    List<int> listaEntidadesPontoDentro = pLinhaTabela.VeiculoProc.ListaHistoricosBus.Select(x => x.ListaEntidadesPontoDentro).FirstOrDefault();
+                                    pLinhaTabela.ControladorLinha.ListaEntidadesPontoDentro = listaEntidadesPontoDentro;
                                 }
 
 
 
-                                DateTime dfs = pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora;
-                                DateTime? deferenciaData = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
+                                DateTime dataHoraUltimaParada = pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora;
+                                DateTime? dataHoraChegada = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
 
-                               DateTime? logcComObjPlaneajado = (dfs > deferenciaData.GetValueOrDefault()) ?    pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora : pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
-                               pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_SAIDA = logcComObjPlaneajado;
+                               DateTime? dataHoraSaida = (dataHoraUltimaParada > dataHoraChegada.GetValueOrDefault()) ?    pLinhaTabela.ControladorLinha.ParadaUltimoPonto.DataHora : pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_CHEGADA;
+                               pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].HORA_REALIZADA_SAIDA = dataHoraSaida;
 
                                 DAOProcessamento.AtualizarLinhaTabelaTerminais(
                                     new {
                                         CODIGO = pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].CODIGO,
-                                        HORA_REALIZADA_SAIDA = logcComObjPlaneajado ?? DateTime.MinValue,
+                                        HORA_REALIZADA_SAIDA = dataHoraSaida ?? DateTime.MinValue,
                                         SAIDA_REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString()
                                     }, true);
                             }
@@ -242,7 +241,7 @@ namespace ServidorBusNet.Threads.Processamento
                           new
                           {
                               CODIGO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].CODIGO,
-                              HORA_REALIZADA_CHEGADA = (DateTime)Ponto.DataHora,
+                              HORA_REALIZADA_CHEGADA = Ponto.DataHora,
                               VELOCIDADE_MEDIA = velocidade,
                               CHEGADA_REPROCESSO = pLinhaTabela.ControladorLinha.Reprocesso.ToBString(),
                               HODOMETRO = pLinhaTabela.LinhasTerminais[indiceTerminalVigente].HODOMETRO,

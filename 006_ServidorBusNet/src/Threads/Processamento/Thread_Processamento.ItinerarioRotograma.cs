@@ -87,7 +87,7 @@ namespace ServidorBusNet.Threads.Processamento
                     {
                         if (numPontosEnlaces > 0 && leitura >= 0 && listaItinerariosCoordenadas.Count > 0)
                         {
-                            if (!((Veiculo.ListaHistoricosBus[i].DistanciaIti.PosicaoPerto == 0) && ((int)Veiculo.ListaHistoricosBus[i].DistanciaIti.PontoProximoITI == 0)))
+                            if (!((Veiculo.ListaHistoricosBus[i].DistanciaIti.PosicaoPerto == 0) && (Veiculo.ListaHistoricosBus[i].DistanciaIti.PontoProximoITI == ETipoPontoProximoITI.PontoIni)))
                             {
                                 int posicaoItinerario = Veiculo.ListaHistoricosBus[i].DistanciaIti.PosicaoPerto;
 

@@ -57,7 +57,7 @@ namespace ServidorBusNet.Threads.Processamento
                                 );
                             //busca linhas entidades
                             DataAcces.Entidades.RegraNegocio.Entidade entiPontoOnibus = BuscaPontoOnibusEntidades(historicoBusNet.PontoGLatLng, Compartilhados.Comp_ConfiguracoesPadroes.ListaEntidadesPontoOnibusImportados);
-                            LinhasEntidades linhasEntidade = null;
+                            LinhasEntidades linhasEntidade;
                             if (entiPontoOnibus == null)
                             {
                                 linhasEntidade = BuscaPontoDentroTerminalTodos(historicoBusNet.PontoGLatLng, Compartilhados.Comp_ConfiguracoesPadroes.ListaLinhasEntidades);
@@ -70,8 +70,8 @@ namespace ServidorBusNet.Threads.Processamento
                             {
                                 List<LinhasEnlaceItinerariosCoordenadas> LstItinerario = LTerm.LinhasEnlaceItinerarios.linhasEnlaceItinerariosCoordenadas;
 
-                                int intDistancia = 0;
-                                float floDistanciaPercentual = 0;
+                                int intDistancia;
+                                float floDistanciaPercentual;
                                 GArrayLatLng GArrayLatLngItinerario = new GArrayLatLng(LstItinerario);
                                 GLatLng PontoOnibusGLatLng = new GLatLng
                                 {

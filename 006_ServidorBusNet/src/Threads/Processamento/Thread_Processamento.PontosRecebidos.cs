@@ -98,7 +98,6 @@ namespace ServidorBusNet.Threads.Processamento
 					else
 					{
 						DescartarHistorico = false;
-                        DescartarHistorico = false;
 						LogProcessamento.Log(String.Format("DescartarHistorico = False - datahora gmt do primeiro ponto de historico = ( {0} ) do pacote maior que DataHoraPisoProcTempoReal = ( {1} )", LinhaAtual.VeiculoProc.ListaHistoricosBus[0].DataHora_Gmt, LinhaAtual.ControladorLinha.DataHoraPisoProcTempoReal));
 					}
                 }
@@ -247,7 +246,7 @@ namespace ServidorBusNet.Threads.Processamento
 						    //---------------------------------------------------------
 						    if (LinhaAtual.ControladorLinha.UltimaDataHoraEnvio.GetValueOrDefault() == DateTime.MinValue)
 						    {
-						        DateTime dtaAtu = ((bool)(LinhaAtual.FcvGmt) ? DateTime.UtcNow : DateTime.Now);
+						        DateTime dtaAtu = (LinhaAtual.FcvGmt ? DateTime.UtcNow : DateTime.Now);
 						        if (dtaAtu > LinhaAtual.DATA_HORA_FIM_PREVISTO_GMT.Value.AddMinutes(LinhaAtual.LinhasTerminais[LinhaAtual.ControladorLinha.IndiceTerminalVigente].LINHA.FECHAR_LINHA_MINUTOS.GetValueOrDefault()))
 						        {
 						            LinhaAtual.ControladorLinha.UltimaDataHoraEnvio = dtaAtu;
