@@ -19,7 +19,7 @@ namespace ServidorBusNet.Threads
         static object s_LockInstancia = new object();
         private static Thread_CriarItinerarios s_Thread_CriarItinerarios = null;
 
-        private Thread Thread_Envia;
+        private Thread Thread_Itinerarios;
         private Logger LogThread_CriarItinerarios;
 
         //proprietade para ser Acessada de outro lugar
@@ -47,9 +47,9 @@ namespace ServidorBusNet.Threads
             lock (s_LockInstancia)
             {
                 if (Iniciado) return; Iniciado = true;
-                Thread_Envia = new Thread(Executar);
+                Thread_Itinerarios = new Thread(Executar);
                 parar = false;
-                Thread_Envia.Start();
+                Thread_Itinerarios.Start();
             }
         }
 
@@ -182,9 +182,9 @@ namespace ServidorBusNet.Threads
                     // se não for o último registro
                     var lat = ItiPendente.ListaRastreamentoHistorico[i + 1].LATITUDE / 1000000d;
                     var lon = ItiPendente.ListaRastreamentoHistorico[i + 1].LONGITUDE / 1000000d;
-                    var loti = Novo.LATITUDE / 1000000d;
-                    var loni = Novo.LONGITUDE / 1000000d;
-                    Novo.DISTANCIA = (int)DistanciaGPS.DistanciaPontosGPS(lon, lat, loni, loti);
+                    var latNovo = Novo.LATITUDE / 1000000d;
+                    var lonNovo = Novo.LONGITUDE / 1000000d;
+                    Novo.DISTANCIA = (int)DistanciaGPS.DistanciaPontosGPS(lon, lat, lonNovo, latNovo);
                     Novo.DISTANCIA = Novo.DISTANCIA + distAnterior;
                     distAnterior = Novo.DISTANCIA;
                 }
