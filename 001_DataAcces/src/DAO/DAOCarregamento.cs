@@ -893,7 +893,7 @@ namespace DataAcces.DAO
             List<VeiculoAlarme> alarmesCombinados = null;
             using (EntityContext controle = new EntityContext())
             {
-                alarmesCombinados = controle.dbsVeiculoAlarme.Where(lt => lt.CODIGOLINHA == CodigoLinhaTabela && lt.CODIGOREGISTROTERMINAL == CodigoRegistroTerminal && (lt.REGRA_ORIGEM == 16 || lt.REGRA_ORIGEM == 9) && lt.STATUS != "D").ToList();
+                alarmesCombinados = controle.dbsVeiculoAlarme.Where(lt => lt.CODIGOLINHA == CodigoLinhaTabela && lt.CODIGOREGISTROTERMINAL == CodigoRegistroTerminal && (lt.REGRA_ORIGEM == (int)ERegraOrigem.Comboio || lt.REGRA_ORIGEM == (int)ERegraOrigem.QuebraItinerario) && lt.STATUS != "D").ToList();
             }
             return alarmesCombinados;
         }
