@@ -53,7 +53,7 @@ namespace ServidorBusNet.Threads.Carregamento
 
                     if (term.CHEGADA_ANULADA == "T" && term.SAIDA_ANULADA == "F")
                     {
-                        List<int> AlarmesSaida = new List<int>() { 12, 13 };
+                        List<int> AlarmesSaida = new List<int>() { (int)ERegraOrigem.SaidaAdiantada, (int)ERegraOrigem.SaidaAtrasada };
                         VeiculosAlarmes_filtrarT = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
                         VeiculosAlarmes_filtrarT = VeiculosAlarmes_filtrarT.Where(x => AlarmesSaida.Contains(x.REGRA_ORIGEM.Value) == false).ToList();
                     }
@@ -63,7 +63,7 @@ namespace ServidorBusNet.Threads.Carregamento
                     }
                     else if (term.CHEGADA_ANULADA == "F" && term.SAIDA_ANULADA == "T")
                     {
-                        List<int> AlarmesChegada = new List<int>() { 10, 11 };
+                        List<int> AlarmesChegada = new List<int>() { (int)ERegraOrigem.ChegadaAdiantada, (int)ERegraOrigem.ChegadaAtrasada };
                         VeiculosAlarmes_filtrarT = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
                         VeiculosAlarmes_filtrarT = VeiculosAlarmes_filtrarT.Where(x => AlarmesChegada.Contains(x.REGRA_ORIGEM.Value) == false).ToList();
                     }

@@ -11,6 +11,7 @@ using Dalnolia.Core.ConnectionMQ;
 using Dalnolia.Core.Utils.Extensions;
 using Dalnolia.Core.Utils;
 using DataAcces.Entidades.Mapa;
+using DataAcces.Entidades.Alarme;
 
 namespace ServidorBusNet.Threads.Processamento
 {
@@ -246,7 +247,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                             // Armazena alarme para ser processado assim que receber PR próximo ao terminal objetivo
                                                             var alarme = new LinhaAlarmesAcumulados
                                                             {
-                                                                CodigoOrigemAlarme = 16,
+                                                                CodigoOrigemAlarme = (int)ERegraOrigem.Comboio,
                                                                 CodigoVeiculo = Linha.CodigoVeiculo,
                                                                 CodigoTerminalVigente = itemListaHistoricoFiltroLinhaAtual.CODIGO_REGISTRO_TERMINAL,
                                                                 IndiceTerminalVigente = LinhaTerminalAtualItemLHFL.Indice,

@@ -8,6 +8,7 @@ using DataAcces.DAO;
 using DataAcces.Entidades.Auxiliares;
 using DataAcces.Entidades.Mapa;
 using DataAcces.Entidades.RegraNegocio;
+using DataAcces.Entidades.Alarme;
 using LogBusNet.log;
 using ServicoLinhasTempoReal;
 using ServidorBusNet.Compartilhados.Metodos;
@@ -102,7 +103,7 @@ namespace ServidorBusNet.Threads.Processamento
 
                                                     // Saída anulada no ponto, alarme Alterar o ponto de saida 
                                                     Comp_Metodos.GerarAlarme(
-                                                        23,
+                                                        (int)ERegraOrigem.QuebraDePlanejamento,
                                                         pLinhaTabela.CODIGO,
                                                         pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
                                                         Veiculo.ListaHistoricosBus[indice].CodigoRegistroTerminal,
@@ -143,7 +144,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                         lstDados.Add(formas);
 
                                                     Comp_Metodos.GerarAlarme(
-                                                        18,
+                                                        (int)ERegraOrigem.SupressaoDeViagem,
                                                         pLinhaTabela.CODIGO,
                                                         pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
                                                         Veiculo.ListaHistoricosBus[indice].CodigoRegistroTerminal,
@@ -181,7 +182,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                         lstDados.Add(formas);
 
                                                     Comp_Metodos.GerarAlarme(
-                                                        18,
+                                                        (int)ERegraOrigem.SupressaoDeViagem,
                                                         pLinhaTabela.CODIGO,
                                                         pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
                                                         Veiculo.ListaHistoricosBus[indice].CodigoRegistroTerminal,
@@ -221,7 +222,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                         lstDados.Add(formas);
 
                                                     Comp_Metodos.GerarAlarme(
-                                                        23,
+                                                        (int)ERegraOrigem.QuebraDePlanejamento,
                                                         pLinhaTabela.CODIGO,
                                                         pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
                                                         Veiculo.ListaHistoricosBus[indice].CodigoRegistroTerminal,
@@ -298,7 +299,7 @@ namespace ServidorBusNet.Threads.Processamento
                                             lstDados.Add(formas);
 
                                         Comp_Metodos.GerarAlarme(
-                                            23,
+                                            (int)ERegraOrigem.QuebraDePlanejamento,
                                             pLinhaTabela.CODIGO,
                                             pLinhaTabela.LinhasTerminais[0].CODIGO,
                                             terminalRealizado,

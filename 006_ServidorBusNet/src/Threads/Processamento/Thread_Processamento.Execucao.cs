@@ -8,6 +8,7 @@ using DataAcces.Entidades.Auxiliares;
 using DataAcces.Entidades.Historico;
 using DataAcces.Entidades.Mapa;
 using DataAcces.Entidades.RegraNegocio;
+using DataAcces.Entidades.Alarme;
 using Dalnolia.Core.Utils.Extensions;
 using LogBusNet.log;
 using ServicoLinhasTempoReal;
@@ -399,7 +400,7 @@ namespace ServidorBusNet.Threads.Processamento
             if (entidade != null && entidade.Formas != null && entidade.Formas.Count > 0)
                 Adicionais.Add(entidade.Formas[0].Codigo.ToString());
 
-            Comp_Metodos.GerarAlarme(atrasada ? 13 : 12, pLinhaTabela.CODIGO, terminal.CODIGO, terminal.CODIGO, Ponto.Latitude, Ponto.Longitude, Ponto.Velocidade,
+            Comp_Metodos.GerarAlarme(atrasada ? (int)ERegraOrigem.SaidaAtrasada : (int)ERegraOrigem.SaidaAdiantada, pLinhaTabela.CODIGO, terminal.CODIGO, terminal.CODIGO, Ponto.Latitude, Ponto.Longitude, Ponto.Velocidade,
                 pLinhaTabela.CodigoEmpresa, pLinhaTabela.CodigoVeiculo, terminal.CODIGO_OPERACAO ?? 0, pLinhaTabela.CodigoDispositivo, saida, Adicionais,
                 prevista, saidaGmt, terminal.HORA_PREVISTA_SAIDA_GMT.GetValueOrDefault(prevista));
 
@@ -547,7 +548,7 @@ namespace ServidorBusNet.Threads.Processamento
                 List<string> Mensagem = new List<string>();
                 Mensagem.Add(rotograma.CODIGO.ToString());
                 Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
-                Comp_Metodos.GerarAlarme(22, pLinhaTabela.CODIGO, pLinhaTabela.ControladorLinha.CodigoTerminalVigente, pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
+                Comp_Metodos.GerarAlarme((int)ERegraOrigem.RotogramaRestricaoDeHorario, pLinhaTabela.CODIGO, pLinhaTabela.ControladorLinha.CodigoTerminalVigente, pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
                     Ponto.Latitude, Ponto.Longitude, Ponto.Velocidade, pLinhaTabela.CodigoEmpresa, pLinhaTabela.CodigoVeiculo,
                     pLinhaTabela.LinhasTerminais[pLinhaTabela.ControladorLinha.IndiceTerminalVigente].CODIGO_OPERACAO ?? 0,
                     pLinhaTabela.CodigoDispositivo, Ponto.DataHora, Mensagem, Ponto.DataHora.AddSeconds(1d), Ponto.DataHora_Gmt, Ponto.DataHora_Gmt.AddSeconds(1d));

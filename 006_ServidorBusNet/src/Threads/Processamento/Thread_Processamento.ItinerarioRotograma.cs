@@ -6,6 +6,7 @@ using DataAcces.Entidades.Auxiliares;
 using DataAcces.Entidades.Mapa;
 using DataAcces.Entidades.RegraNegocio;
 using DataAcces.Entidades.Historico;
+using DataAcces.Entidades.Alarme;
 
 using ServidorBusNet.Compartilhados.Metodos;
 using DataAcces.DAO;
@@ -167,7 +168,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                         //Alarme de saída de itinerário
                                                         Mensagem = new List<string>();
                                                         Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
-                                                        Comp_Metodos.GerarAlarme(9, pLinhaTabela.CODIGO,
+                                                        Comp_Metodos.GerarAlarme((int)ERegraOrigem.QuebraItinerario, pLinhaTabela.CODIGO,
                                                                               Veiculo.ListaHistoricosBus[i].CodigoRegistroTerminal, Veiculo.ListaHistoricosBus[i].CodigoRegistroTerminal,
                                                             Veiculo.ListaHistoricosBus[i].Latitude, Veiculo.ListaHistoricosBus[i].Longitude,
                                                             Veiculo.ListaHistoricosBus[i].Velocidade, pLinhaTabela.CodigoEmpresa,
@@ -180,7 +181,7 @@ namespace ServidorBusNet.Threads.Processamento
                                                         //Alarme de saída de itinerário
                                                         Mensagem = new List<string>();
                                                         Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
-                                                        Comp_Metodos.GerarAlarme(9, pLinhaTabela.CODIGO,
+                                                        Comp_Metodos.GerarAlarme((int)ERegraOrigem.QuebraItinerario, pLinhaTabela.CODIGO,
                                                                               Veiculo.ListaHistoricosBus[i].CodigoRegistroTerminal, Veiculo.ListaHistoricosBus[j].CodigoRegistroTerminal,
                                                             Veiculo.ListaHistoricosBus[j].Latitude, Veiculo.ListaHistoricosBus[j].Longitude,
                                                             Veiculo.ListaHistoricosBus[j].Velocidade, pLinhaTabela.CodigoEmpresa,
@@ -339,7 +340,7 @@ namespace ServidorBusNet.Threads.Processamento
             Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
             Mensagem.Add(pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaxima.Velocidade.ToString());
 
-            Comp_Metodos.GerarAlarme(20, pLinhaTabela.CODIGO,
+            Comp_Metodos.GerarAlarme((int)ERegraOrigem.RotogramaVelociadeSemChuva, pLinhaTabela.CODIGO,
                                                                       pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaxima.CodigoRegistroTerminalVigente,
                                                                       pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaxima.CodigoRegistroTerminalVigente,
                                                                       pLinhaTabela.ControladorLinha.VelocidadeSemChuvaMaxima.Latitude,
@@ -456,7 +457,7 @@ namespace ServidorBusNet.Threads.Processamento
             Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
             Mensagem.Add(pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaxima.Velocidade.ToString());
 
-            Comp_Metodos.GerarAlarme(19, pLinhaTabela.CODIGO,
+            Comp_Metodos.GerarAlarme((int)ERegraOrigem.RotogramaVelociadeComChuva, pLinhaTabela.CODIGO,
                                                                         pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaxima.CodigoRegistroTerminalVigente,
                                                                         pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaxima.CodigoRegistroTerminalVigente,
                                                                         pLinhaTabela.ControladorLinha.VelocidadeComChuvaMaxima.Latitude,
@@ -496,7 +497,7 @@ namespace ServidorBusNet.Threads.Processamento
                         {
                             Mensagem.Add(ListaItinerariosCoordenadas[posicaoItinerario].CODIGOROTOGRAMA.ToString());
                             Mensagem.Add(pLinhaTabela.CODIGO_LINHA.ToString());
-                            Comp_Metodos.GerarAlarme(21, pLinhaTabela.CODIGO, 
+                            Comp_Metodos.GerarAlarme((int)ERegraOrigem.RotogramaParadaIndevida, pLinhaTabela.CODIGO, 
                                 pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
                                 pLinhaTabela.ControladorLinha.CodigoTerminalVigente, Ponto.Latitude,
                                 Ponto.Longitude, Ponto.Velocidade,

@@ -18,6 +18,7 @@ using ServidorBusNet.Compartilhados.Metodos;
 using ServidorBusNet.Config;
 using TempoRealEventos;
 using DataAcces.Entidades.Auxiliares;
+using DataAcces.Entidades.Alarme;
 using Dalnolia.Core.Utils.Extensions;
 using LogBusNet.log;
 
@@ -130,7 +131,7 @@ namespace ServidorBusNet.Threads.Processamento
             if (e != null && e.Formas != null && e.Formas.Count > 0)
                 Adicionais.Add(e.Formas[0].Codigo.ToString());
 
-            Comp_Metodos.GerarAlarme(10,
+            Comp_Metodos.GerarAlarme((int)ERegraOrigem.ChegadaAdiantada,
                                                pLinhaTabela.CODIGO,
                                                CodigoRegistroTerminalAnterior,
                                                pLinhaTabela.ControladorLinha.CodigoTerminalVigente,
