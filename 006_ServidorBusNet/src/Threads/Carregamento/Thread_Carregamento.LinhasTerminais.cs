@@ -49,26 +49,26 @@ namespace ServidorBusNet.Threads.Carregamento
 
                 foreach (LinhaTerminal term in terminaisAnulados)
                 {
-                    List<VeiculoAlarme> VeiculosAlarmes_filtrarT = new List<VeiculoAlarme>();
+                    List<VeiculoAlarme> VeiculosAlarmesTerminal = new List<VeiculoAlarme>();
 
                     if (term.CHEGADA_ANULADA == "T" && term.SAIDA_ANULADA == "F")
                     {
                         List<int> AlarmesSaida = new List<int>() { (int)ERegraOrigem.SaidaAdiantada, (int)ERegraOrigem.SaidaAtrasada };
-                        VeiculosAlarmes_filtrarT = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
-                        VeiculosAlarmes_filtrarT = VeiculosAlarmes_filtrarT.Where(x => AlarmesSaida.Contains(x.REGRA_ORIGEM.Value) == false).ToList();
+                        VeiculosAlarmesTerminal = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
+                        VeiculosAlarmesTerminal = VeiculosAlarmesTerminal.Where(x => AlarmesSaida.Contains(x.REGRA_ORIGEM.Value) == false).ToList();
                     }
                     else if (term.CHEGADA_ANULADA == "T" && term.SAIDA_ANULADA == "T")
                     {
-                        VeiculosAlarmes_filtrarT = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
+                        VeiculosAlarmesTerminal = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
                     }
                     else if (term.CHEGADA_ANULADA == "F" && term.SAIDA_ANULADA == "T")
                     {
                         List<int> AlarmesChegada = new List<int>() { (int)ERegraOrigem.ChegadaAdiantada, (int)ERegraOrigem.ChegadaAtrasada };
-                        VeiculosAlarmes_filtrarT = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
-                        VeiculosAlarmes_filtrarT = VeiculosAlarmes_filtrarT.Where(x => AlarmesChegada.Contains(x.REGRA_ORIGEM.Value) == false).ToList();
+                        VeiculosAlarmesTerminal = VeiculosAlarmes.Where(x => x.CODIGOREGISTROTERMINAL_OCORRENC == term.CODIGO).ToList();
+                        VeiculosAlarmesTerminal = VeiculosAlarmesTerminal.Where(x => AlarmesChegada.Contains(x.REGRA_ORIGEM.Value) == false).ToList();
                     }
 
-                    foreach (VeiculoAlarme f in VeiculosAlarmes_filtrarT)
+                    foreach (VeiculoAlarme f in VeiculosAlarmesTerminal)
                     {
                         //Atualizar status para "Deletado"
                         DAOProcessamento.AtualizarVeiculosAlarmes(new { CODIGO = f.CODIGO, STATUS = "D" }, true);
